@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using InstResources;
+
+namespace InstInterface.InstallerActions
+{
+    /// <summary>
+    /// Copies the files of FolderPath into CopyFolderPath, and by default its subfolders at every
+    /// depth. Only files this action wrote are recorded, so Undo can remove them.
+    /// </summary>
+    public class CopyFolderAction : InstallerAction
+    {
+        private List<string> copied;
+
+        string folderPath;
+
+        public string FolderPath
+        {
+            get { return folderPath; }
+            set { folderPath = value; }
+        }
+
+        string copyFolderPath;
+
+        public string CopyFolderPath
+        {
+            get { return copyFolderPath; }
+            set { copyFolderPath = value; }
+        }
+
+        List<string> whiteList;
+
+        public List<string> WhiteList
+        {
+            get { return whiteList; }
+            set { whiteList = value; }
+        }
+
+        List<string> blackList;
+
+        public List<string> BlackList
+        {
+            get { return blackList; }
+            set { blackList = value; }
+        }
+
+        bool overwrite = false;
+
+        public bool Overwrite
+        {
+            get { return overwrite; }
+            set { overwrite = value; }
+        }
+
+        bool notCopySubDirectories = false;
+
+        public bool NotCopySubDirectories
+        {
+            get { return notCopySubDirectories; }
+            set { notCopySubDirectories = value; }
+        }
+
+        public override string Name
+        {
+            get { return "Copy Folder"; }
+        }
+
+        public override bool Do()
+        {
+            try
+            {
+                if (Directory.Exists(FolderPath))
+                {
+                    String[] allfiles;
+                    int i = 0;
+
+                    this.Processor.ReportProgress(
+                      String.Format(Messages.CP_CopingFolder, FolderPath, CopyFolderPath), StartPercent, true);
+
+                    if (!Directory.Exists(CopyFolderPath))
+                        Directory.CreateDirectory(CopyFolderPath);
+
+                    // The list is rebuilt on each Do. Files that were skipped, including existing
+                    // targets kept when Overwrite is false, are never recorded, so Undo leaves
+                    // them alone.
+                    copied = new List<string>();
+
+                    allfiles = Directory.GetFiles(FolderPath);
+
+                    for (i = 0; i < allfiles.Length; i++)
+                    {
+                        string currentFile = allfiles[i];
+                        String fileNWN = Path.GetFileName(currentFile);
+
+                        // A null or empty white list lets every name through. Names are matched
+                        // exactly against the file name only, with List.Contains being
+                        // case-sensitive.
+                        if (WhiteList != null && WhiteList.Count > 0 && !WhiteList.Contains(fileNWN))
+                            continue;
+
+                        // The black list is checked after the white list, so a name on both lists
+                        // is skipped.
+                        if (BlackList != null && BlackList.Count > 0 && BlackList.Contains(fileNWN))
+                            continue;
+
+                        String CopyPlace = Path.Combine(CopyFolderPath, fileNWN);
+
+                        // An existing target is kept unless Overwrite is set. In that case the
+                        // Copy call below replaces it.
+                        if (File.Exists(CopyPlace) && (!overwrite))
+                            continue;
+
+                        // This skips a file that disappears between the listing and the copy.
+                        if (!File.Exists(currentFile))
+                            continue;
+
+                        File.Copy(currentFile, CopyPlace, true);
+                        copied.Add(CopyPlace);
+                    }
+
+                    if (!NotCopySubDirectories)
+                    {
+                        // Breadth-first walk: each folder taken from the queue adds its own
+                        // children, so all depths are visited. A parent is always handled before
+                        // its children.
+                        Queue<string> subdirs = new Queue<string>(
+                            Directory.GetDirectories(FolderPath));
+
+                        while (subdirs.Count > 0)
+                        {
+                            string sub = subdirs.Dequeue();
+                            String[] innerDirs = Directory.GetDirectories(sub);
+
+                            for (i = 0; i < innerDirs.Length; i++)
+                            {
+                                string idirf = innerDirs[i];
+                                subdirs.Enqueue(idirf);
+                            }
+
+                            string relativePath;
+                            // The relative path is the source subfolder with the FolderPath prefix
+                            // removed. For example, FolderPath C:\src and sub C:\src\a\b give a\b,
+                            // so the destination is CopyFolderPath\a\b.
+                            if (FolderPath.EndsWith("\\"))
+                                relativePath = sub.Replace(FolderPath, String.Empty);
+                            else
+                                relativePath = sub.Replace(FolderPath + "\\", String.Empty);
+
+                            string destFolder = Path.Combine(CopyFolderPath, relativePath);
+
+                            if (!Directory.Exists(destFolder))
+                                Directory.CreateDirectory(destFolder);
+
+                            allfiles = Directory.GetFiles(sub);
+
+                            for (i = 0; i < allfiles.Length; i++)
+                            {
+                                string currentFile = allfiles[i];
+                                String fileNWN = Path.GetFileName(currentFile);
+
+                                if (WhiteList != null && WhiteList.Count > 0 && !WhiteList.Contains(fileNWN))
+                                    continue;
+
+                                if (BlackList != null && BlackList.Count > 0 && BlackList.Contains(fileNWN))
+                                    continue;
+
+                                String CopyPlace = Path.Combine(destFolder, fileNWN);
+
+                                if (File.Exists(CopyPlace) && (!overwrite))
+                                    continue;
+
+                                if (!File.Exists(currentFile))
+                                    continue;
+
+                                File.Copy(currentFile, CopyPlace, true);
+                                copied.Add(CopyPlace);
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    // A missing source folder only logs a warning. Do still reports end progress
+                    // and returns true.
+                    Logger.Write(
+                        String.Format("{0}: folder {1} not found", this.Name, FolderPath), Logger.MessageStatus.Warning);
+                }
+
+                this.Processor.ReportProgress(
+                  String.Format(Messages.CP_CopingFolder, FolderPath, CopyFolderPath), EndPercent, true);
+
+                return true;
+            }
+            catch (Exception e)
+            {
+                Logger.Write(
+                    String.Format(Messages.E_was_ist_err, this.Name, e), Logger.MessageStatus.Error);
+                if (this.Processor != null)
+                    this.Processor.InstallProcessError(String.Format(Messages.E_was_ist_err, this.Name,
+                        e.Message));
+                return false;
+            }
+        }
+
+        public override void Undo()
+        {
+            try
+            {
+                foreach (string o in copied)
+                {
+                    if (File.Exists(o)) File.Delete(o);
+                }
+                // The target folder is removed only when it holds no files and no subfolders.
+                // Subfolders created by Do are not deleted here, so after a recursive copy the
+                // target folder stays.
+                if (Directory.Exists(CopyFolderPath) &&
+                    Directory.GetFiles(CopyFolderPath).Length == 0 &&
+                    Directory.GetDirectories(CopyFolderPath).Length == 0)
+                {
+                    Directory.Delete(CopyFolderPath);
+                }
+            }
+            catch (Exception)
+            {
+            }
+            this.Processor.ReportProgress(Messages.CP_RemovingFilesation, StartPercent, true);
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using InstInterface.InstallerActions;
+
+namespace InstInterface
+{
+    public partial class ProductShortcut
+    {
+        private string name;
+        private string targetPath;
+        private string iconLocation;
+        private ShortcutDestinationEnum destination;
+
+        public string Name
+        {
+            get { return name; }
+            set { name = value; }
+        }
+        public string TargetPath
+        {
+            get { return targetPath; }
+            set { targetPath = value; }
+        }
+        public string IconLocation
+        {
+            get { return iconLocation; }
+            set { iconLocation = value; }
+        }
+        public ShortcutDestinationEnum Destination
+        {
+            get { return destination; }
+            set { destination = value; }
+        }
+
+        /// <summary>
+        /// Creates the shortcuts, then registers the files that step produced; a failure in either
+        /// step undoes all work done so far.
+        /// </summary>
+        public static void CreateShortcuts(IProductInstallInstruction instruction, IProductInstallInstructionProcessor processor, List<ProductShortcut> shortcuts)
+        {
+            InstInterface.InstallerActions.CreateShortcutsAction action = new InstInterface.InstallerActions.CreateShortcutsAction()
+            {
+                Processor = processor,
+                Product = instruction,
+                ShortcutsForCreate = shortcuts
+            };
+
+            // Takes the file list from the create action when it is built, before the create
+            // action runs.
+            RegisterFilesAction action2 = new RegisterFilesAction()
+            {
+                Processor = processor,
+                Product = instruction,
+                FileList = action.FileList
+            };
+
+            // When creation fails only the create action is undone; registration never runs.
+            if (!action.Do())
+            {
+                action.Undo();
+                return;
+            }
+
+            if (!action2.Do())
+            {
+                // Rollback runs in reverse order, undoing registration before creation.
+                action2.Undo();
+                action.Undo();
+            }
+        }
+
+        public ProductShortcut()
+        {
+            YuaJxxAOgJB97oCCurs(this);
+        }
+    }
+}

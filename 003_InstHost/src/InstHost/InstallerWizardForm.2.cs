@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using InstInterface;
+using SupportLib;
+using SupportLib.UserAreaFunctions;
+
+namespace InstHost
+{
+	/// <summary>
+	/// Wizard form that looks up the product install instruction and prepares its pages.
+	/// </summary>
+	public partial class InstallerWizardForm : DevExpress.XtraEditors.XtraForm, IProductInstallInstructionProcessor
+	{
+		private void GetAllTypesFromAssembly(Assembly assembly, string nameSpace, string ifaceName)
+		{
+			Type[] ts = assembly.GetTypes();
+			int counterTypes = 0;
+			while (counterTypes < ts.Length)
+			{
+				var type = ts[counterTypes];
+
+				// Types in the interface's own namespace are excluded, so only implementations in
+				// other namespaces qualify.
+				if (type.GetInterface(nameSpace + "." + ifaceName) != null
+				    && type.Namespace != nameSpace)
+				{
+					IProductInstallInstruction productInstallInstruction
+						= (IProductInstallInstruction)Activator.CreateInstance(type);
+
+					// Only the first matching type is evaluated; once a result is stored below,
+					// later matches are still instantiated but skipped.
+					if (kO6Tn5KEGl == null)
+					{
+						ProductDescription instructionProduct = productInstallInstruction.ProductDescription;
+						// A localization that is already set wins; the product language is only a
+						// fallback.
+						if (string.IsNullOrEmpty(UserAreaLocalization.Localization))
+							UserAreaLocalization.Localization = instructionProduct.Language;
+						productInstallInstruction.InstructionProcessor = this;
+						Logger.Write(string.Format("", instructionProduct.Name, instructionProduct.BuildVersion,
+						                           instructionProduct.BuildDate.ToShortDateString()));
+
+						ProductDescription registeredProduct;
+						List<ProductDescription> registeredAll;
+						bool isProductRegistered
+							= Utils.CheckProductRegistration(instructionProduct.ParentProductId,
+							                                 instructionProduct.Language, instructionProduct.Name,
+							                                 instructionProduct.BuildVersion, out registeredProduct, out registeredAll);
+
+						#region Select suitable
+
+						// In removal mode a registered product is marked AlreadyInstalled only if
+						// it matches this instruction exactly; any other case gets None.
+						if (AppSettings.Instance.Uninstall)
+						{
+							if (isProductRegistered)
+							{
+								Logger.Write(string.Format(UserAreaStrings.GreaterOrEqualVersionHasAlreadyInstalled,
+								                           registeredProduct.Name, registeredProduct.BuildVersion,
+								                           registeredProduct.BuildDate.ToShortDateString()));
+								// Both the version and the build date must match, so a rebuild
+								// with the same version number is not treated as this package.
+								if (CompareVersions(instructionProduct.BuildVersion, registeredProduct.BuildVersion) == 0
+								    && instructionProduct.BuildDate == registeredProduct.BuildDate)
+								{
+									// The install folder is the first non-empty piece of
+									// InstallDir when it is split on the locale text.
+									string[] installFolders = registeredProduct.InstallDir.Split(new[] { "" + registeredProduct.Locale }, StringSplitOptions.RemoveEmptyEntries);
+									productInstallInstruction.InstructionProcessor.ChosenPath = installFolders[0];
+									productInstallInstruction.Status = ProductInstructionStatusEnum.AlreadyInstalled;
+									Logger.Write("" + instructionProduct.Name);
+								}
+								else
+								{
+									productInstallInstruction.Status = ProductInstructionStatusEnum.None;
+									Logger.Write("" + instructionProduct.Name);
+								}
+							}
+							else
+							{
+								productInstallInstruction.Status = ProductInstructionStatusEnum.None;
+								Logger.Write("" + instructionProduct.Name);
+							}
+						}
+						else if (isProductRegistered)
+						{
+							Logger.Write(string.Format(UserAreaStrings.GreaterOrEqualVersionHasAlreadyInstalled,
+							                           registeredProduct.Name, registeredProduct.BuildVersion,
+							                           registeredProduct.BuildDate.ToShortDateString()));
+							productInstallInstruction.Status = ProductInstructionStatusEnum.None;
+							Logger.Write("" + instructionProduct.Name);
+						}
+						else if (registeredAll.Count > 0)
+						{
+							productInstallInstruction.Status = ProductInstructionStatusEnum.NotRegistered;
+							Logger.Write(UserAreaStrings.HavingValidVersionOfProduct + instructionProduct.Name);
+						}
+						else
+						{
+							productInstallInstruction.Status = ProductInstructionStatusEnum.ProductNotExists;
+							Logger.Write(UserAreaStrings.MainProductNotInstalled + instructionProduct.Name);
+						}
+
+						#endregion
+
+						// Every registered version found is collected, whatever status the
+						// instruction received.
+						uWhTDGj2p4.AddRange(registeredAll);
+						kO6Tn5KEGl = productInstallInstruction;
+					}
+				}
+				++counterTypes;
+			}
+		}
+
+		/// <summary>
+		/// Returns a negative number, zero or a positive number, like CompareTo. The numeric parts
+		/// go through System.Version, so text that does not parse as a version throws.
+		/// </summary>
+		private static int CompareVersions(string firstVersionText, string secondVersionText)
+		{
+			if (firstVersionText == secondVersionText)
+				return 0;
+
+			string firstNumber = firstVersionText;
+			string firstSuffix = "";
+			string secondNumber = secondVersionText;
+			string secondSuffix = "";
+
+			if (firstVersionText.Contains(""))
+			{
+				firstNumber = firstVersionText.Substring(0, firstVersionText.IndexOf(""));
+				firstSuffix = firstVersionText.Substring(firstVersionText.IndexOf(""), firstVersionText.Length - firstVersionText.IndexOf(""));
+			}
+			if (secondVersionText.Contains(""))
+			{
+				secondNumber = secondVersionText.Substring(0, secondVersionText.IndexOf(""));
+				secondSuffix = secondVersionText.Substring(secondVersionText.IndexOf(""), secondVersionText.Length - secondVersionText.IndexOf(""));
+			}
+
+			Version firstVersion = new Version(firstNumber);
+			Version secondVersion = new Version(secondNumber);
+
+			if (!firstVersion.Equals(secondVersion))
+				return firstVersion.CompareTo(secondVersion);
+			// With equal numbers, a version without a suffix ranks above one with a suffix: for
+			// the same number, no suffix compared with any suffix gives 1.
+			if (firstSuffix == "" && secondSuffix != "")
+				return 1;
+			if (firstSuffix != "" && secondSuffix == "")
+				return -1;
+			// Two suffixes are ordered by plain string comparison.
+			return string.Compare(firstSuffix, secondSuffix);
+		}
+
+		public void SelectCase()
+		{
+			if (AppSettings.Instance.Uninstall)
+			{
+				H4hTzqNXre.Text = "";
+				RAWv7hWuIs.Text = "";
+				UoHT25QRA5.Text = "";
+			}
+			else
+			{
+				H4hTzqNXre.Text = "";
+				RAWv7hWuIs.Text = "";
+				UoHT25QRA5.Text = "";
+			}
+			// The selected page is the same for both modes; only the titles differ.
+			IU1TYrOC8c.SelectedPage = P6iTNb43Hg;
+		}
+
+		#region IProductInstallInstructionProcessor Members
+
+		#endregion
+	}
+}

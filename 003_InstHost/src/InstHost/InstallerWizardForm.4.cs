@@ -1,0 +1,355 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Threading;
+using System.Windows.Forms;
+using DevExpress.Utils;
+using DevExpress.XtraEditors;
+using DevExpress.XtraWizard;
+using DotNet4Replacement;
+using InstInterface;
+using GlobalUtils;
+using SupportLib.Services;
+
+namespace InstHost
+{
+  public partial class InstallerWizardForm : XtraForm, IProductInstallInstructionProcessor
+  {
+    #region IProductInstallInstructionProcessor Members
+
+    /// <summary>
+    /// Сообщить, что прогрессе установки изменилось (состояние прогресса в процентах и текст, описывающий меняющуюся операцию)
+    /// </summary>
+    /// <param name="operationName">Текст надписи прогресса</param>
+    /// <param name="progressState">Состояние прогресса [0-100\%]</param>
+    /// <param name="writeToLog">Нужно ли записать о сообщение в лог</param>
+    public void ReportProgress(string operationName, int progressState, bool writeToLog = true)
+    {
+      // Progress can be reported from the installer's worker thread, so the call is re-posted to
+      // the UI thread. BeginInvoke does not wait, which keeps the installer from blocking on the
+      // UI.
+      if (InvokeRequired)
+      {
+        BeginInvoke(new MethodInvoker(() =>
+                                      {
+                                        ReportProgress(operationName, progressState, writeToLog);
+                                      }));
+        return;
+      }
+
+      Nqgv3xDn81.ProgressPercent = progressState;
+      Nqgv3xDn81.OperationText = operationName;
+
+      if (writeToLog)
+        Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12710) + progressState + Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12760) + operationName);
+    }
+
+    /// <summary>
+    /// Обработка события окончания установки какого-то продукта, включая корректировки визарда + сообщения об окончании
+    /// </summary>
+    public void InstallProcessDone(bool isSuccess)
+    {
+      // Unlike ReportProgress, this uses a blocking Invoke, so the calling thread waits until the
+      // wizard has switched pages.
+      if (InvokeRequired)
+      {
+        Invoke((MethodInvoker)delegate { InstallProcessDone(isSuccess); });
+        return;
+      }
+
+      if (isSuccess)
+      {
+        Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12896));
+        Nqgv3xDn81.ProgressPercent = 100;
+        // The install-in-progress flag is cleared on both outcomes. After this, ConfirmAbort goes
+        // to the final page instead of only setting IsAbortedByUser.
+        CmfTUpxcai = false;
+
+        // Если формат установки - нестандартный, то правим визард по нему
+        if (iYcTR9i7ho.Format != string.Empty)
+        {
+          Nqgv3xDn81.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13010);
+          // A product with a non-empty Format goes into a different list than a standard one. Both
+          // lists are excluded in GoForwardFromIntroPage, so the product is not picked again
+          // either way.
+          vyHTPr6sGF.Add(iYcTR9i7ho);
+          IU1TYrOC8c.SelectedPage = GoForwardFromIntroPage();
+        }
+        else
+        {
+          Nqgv3xDn81.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12968);
+
+          // Отобразили установку данного продукта
+          PdWTCI48KO.Add(iYcTR9i7ho);
+
+          IU1TYrOC8c.SelectedPage = GetNextPageBasedOnLastInstalledProduct();
+        }
+
+        if (IgroDirectoryOpener.IsSomethingSafelyRequire())
+          ServiceHelper.SendNotificationToService(Const.IgroServiceName(IgroOs.DetectOs()), InstallerServiceCommand.None);
+      }
+      else
+      {
+        CmfTUpxcai = false;
+        Logger.Write(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13050), Logger.MessageStatus.Warning);
+
+        Nqgv3xDn81.ProgressPercent = 0;
+
+        if (iYcTR9i7ho.Format == string.Empty)
+          Nqgv3xDn81.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(4092);
+        else
+          Nqgv3xDn81.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13126);
+
+        IU1TYrOC8c.SelectedPage = UoHT25QRA5;
+      }
+    }
+
+    #endregion
+
+    /// <summary>
+    /// Страница ярлыков последнего установленного продукта, если они у него есть, иначе страница следующего продукта
+    /// </summary>
+    /// <returns>Страница после успешно завершившейся установки</returns>
+    private BaseWizardPage GetNextPageBasedOnLastInstalledProduct()
+    {
+      Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13164));
+
+      if (iYcTR9i7ho.ProductShortcuts.Count > 0)
+      {
+        JfyvWxYO01.InstalledProduct = iYcTR9i7ho;
+        JfyvWxYO01.HostSettings(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13268) + iYcTR9i7ho.Title);
+        JfyvWxYO01.RefreshShortcuts();
+        return BHxvqhYSQ9;
+      }
+
+      return GoForwardFromIntroPage();
+    }
+
+    /// <summary>
+    /// Страница запуска после установки, если у продукта есть что запускать, иначе страница следующего продукта
+    /// </summary>
+    private BaseWizardPage GetRunAfterPage()
+    {
+      Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13310));
+
+      if (iYcTR9i7ho.RunAfter != null)
+      {
+        k0ivMdkDWe.InstalledProduct = iYcTR9i7ho;
+        k0ivMdkDWe.RefreshItems();
+        return WWDvoHIOr1;
+      }
+
+      return GoForwardFromIntroPage();
+    }
+
+    /// <summary>
+    /// Метод, выбирающий ту страницу визарда, которая нужна в данный момент для установки
+    /// </summary>
+    /// <returns></returns>
+    private BaseWizardPage GoForwardFromIntroPage()
+    {
+      // The products still to install are the full queue minus three processed lists. Only the
+      // first remaining product is taken, so the queue order sets the install order.
+      List<IProductInstallInstruction> productsLeft = new List<IProductInstallInstruction>(
+        ysLT6mJ6Gl.Except(PdWTCI48KO).Except(vyHTPr6sGF).Except(yirTyC28u5));
+
+      if (productsLeft.Count > 0)
+      {
+        iYcTR9i7ho = productsLeft[0];
+        return XmVTTOeiJC();
+      }
+
+      // When nothing is left, the link labels are built just before the final page is returned.
+      VAcvaUoTWu.CreateLinkLabelsForIgroSite();
+      return UoHT25QRA5;
+    }
+
+    /// <summary>
+    /// Здесь только налаживается контекст для вызова ф-ции закрытия формы
+    /// </summary>
+    private void wizardControl1_CancelClick(object sender, CancelEventArgs e)
+    {
+      Close();
+    }
+
+    private void InstallerWizardForm_FormClosing(object sender, CancelEventArgs e)
+    {
+      // Closing is blocked on every page except the final one, unless the rSTT40Cm9i flag is set.
+      // A blocked close asks for confirmation instead of closing.
+      if (IU1TYrOC8c.SelectedPage != UoHT25QRA5 && !rSTT40Cm9i)
+      {
+        e.Cancel = true;
+        ConfirmAbort();
+      }
+    }
+
+    private void OnAbortRequested(object sender, CancelEventArgs e)
+    {
+      ConfirmAbort();
+    }
+
+    /// <summary>
+    /// Диалог подтверждения, прерывающий установку по нажатию кнопки Отмена (крестик)
+    /// </summary>
+    private void ConfirmAbort()
+    {
+      if (DevExpress.XtraEditors.XtraMessageBox.Show(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13420), Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(11996), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+        return;
+
+      Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13528));
+
+      // While an install is running, the form stays on its page and only IsAbortedByUser is set
+      // for the installer to see.
+      if (CmfTUpxcai)
+      {
+        Logger.Write(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13586));
+        IsAbortedByUser = true;
+        return;
+      }
+
+      // Скроем сообщения для пользователя, так как он хочет закрыть окно
+      CuST5lEDAb = true;
+
+      IU1TYrOC8c.SelectedPage = UoHT25QRA5;
+    }
+
+    /// <summary>
+    /// Код для очищения ресурсов
+    /// </summary>
+    /// <param name="disposing">если имеет значение true, ресурсы, управляемые компонентом, освобождаются</param>
+    protected override void Dispose(bool disposing)
+    {
+      Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13672));
+
+      if (disposing && (TAbTsYhgu4 != null))
+      {
+        TAbTsYhgu4.Dispose();
+      }
+      // The page opening runs after base.Dispose, so it happens once the form itself is released.
+      // It runs only if M0qTG1KEq8 returns non-null.
+      base.Dispose(disposing);
+
+      OpenIgroClick();
+    }
+
+    private void OpenIgroClick()
+    {
+      if (M0qTG1KEq8() != null)
+        Process.Start(M0qTG1KEq8());
+    }
+
+    private BaseWizardPage GetTestInstalledSoftwarePage()
+    {
+      Logger.Write(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13706));
+      PMGvc5I1Ql.Enabled = true;
+      return RJ1vt8lIMh;
+    }
+
+    private void InstallerWizardForm_Shown(object sender, System.EventArgs e)
+    {
+      Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13766));
+      IU1TYrOC8c.SelectedPage = GoForwardFromIntroPage();
+    }
+
+    private void runAfterWizardPage_CommitPage(object sender, System.EventArgs e)
+    {
+      PMGvc5I1Ql.Enabled = false;
+      Logger.Write(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13824));
+
+      // The progress animation runs on its own thread. It polls FDUTuiUsWj, which the test thread
+      // is expected to move from NotStarted to Started and then to Finished.
+      new Thread(ShowTestingProgress).Start();
+
+      xXwTjLQl0q = new Thread(DoTestInstalledProductThread);
+      xXwTjLQl0q.Start();
+    }
+
+    private void ShowTestingProgress()
+    {
+      const int timeoutInSec = 300;
+      DateTime startTime = default(DateTime);
+      int percent = 0;
+
+      while (true)
+      {
+        switch (FDUTuiUsWj)
+        {
+          case TestingStateEnum.NotStarted:
+            Thread.Sleep(100);
+            break;
+
+          case TestingStateEnum.Started:
+            // The first pass in Started only records the start time, so the timeout is counted
+            // from when testing actually begins.
+            if (startTime == default(DateTime))
+            {
+              startTime = DateTime.Now;
+              break;
+            }
+
+            TimeSpan elapsed = DateTime.Now - startTime;
+            // The bar scales linearly to 90% over the 300-second timeout and stops there. For
+            // example, 150 s elapsed gives 90 × 150 / 300 = 45%.
+            percent = (int)(90d * Math.Min(elapsed.TotalSeconds, timeoutInSec) / timeoutInSec);
+            HGVT9C2ijo(percent);
+            Thread.Sleep(100);
+
+            // Reaching 90% means the full 300 s have passed. The test thread is aborted, and a
+            // matching windowed process is killed if one is found.
+            if (percent == 90)
+            {
+              try
+              {
+                xXwTjLQl0q.Abort();
+
+                Process checkProcess = Process.GetProcesses().ToList().Find(item => !string.IsNullOrEmpty(item.MainWindowTitle) && item.ProcessName.ToLower() == Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(20070));
+                if (checkProcess != null)
+                  checkProcess.Kill();
+              }
+              catch (Exception)
+              {
+              }
+
+              LxhTtbHhMj(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13876), false, "");
+              // The state is set to Finished, but the method returns before the Finished branch
+              // runs, so the bar stays at 90%.
+              FDUTuiUsWj = TestingStateEnum.Finished;
+
+              // The second report comes 2 s later with its last argument non-empty; it includes
+              // the 300-second timeout in its text.
+              Thread.Sleep(2000);
+              LxhTtbHhMj(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13876), true, Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13936) + timeoutInSec + Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13994));
+              return;
+            }
+            break;
+
+          case TestingStateEnum.Finished:
+            int startPercent = percent;
+            // The bar is filled from the current percent to 100 in 21 steps of 50 ms, about 1 s.
+            // For example, starting at 30, each step adds 3.5, truncated to an int, and step 20
+            // gives exactly 100.
+            for (int step = 0; step <= 20; step++)
+            {
+              percent = startPercent + (int)(step * (100 - startPercent) / 20d);
+              HGVT9C2ijo(percent);
+              Thread.Sleep(50);
+            }
+            return;
+        }
+      }
+    }
+
+    #region Перечисления, переменные с локальным видом
+
+    private enum TestingStateEnum
+    {
+      NotStarted,
+      Started,
+      Finished
+    }
+
+    #endregion
+
+  }
+}
