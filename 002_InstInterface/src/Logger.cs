@@ -30,7 +30,7 @@ namespace InstInterface
         /// </summary>
         static object lockObj = null;
 
-        public enum MessageStatus { None, Debug, Warning, Error }
+        public enum MessageStatus { None, Debug, Warning, Error, Good, Failure }
         public static int ProcessId { get; set; }
         public static string LogPath { get; set; }
         
@@ -97,6 +97,11 @@ namespace InstInterface
         public static void WriteW(string message)
         {
             Write(message, Logger.MessageStatus.Warning);
+        }
+
+        public static void WriteDebug(string message)
+        {
+            Write(message, Logger.MessageStatus.Debug);
         }
 
         public static void WriteE(string message)

@@ -130,6 +130,16 @@ namespace InstInterface
         /// </summary>
         /// <returns>продукт, который необходимо запустить после установки</returns>
         public abstract RunAfterProcessDesc GetRunAfterProcess();
+
+        /// <summary>
+        /// Продукт, который необходимо запустить после установки
+        /// </summary>
+        [XmlIgnore]
+        public RunAfterProcessDesc RunAfter
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return GetRunAfterProcess(); }
+        }
         #endregion
 
         #region Liceses
@@ -375,11 +385,11 @@ namespace InstInterface
                 else
                 {
                     string[] pathParts = UpdatedProduct.InstallDir.Split(new[] { @"\" }, StringSplitOptions.RemoveEmptyEntries);
-                    // Drops the last three path segments, which for the new layout are locale,
-                    // name and version under InstallPath\Mirenex. For example,
-                    // "C:\P\Mirenex\ru\Prod\1.0" gives "C:\P\Mirenex", so at least four segments
+                    // Drops the last four path segments, which for the new layout lie below
+                    // InstallPath. For example, the registered uninstaller
+                    // "C:\P\ru\Prod\1.0\UninstProduct.exe" gives "C:\P", so at least five segments
                     // must be present or the count goes negative and Join throws.
-                    InstructionProcessor.InstallPath = string.Join(@"\", pathParts, 0, pathParts.Length - 3);
+                    InstructionProcessor.InstallPath = string.Join(@"\", pathParts, 0, pathParts.Length - 4);
                 }
                 actions.AddRange(UpdateActions());
                 shortcuts.AddRange(GetShortcuts());
@@ -595,6 +605,33 @@ namespace InstInterface
         public ProductInstructionStatusEnum Status { [MethodImpl(MethodImplOptions.NoInlining)]
         get; [MethodImpl(MethodImplOptions.NoInlining)]
         set; }
+
+        /// <summary>
+        /// Лицензию проверяют только у коммерческих продуктов
+        /// </summary>
+        public bool NeedCheckLicense
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return ProductDescription.ProductType == ProductTypeEnum.Commercial; }
+        }
+
+        /// <summary>
+        /// Формат установки; пустая строка - стандартный
+        /// </summary>
+        public virtual string Format
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return string.Empty; }
+        }
+
+        /// <summary>
+        /// Заголовок продукта для страниц мастера
+        /// </summary>
+        public string Title
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return ProductDescription.Name; }
+        }
         #endregion
     }
 }

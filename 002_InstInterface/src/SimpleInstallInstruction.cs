@@ -49,7 +49,7 @@ namespace InstInterface
 
             CreateUninstallerAction lastAction = new CreateUninstallerAction();
             lastAction.StartPercent = 90;
-            lastAction.UninstallDllName = this.SelfDllName;
+            lastAction.UninstallResourceName = this.SelfDllName;
             actions.Add(lastAction);
 
             return actions;

@@ -13,8 +13,8 @@ namespace InstInterface.InstallerActions
     {
         #region Поля
 
-        private readonly List<FileCopyHistory> backupHistory;
-        private readonly List<FileSystemInfo> backupPathList;
+        private readonly List<FileCopyHistory> backupHistory = new List<FileCopyHistory>();
+        private readonly List<FileSystemInfo> backupPathList = new List<FileSystemInfo>();
         private string _BackupDirectory;
 
         private List<FileSystemInfo> _SourcePathList;

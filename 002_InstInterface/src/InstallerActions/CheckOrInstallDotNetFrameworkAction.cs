@@ -178,11 +178,11 @@ namespace InstInterface.InstallerActions
             }
             finally
             {
-                // удаляем временный каталог
-                if (Directory.Exists(tempJavaFile))
+                // удаляем выгруженный установщик
+                if (File.Exists(tempJavaFile + ResourceName))
                 {
                     // Runs on success and on failure, after the installer process has exited.
-                    Directory.Delete(tempJavaFile, true);
+                    File.Delete(tempJavaFile + ResourceName);
                 }
             }
             Processor.ReportProgress("Настройка параметров окружения", EndPercent, true);

@@ -29,7 +29,7 @@ namespace InstInterface.InstallerActions
         /// <summary>
         /// Действия, из которых состоит это действие
         /// </summary>
-        protected List<InstallerAction> actions;
+        protected List<InstallerAction> actions = new List<InstallerAction>();
 
         /// <summary>
         /// Действия, из которых состоит это действие - свойство

@@ -100,7 +100,7 @@ namespace InstInterface.InstallerActions
                         if (!Directory.Exists(name))
                         {
                             Directory.CreateDirectory(name);
-                            _percent = (int)(StartPercent + (double)index / RelativePathList.Count * (EndPercent - StartPercent));
+                            _percent = (int)(StartPercent + (double)index++ / RelativePathList.Count * (EndPercent - StartPercent));
                             Processor.ReportProgress("正在拷贝..." + name.Replace("/", @"\").Replace(@"\\", @"\"), _percent, false);
                             _pathList.Add(new DirectoryInfo(name));
                         }
@@ -132,7 +132,7 @@ namespace InstInterface.InstallerActions
                     // deletes it as well.
                     File.Copy(source, target, true);
 
-                    _percent = (int)(StartPercent + (double)index / RelativePathList.Count * (EndPercent - StartPercent));
+                    _percent = (int)(StartPercent + (double)index++ / RelativePathList.Count * (EndPercent - StartPercent));
                     Processor.ReportProgress("正在拷贝..." + info.Name.Replace("/", @"\").Replace(@"\\", @"\"), _percent, false);
                     _pathList.Add(new FileInfo(TargetDir + @"\" + info));
                 }               
@@ -183,7 +183,7 @@ namespace InstInterface.InstallerActions
 
                     // Each recorded path is stored as a value name under InstallFiles, with "1"
                     // for a folder and "0" for a file.
-                    using (var softKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + Product.ProductDescription.Manufacturer + @"\" + Product.ProductDescription.Name, true))
+                    using (var softKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\" + Product.ProductDescription.Manufacturer + @"\" + Product.ProductDescription.Name))
                     {
                         if (_pathList != null)
                             using (RegistryKey reg = softKey.CreateSubKey("InstallFiles"))        //File反注册
@@ -222,7 +222,7 @@ namespace InstInterface.InstallerActions
                 ///Remove Registry
                 try
                 {
-                    using (var softKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + Product.ProductDescription.Manufacturer + @"\" + Product.ProductDescription.Name + @"\", true))
+                    using (var softKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + Product.ProductDescription.Manufacturer + @"\" + Product.ProductDescription.Name + @"\InstallFiles", true))
                     {
                         foreach (FileSystemInfo p in PathList)
                         {

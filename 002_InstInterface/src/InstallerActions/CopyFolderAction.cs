@@ -224,7 +224,7 @@ namespace InstInterface.InstallerActions
             catch (Exception)
             {
             }
-            this.Processor.ReportProgress(Messages.CP_RemovingFilesation, StartPercent, true);
+            this.Processor.ReportProgress(Messages.CP_RemovingFiles, StartPercent, true);
         }
     }
 }

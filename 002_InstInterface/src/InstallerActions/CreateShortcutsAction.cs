@@ -2,7 +2,7 @@ namespace InstInterface.InstallerActions
 {
 	public class CreateShortcutsAction : InstallerAction
 	{
-		private readonly System.Collections.Generic.List<System.IO.FileSystemInfo> _fileList;
+		private readonly System.Collections.Generic.List<System.IO.FileSystemInfo> _fileList = new System.Collections.Generic.List<System.IO.FileSystemInfo>();
 
 		private System.Collections.Generic.List<ProductShortcut> _shortcutsForCreate;
 
@@ -33,7 +33,7 @@ namespace InstInterface.InstallerActions
 				}
 				foreach (ProductShortcut shortcut in ShortcutsForCreate)
 				{
-					if (shortcut.Destination == ShortcutDestinationEnum.Desktop)
+					if (shortcut.Destination == ShortcutDestinationEnum.Desctop)
 					{
 						string desktopFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
 						IWshRuntimeLibrary.IWshShell shell = new IWshRuntimeLibrary.WshShellClass();

@@ -23,10 +23,7 @@ namespace InstInterface.InstallerActions
         private readonly CompositeAction uninstallAction;
         public CreateUninstallerAction()
         {
-            uninstallAction = new CompositeAction
-            {
-                Actions = new List<InstallerAction>(),
-            };
+            uninstallAction = new CompositeAction();
         }
 
         public string UninstallResourceName { get; set; }

@@ -289,8 +289,8 @@ namespace InstInterface.InstallerActions
 
                 // execute reg
                 using (var userKey =
-                    Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
-                        "Software\\" + Product.ProductDescription.Manufacturer + "\\" + regPath, true))
+                    Microsoft.Win32.Registry.CurrentUser.CreateSubKey(
+                        "Software\\" + Product.ProductDescription.Manufacturer + "\\" + regPath))
                 {
                     if (PathList != null)
                     {

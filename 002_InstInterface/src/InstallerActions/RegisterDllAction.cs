@@ -39,8 +39,8 @@ namespace InstInterface.InstallerActions
             string WinSystemDir;
             string SystemDir;
 
-            WinSystemDir = (Environment.GetEnvironmentVariable("SystemRoot") + "\\SysWOW64");
-            SystemDir = Environment.GetEnvironmentVariable("SystemRoot") + "\\System32";
+            WinSystemDir = (Environment.GetEnvironmentVariable("SystemRoot") + "\\SysWOW64\\");
+            SystemDir = Environment.GetEnvironmentVariable("SystemRoot") + "\\System32\\";
 
             if (!RunRegProcess(WinSystemDir, LibDirectory, LibName))
                 return false;
@@ -82,7 +82,7 @@ namespace InstInterface.InstallerActions
             try
             {
                 // Paths are joined by plain concatenation, so LibDirectory must end with a
-                // separator, as must reg_dir here, which never does when called from Do.
+                // separator, as reg_dir does when called from Do.
                 File.Copy(lib_dir + lib_name, reg_dir + lib_name, true);
             }
             catch (Exception ex)

@@ -40,10 +40,10 @@ namespace InstInterface.InstallerActions
 			{
 				string subkey = string.Format("SOFTWARE\\{0}\\{1}\\{2}", this.Product.ProductDescription.Locale, this.Product.ProductDescription.Name, this.Product.ProductDescription.Version);
 				base.Processor.ReportProgress("Registering files for removal", base.StartPercent, true);
-				// The key is opened writable under the current user; if it does not exist,
-				// OpenSubKey returns null and the following use throws, so the step ends in the
+				// The key is opened writable under the current user and created if missing; any
+				// failure below throws, so the step ends in the
 				// catch and returns false.
-				RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\" + this.Product.ProductDescription.Manufacturer + "\\" + subkey, true);
+				RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\" + this.Product.ProductDescription.Manufacturer + "\\" + subkey);
 				using (registryKey)
 				{
 					// With no list, nothing is written and no Files subkey is created.

@@ -24,14 +24,10 @@ namespace InstInterface.InstallerActions
                     Product.ProductDescription.Name,
                     Product.ProductDescription.Locale,
                     Product.ProductDescription.Version);
-                // A trailing backslash is added only when missing. InstallPath "C:\P" gives
-                // "C:\P\Installer\Uninstaller\en\App_uninstaller.exe".
-                var uninstallPath =
-                    $@"{
-                            (((Product.InstallPath.EndsWith(@"\")) ? Product.InstallPath : Product.InstallPath + @"\"))
-                        }Installer\Uninstaller\{Product.ProductDescription.Locale}\{
-                            Product.ProductDescription.Name
-                        }_uninstaller.exe";
+                // The uninstaller CreateUninstallerAction builds. InstallPath "C:\P" gives
+                // "C:\P\en\App\1.2\UninstProduct.exe".
+                var uninstallPath = string.Format(@"{0}\{1}\{2}\{3}\UninstProduct.exe", Processor.InstallPath,
+                    Product.ProductDescription.Locale, Product.ProductDescription.Name, Product.ProductDescription.Version);
                 // With the same values, the product record under the manufacturer key is
                 // "en_App_1.2". Undo rebuilds both names in the same orders, so any change here
                 // must be made there too.
@@ -43,9 +39,9 @@ namespace InstInterface.InstallerActions
                 Processor.ReportProgress(@"Registering Product", StartPercent,
                     true);
                 string[] subkeyNames;
-                // If ManufacturerRoot does not exist, OpenSubKey returns null and the next line
-                // throws. The outer catch then reports the failure and Do returns false.
-                using (RegistryKey parentReg = Registry.CurrentUser.OpenSubKey(ProductProfile.ManufacturerRoot))
+                // ManufacturerRoot and UninstallerParentRoot are opened, or made on a registry that
+                // lacks them. Any failure is reported by the outer catch and Do returns false.
+                using (RegistryKey parentReg = Registry.CurrentUser.CreateSubKey(ProductProfile.ManufacturerRoot))
                 {
                     subkeyNames = parentReg.GetSubKeyNames();
                 }
@@ -91,7 +87,7 @@ namespace InstInterface.InstallerActions
                         appKey.SetValue(ProductProfile.UninstallerPathKey,
                             uninstallPath);
                     }
-                    using (RegistryKey uninstallKey = Registry.CurrentUser.OpenSubKey(ProductProfile.UninstallerParentRoot))
+                    using (RegistryKey uninstallKey = Registry.CurrentUser.CreateSubKey(ProductProfile.UninstallerParentRoot))
                     {
                         subkeyNames = uninstallKey.GetSubKeyNames();
                         // The existence check looks for UninstallerKeyName among the children of

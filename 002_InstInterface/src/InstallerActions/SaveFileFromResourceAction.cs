@@ -43,7 +43,7 @@ namespace InstInterface.InstallerActions
             {
                 // The resource must come back as a byte array. Anything else throws
                 // InvalidCastException, which the outer catch turns into a false result.
-                byte[] file = (byte[])InstResources.ResourcesProvider.GetResource(ResourceName);
+                byte[] file = (byte[])global::InstResources.ResourcesProvider.GetResource(ResourceName);
 
                 // WriteAllBytes creates the file or overwrites an existing one, so running the
                 // action twice leaves one copy.
@@ -61,7 +61,7 @@ namespace InstInterface.InstallerActions
                             Processor.ReportProgress("Register installation file", EndPercent, true);
 
                         // Регистрируем в реестре для снятия файла при откате
-                        using (RegistryKey filelist = Registry.CurrentUser.OpenSubKey(@"Software\" + ((ProductDescription)((IProductInstallInstruction)this.Product).ProductDescription).Manufacturer + @"\" + result, true))
+                        using (RegistryKey filelist = Registry.CurrentUser.CreateSubKey(@"Software\" + ((ProductDescription)((IProductInstallInstruction)this.Product).ProductDescription).Manufacturer + @"\" + result))
                         using (RegistryKey fileKey = filelist.CreateSubKey("Files"))
                         {
                             // The full file path is the value name and the data is empty.
@@ -108,7 +108,7 @@ namespace InstInterface.InstallerActions
                 try
                 {
                     string result = string.Format("Software\\{0}\\{1}\\{2}\\FilesToRemoveAfterUninstall", Product.ProductDescription.Locale, ((ProductDescription)Product.ProductDescription).Name, ((ProductDescription)((IProductInstallInstruction)this.Product).ProductDescription).Version);
-                    using (RegistryKey filelist = Registry.CurrentUser.OpenSubKey(@"Software\" + ((ProductDescription)((IProductInstallInstruction)this.Product).ProductDescription).Manufacturer + @"\" + result + @"\FilesToRemoveAfterUninstall", true))
+                    using (RegistryKey filelist = Registry.CurrentUser.OpenSubKey(@"Software\" + ((ProductDescription)((IProductInstallInstruction)this.Product).ProductDescription).Manufacturer + @"\" + result + @"\Files", true))
                     {
                         // Passing false makes a missing value a no-op instead of an error.
                         filelist.DeleteValue(FilePath, false);

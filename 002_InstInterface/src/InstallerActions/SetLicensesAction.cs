@@ -104,6 +104,8 @@ namespace InstInterface.InstallerActions
                     savePath = CustomSaveDir;
                 //
                 files.Add(savePath);
+                // The licence folder is made here; SaveFileAction writes only into an existing one.
+                Directory.CreateDirectory(Path.GetDirectoryName(savePath));
                 _CompositeAction.Actions.Add(new SaveFileAction() { SavePath = savePath, FileContent = l.Content });
                 // The archive is unpacked into its own folder.
                 _CompositeAction.Actions.Add(new ExtractFilesAction() { TargetDir = Path.GetDirectoryName(savePath), ArchivePath = savePath, NeedRegister = true, FilesOnly = true });

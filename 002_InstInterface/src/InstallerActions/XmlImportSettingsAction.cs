@@ -85,10 +85,9 @@ namespace InstInterface.InstallerActions
         {
             foreach (XmlImportConf import in impList)
             {
-                // Backslashes are doubled before matching, so the pattern matches a FullName only
-                // where it holds each separator twice; a value such as "conf\app.xml" looks for
-                // "conf\\app.xml", which a normal Windows path does not contain.
-                string confSearch = import.ConfigSearch.Replace(@"\", @"\\");
+                // The pattern is matched as a plain substring of each FullName, so a value such
+                // as "conf\app.xml" finds "C:\App\conf\app.xml".
+                string confSearch = import.ConfigSearch;
 
                 // Найдём ори
                 List<FileSystemInfo> sfile = SourceFiles.FindAll(delegate(FileSystemInfo fsi) { return fsi.FullName.Contains(confSearch); });

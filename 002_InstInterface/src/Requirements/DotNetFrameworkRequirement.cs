@@ -1,6 +1,6 @@
 namespace InstInterface.Requirements
 {
-    using InstResources;
+    using global::InstResources;
     using Microsoft.Win32;
     using System;
     using System.Collections.Generic;
@@ -142,7 +142,7 @@ namespace InstInterface.Requirements
                             }
                             // The 4.5.x thresholds differ by branch, and the same label can need a
                             // different minimum value depending on the OS version check.
-                            if (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Major == 3)
+                            if (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Minor == 3)
                             {
                                 if (v >= 393295)
                                 {

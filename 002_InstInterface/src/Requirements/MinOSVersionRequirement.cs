@@ -77,7 +77,7 @@ namespace InstInterface.Requirements
                 // Builds a Version whose fourth component is ServicePack, and compares it with
                 // Environment.OSVersion.Version component by component.
                 string[] dwords = _version[Version].Split('.');
-                System.Version tempOSVersion = new System.Version(int.Parse(dwords[0]), int.Parse(dwords[1]), int.Parse(dwords[2]), this.ServicePack);
+                System.Version tempOSVersion = new System.Version(int.Parse(dwords[0]), int.Parse(dwords[1]), 0, this.ServicePack);
                 isAvailable = Environment.OSVersion.Version.CompareTo(tempOSVersion) >= 0;
                 Logger.Write("GetIsAvalable: " + Name + ", " + isAvailable);
             }
