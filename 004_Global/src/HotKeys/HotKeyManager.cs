@@ -158,7 +158,7 @@ namespace Global.HotKeys
             {
                 try
                 {
-                    HotKeyAction action = _actions.FirstOrDefault(a => a.Tag.Equals(tag));
+                    HotKeyAction action = _actions.FirstOrDefault(a => a.Tag == tag);
 
                     if (action != null)
                     {
@@ -183,7 +183,7 @@ namespace Global.HotKeys
             {
                 try
                 {
-                    HotKeyAction action = _actions.FirstOrDefault(a => a.Tag.Equals(tag));
+                    HotKeyAction action = _actions.FirstOrDefault(a => a.Tag == tag);
 
                     if (action != null)
                     {

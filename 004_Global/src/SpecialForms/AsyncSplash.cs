@@ -55,7 +55,7 @@ namespace Global.SpecialForms
                         }
                     }
 
-                    _isInitilized = true;
+                    _splashForm.Shown += (sender, args) => _isInitilized = true;
                     Application.Run(_splashForm);
                 }
                 catch (Exception e)

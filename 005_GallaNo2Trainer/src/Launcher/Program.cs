@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using NLog;
 using Global;
 using Global.SpecialForms;
-using CyneRex.UniPacker;
+using InstUniPacker;
 
 #region Launcher
 namespace Launcher {

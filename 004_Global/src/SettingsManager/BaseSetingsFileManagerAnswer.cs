@@ -1,0 +1,14 @@
+namespace Global.SettingsManager
+{
+    /// <summary>
+    /// Коды ответа BaseSettings.
+    /// </summary>
+    public enum BaseSetingsFileManagerAnswer
+    {
+        Success,
+        GeneralError,
+        FileAlreadyExistsInTheList,
+        FileDoesNotExists,
+        FileDoesNotContainSettings
+    }
+}
