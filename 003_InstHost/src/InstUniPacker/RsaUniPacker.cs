@@ -109,7 +109,7 @@ namespace InstUniPacker {
             var newRSA = GenRSAProvider(KEY_SIZE_INT);
             var sb = new StringBuilder();
             sb.AppendLine(newRSA.ToXmlString(true));
-            sb.AppendLine();
+            sb.Append('|');
             sb.Append(newRSA.ToXmlString(false));
             newRSA.Clear();
             return sb.ToString();

@@ -58,6 +58,13 @@ namespace SupportLib
             set { is_hash = value; }
         }
 
+        public AuthorizationControl()
+        {
+            InitializeComponent();
+            this.FPassword.EditValueChanged += new EventHandler(this.PasswordChanged);
+            InstallerService.OnCommand += new EventHandler<ServiceCommandArgs>(this.bkg_port_cmp_ExecutedCommand);
+        }
+
         #region Event Handlers
         private void bkg_port_cmp_ExecutedCommand(object sender, ServiceCommandArgs e)
         {

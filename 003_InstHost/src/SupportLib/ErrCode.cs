@@ -7,6 +7,10 @@ namespace SupportLib {
 	public enum ErrCode {
 		[Description("Успех")]
 		None = 0,
+		[Description("Успех")]
+		Ok = None,
+		[Description("Успех")]
+		Success = None,
 		[Description("Неизвестная ошибка")]
 		UnknownError = 10,
 		[Description("Внутренняя ошибка сервера")]

@@ -98,6 +98,10 @@ namespace SupportLib
 
         public DotNet4Replacement.Action LicenseReceived { get; set; }
 
+		public List<ProductDescription> InstalledProducts { get; set; }
+
+		public new string ProductName { get; set; }
+
 		public MainSupportControl()
 		{
 			_authorizationControl = new AuthorizationControl();
@@ -295,7 +299,7 @@ namespace SupportLib
         {
             Invoke(new MethodInvoker(() =>
             {
-                if (errCode != ErrCode.NONE)
+                if (errCode != ErrCode.None)
                 {
                     InfoMessage.Show(errCode, ControlName, MessageBoxIcon.Hand);
                     ShowControl(_loggedInControl, AccessRight.GetString(917));

@@ -77,7 +77,7 @@ namespace SupportLib
         /// <param name="errCode">ErrorCode</param>
         /// <returns>Human readbale message</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string ToMessage(ErrCode errCode)
+        public static string ToMessage(this ErrCode errCode)
         {
             // The enum member's Description attribute supplies the message. For a member without
             // one, or a value that has no named member, the enum's ToString text is used instead.
@@ -374,9 +374,8 @@ namespace SupportLib
                 RegistryKey pKey = Registry.CurrentUser.OpenSubKey(keyname, true);
                 try
                 {
-                    // The value is written as a QWORD (long), while the getter casts it to string.
-                    // A value written here makes the getter take the exception path.
-                    pKey.SetValue(@"Last call from License Helper", dateTime.ToBinary());
+                    // Written as a string, the form the getter parses.
+                    pKey.SetValue(@"Last call from License Helper", dateTime.ToBinary().ToString());
                 }
                 finally
                 {

@@ -278,7 +278,8 @@ namespace SupportLib
 
             try
             {
-                return new StreamReader(((HttpWebResponse)request.GetResponse()).GetResponseStream()).ReadToEnd();
+                using (var response = (HttpWebResponse)request.GetResponse())
+                    return new StreamReader(response.GetResponseStream()).ReadToEnd();
             }
             catch(WebException we)
             {

@@ -117,6 +117,16 @@ namespace SupportLib.Properties {
         }
         
         /// <summary>
+        ///  Ищет локализованный ресурс типа System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap logo {
+            get {
+                object obj = ResourceManager.GetObject("logo", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///  Находит локализованный ресурс типа System.Drawing.Bitmap, аналогичный (Значок).
         /// </summary>
         internal static System.Drawing.Bitmap ok {

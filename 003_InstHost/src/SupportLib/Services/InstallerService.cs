@@ -13,6 +13,10 @@ namespace SupportLib.Services {
       get { return instance ?? (instance = new InstallerService()); }
     }
 
+    public static InstallerService InstService {
+      get { return Instance; }
+    }
+
     public InstallerServiceCommand ExecutedCommand { get; set; }
     public bool LicenseReceived { get; set; }
 
@@ -60,6 +64,11 @@ namespace SupportLib.Services {
 
     public void Close() {
       Exit = true;
+    }
+
+    public void EndWork(InstallerServiceCommand command) {
+      ExecutedCommand = command;
+      Close();
     }
     static void Thread() {
       var i = 0U;

@@ -15,6 +15,7 @@ namespace SupportLib.Services {
 		NotAllowToRun = 9,
 		SkipTest = 10,
 		Finish = 11,
-		None = 12
+		None = 12,
+		GotoPage = 13
 	}
 }
