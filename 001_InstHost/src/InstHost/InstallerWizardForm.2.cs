@@ -25,7 +25,7 @@ int lastProgress;
 DateTime startedAt = default(DateTime);
 while (true)
 {
-switch (FDUTuiUsWj)
+switch (_testingState)
 {
 case InstallerWizardForm.TestingStateEnum.NotStarted:
 Thread.Sleep(100);
@@ -52,7 +52,7 @@ continue;
 try
 {
 // Abort and Kill failures are swallowed so the timeout message is still shown.
-xXwTjLQl0q.Abort();
+_workThread.Abort();
 Process process = DotNet4Replacement.Linq.ToList<Process>(Process.GetProcesses()).Find(item => !string.IsNullOrEmpty(item.ProcessName) && item.ProcessName.ToLower() == "gallanomcs_setup");
 if (process != null)
 {
@@ -65,7 +65,7 @@ catch (Exception)
 SetCheckState("Проверка программы", false, "");
 // Setting Finished here matters only to other readers of the state; this method returns right
 // after, so it does not run its own Finished animation.
-FDUTuiUsWj = InstallerWizardForm.TestingStateEnum.Finished;
+_testingState = InstallerWizardForm.TestingStateEnum.Finished;
 Thread.Sleep(2000);
 SetCheckState("Проверка программы", true, string.Concat("Процесс останова программы истекает ", 300, " секунд."));
 return;
@@ -87,9 +87,9 @@ return;
 public void DoTestInstalledProductThread()
 {
 SetCheckState("Запуск программы.", false, "");
-FDUTuiUsWj = InstallerWizardForm.TestingStateEnum.Started;
-string productName = ((ProductDescription)iYcTR9i7ho.ProductDescription).Name;
-string productPath = string.Concat(iYcTR9i7ho.InstructionProcessor.InstallPath, "\\", productName, "\\");
+_testingState = InstallerWizardForm.TestingStateEnum.Started;
+string productName = ((ProductDescription)_currentProduct.ProductDescription).Name;
+string productPath = _currentProduct.InstallProductPath + "\\";
 string text = Application.StartupPath + "\\Install.exe";
 UnregisterProzessIcon();
 SetCheckState("Программа запущена, ожидание признака запуска.", false, "");
@@ -99,7 +99,7 @@ if (exitCode == 0)
 SetCheckState("Признак запуска установленной программы создан.", false, "");
 // Finished is set before the pause so the watcher can animate to 100 during the 5 s before the
 // page changes.
-FDUTuiUsWj = InstallerWizardForm.TestingStateEnum.Finished;
+_testingState = InstallerWizardForm.TestingStateEnum.Finished;
 Thread.Sleep(5000);
 SetCheckState("Признак запуска установленной программы создан.", true, "");
 return;
@@ -116,7 +116,7 @@ int retryCode = ProcRun(productPath, text, true);
 if (retryCode == 0)
 {
 SetCheckState("Признак запуска установленной программы создан.", false, "");
-FDUTuiUsWj = InstallerWizardForm.TestingStateEnum.Finished;
+_testingState = InstallerWizardForm.TestingStateEnum.Finished;
 Thread.Sleep(5000);
 SetCheckState("Признак запуска установленной программы создан.", true, "");
 }
@@ -128,14 +128,14 @@ if (exitCode == -100)
 {
 UnregisterProzessIcon();
 SetCheckState("Проверка программы", false, "");
-FDUTuiUsWj = InstallerWizardForm.TestingStateEnum.Finished;
+_testingState = InstallerWizardForm.TestingStateEnum.Finished;
 Thread.Sleep(2000);
 SetCheckState("Проверка программы", true, "Произошла ошибка при создании признака запуска.");
 }
 else
 {
 SetCheckState("Проверка программы", false, "");
-FDUTuiUsWj = InstallerWizardForm.TestingStateEnum.Finished;
+_testingState = InstallerWizardForm.TestingStateEnum.Finished;
 Thread.Sleep(2000);
 SetCheckState("Проверка программы", true, "Признак запуска установленной программы не создан.");
 }
@@ -146,7 +146,7 @@ if (retryCode != -100)
 return;
 }
 SetCheckState("Проверка программы", false, "");
-FDUTuiUsWj = InstallerWizardForm.TestingStateEnum.Finished;
+_testingState = InstallerWizardForm.TestingStateEnum.Finished;
 Thread.Sleep(2000);
 SetCheckState("Проверка программы", true, "Произошла ошибка при создании признака запуска.");
 }
@@ -169,7 +169,7 @@ if (progress > 100)
 {
 progress = 100;
 }
-PMGvc5I1Ql.Progress = progress;
+Next11_tester.Progress = progress;
 }
 [MethodImpl(MethodImplOptions.NoInlining)]
 private void SetCheckState(string state, bool done = false, string errorText = "")
@@ -181,7 +181,7 @@ if (base.InvokeRequired)
 Invoke(new MethodInvoker(() => SetCheckState(state, done, errorText)));
 return;
 }
-PMGvc5I1Ql.StateText = state;
+Next11_tester.StateText = state;
 InstInterface.Logger.Write("Состояние проверки: " + state);
 if (!done)
 {
@@ -193,10 +193,10 @@ if (errorText != "")
 {
 InstInterface.Logger.Write("Ошибка проверки: " + errorText);
 XtraMessageBox.Show("Ошибка: " + errorText, "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-IU1TYrOC8c.SelectedPage = UoHT25QRA5;
+WizControl.SelectedPage = completionWizardPage1;
 return;
 }
-IU1TYrOC8c.SelectedPage = npCTdKhgbg();
+WizControl.SelectedPage = GetRunAfterPage();
 }
 [MethodImpl(MethodImplOptions.NoInlining)]
 private static int ProcRun(string filePath, string arguments, bool startHidden = false)
@@ -208,13 +208,18 @@ if (startHidden)
 startInfo.WindowStyle = ProcessWindowStyle.Hidden;
 startInfo.CreateNoWindow = true;
 }
+using (Process process = Process.Start(startInfo))
+{
+process.WaitForExit();
+result = process.ExitCode;
+}
 return result;
 }
 [MethodImpl(MethodImplOptions.NoInlining)]
 private void UnregisterProzessIcon()
 {
-string productName = ((ProductDescription)iYcTR9i7ho.ProductDescription).Name;
-string productPath = string.Concat(iYcTR9i7ho.InstructionProcessor.InstallPath, "\\", productName, "\\");
+string productName = ((ProductDescription)_currentProduct.ProductDescription).Name;
+string productPath = _currentProduct.InstallProductPath + "\\";
 string uninstallerPath = productPath + "unins000.exe";
 string installerPath = productPath + "Install.exe";
 // "Gallano" gets no registry changes; "disable_button" touches only the uninstaller; every
@@ -234,8 +239,8 @@ ClearExcludedApps(uninstallerPath);
 [MethodImpl(MethodImplOptions.NoInlining)]
 private void RegisterProzessIcon()
 {
-string productName = ((ProductDescription)iYcTR9i7ho.ProductDescription).Name;
-string productPath = string.Concat(iYcTR9i7ho.InstructionProcessor.InstallPath, "\\", productName, "\\");
+string productName = ((ProductDescription)_currentProduct.ProductDescription).Name;
+string productPath = _currentProduct.InstallProductPath + "\\";
 string uninstallerPath = productPath + "unins000.exe";
 string installerPath = productPath + "Install.exe";
 string setupPath = productPath + "Setup.exe";

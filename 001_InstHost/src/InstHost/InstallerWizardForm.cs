@@ -6,7 +6,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraWizard;
 using InstInterface;
 using SupportLib;
-using SupportLib.UserAreaFunctions;
+using static SupportLib.UserAreaFunctions;
 using Logger=InstInterface.Logger;
 
 namespace InstHost
@@ -30,7 +30,7 @@ namespace InstHost
                 // Once one installer has been recorded, every later matching type is skipped, so
                 // only the first match in GetTypes order is processed. An instance is still
                 // created for each skipped type.
-                if (kO6Tn5KEGl != null) continue;
+                if (_productInstruction != null) continue;
 
                 // The first installer's locale becomes the UI localization only if none has been
                 // set yet.
@@ -43,7 +43,7 @@ namespace InstHost
 
                 // prod and upd are filled as out values even when the product is not registered;
                 // upd is read after every branch.
-                isInstalled = Utils.CheckProductRegistration(i.ProductDescription.ProductCode, 
+                isInstalled = SupportLib.Utils.CheckProductRegistration(i.ProductDescription.ProductCode, 
                     i.ProductDescription.Name, i.ProductDescription.Vendor, i.ProductDescription.Locale, out prod,
                                                              out upd);
 
@@ -121,10 +121,15 @@ namespace InstHost
 
                 // Related products reported by the registration check are gathered for every
                 // processed installer, whatever status it was given.
-                uWhTDGj2p4.AddRange(upd);
+                _otherProducts.AddRange(upd);
                 // Storing this instance makes the check above skip all remaining types.
-                kO6Tn5KEGl = i;
+                _productInstruction = i;
             }
+        }
+
+        private static void ChangeInstructionStatus(IProductInstallInstruction instruction, ProductInstructionStatusEnum status)
+        {
+            instruction.Status = status;
         }
 
         /// <summary>
@@ -196,19 +201,19 @@ namespace InstHost
         {
             if (AppSettings.Instance.Uninstall)
             {
-                H4hTzqNXre.Text = ArtmoneyMainStrings.Uninstaller;
-                RAWv7hWuIs.Text = ArtmoneyMainStrings.UninstallDescription;
-                UoHT25QRA5.Text = ArtmoneyMainStrings.UninstallerComplete;
+                selProductsWizardPage.Text = ArtmoneyMainStrings.Uninstaller;
+                Next0_welcomeLogoText.Text = ArtmoneyMainStrings.UninstallDescription;
+                completionWizardPage1.Text = ArtmoneyMainStrings.UninstallerComplete;
             }
             else
             {
-                H4hTzqNXre.Text = ArtmoneyMainStrings.Installer;
-                RAWv7hWuIs.Text = ArtmoneyMainStrings.InstallDescription;
-                UoHT25QRA5.Text = ArtmoneyMainStrings.InstallerComplete;
+                selProductsWizardPage.Text = ArtmoneyMainStrings.Installer;
+                Next0_welcomeLogoText.Text = ArtmoneyMainStrings.InstallDescription;
+                completionWizardPage1.Text = ArtmoneyMainStrings.InstallerComplete;
             }
             
 
-            IU1TYrOC8c.SelectedPage = P6iTNb43Hg;
+            WizControl.SelectedPage = welcomePage1;
         }
     }
 }

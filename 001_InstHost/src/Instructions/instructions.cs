@@ -409,21 +409,21 @@ namespace Instructions
 
         public override RunAfterProcessDesc GetRunAfterProcess()
         {
-            // Always true, so the path always points to GallaNoMCS.exe under the install path
-            // plus the product name.
+            // Always true, so the path always points to GallaNoMCS.exe in the Progs folder the
+            // product's files are extracted to.
             if ("GallaNo MCS".StartsWith("GallaNo MCS"))
             {
                 return new RunAfterProcessDesc
                 {
                     Name = "Запустить программу после установки",
-                    Path = InstructionProcessor.InstallPath + @"\" + ProductDescription.Name + @"\Progs\GallaNoMCS.exe",
+                    Path = InstallProductPath + @"\Progs\GallaNoMCS.exe",
                     Checked = true
                 };
             }
             return new RunAfterProcessDesc
             {
                 Name = "Запустить программу после установки",
-                Path = InstructionProcessor.InstallPath + @"\" + ProductDescription.Name + @"\Progs\GallaNo.exe",
+                Path = InstallProductPath + @"\Progs\GallaNo.exe",
                 Checked = true
             };
         }

@@ -13,6 +13,9 @@ namespace InstHost
         /// <summary>
         /// RefreshResult reads this list; it must be set before the call or RefreshResult throws.
         /// Row order inside each status group follows this list.
+        /// Every list is matched with List.Contains, so a product must be the same instance, or
+        /// Equals-equal, in ProductsLoaded and the status lists. Selected products missing from
+        /// ProductsLoaded are never listed.
         /// </summary>
         List<IProductInstallInstruction> _productsLoaded = null;
         /// <summary>
@@ -25,6 +28,10 @@ namespace InstHost
             set { _productsLoaded = value; }
         }
 
+        /// <summary>
+        /// An empty list shows the "Nothing was installed." label. A null list throws in
+        /// RefreshResult.
+        /// </summary>
         List<IProductInstallInstruction> _productsSelected = null;
         /// <summary>
         /// Gets or sets the products selected.
@@ -71,12 +78,19 @@ namespace InstHost
 
         #endregion Properties
 
+        public FinalReportControl()
+        {
+            InitializeComponent();
+        }
+
         #region Routines
         /// <summary>
         /// Refreshes the result.
         /// </summary>
         public void RefreshResult()
         {
+            // This also removes the placeholder rows added by InitializeComponent, so they never
+            // appear at run time.
             imageListBoxControl1.Items.Clear();
 
             // Clearing runs before this check, so an empty selection shows only the notice and no
@@ -89,10 +103,14 @@ namespace InstHost
             {
                 lblNothingInstalled.Visible = false;
 
+				// The rows are built from a copy of ProductsLoaded, taken once when RefreshResult
+				// runs.
 				List<IProductInstallInstruction> tempProducts = new List<IProductInstallInstruction>(ProductsLoaded);
 
 				imageListBoxControl1.Items.Clear();
 
+				// Groups are added in a fixed order: successes first, then failures, then
+				// unselected products. Within each group, ProductsLoaded order is kept.
 				// Uninstall mode reads ProductsRemoved; install mode reads ProductsInstalled and
 				// ProductsUpdated. Only the lists for the active mode must be non-null.
 				if (AppSettings.Instance.Uninstall)
@@ -100,6 +118,8 @@ namespace InstHost
 					imageListBoxControl1.Items.AddRange(tempProducts
 						.FindAll(delegate(IProductInstallInstruction p)
 						{
+							// Image index 1 maps to product_accept.png in imageCollection1.
+							// Reordering the collection changes every status icon.
 							return (ProductsRemoved.Contains(p));
 						}).ConvertAll<ImageListBoxItem>(delegate(IProductInstallInstruction p)
 						{
@@ -174,6 +194,23 @@ namespace InstHost
 							return new ImageListBoxItem(p.ProductDescription, 3);
 						}).ToArray());
 				}
+            }
+        }
+
+        /// <summary>
+        /// Adds under the list a link to the site of each installed or updated product.
+        /// </summary>
+        public void CreateLinkLabelsForIgroSite()
+        {
+            foreach (IProductInstallInstruction p in ProductsLoaded)
+            {
+                if (!ProductsInstalled.Contains(p) && !ProductsUpdated.Contains(p))
+                    continue;
+                LinkLabel link = new LinkLabel();
+                link.Dock = DockStyle.Bottom;
+                link.Text = p.ProductDescription.URLInfoAbout;
+                link.LinkClicked += delegate { System.Diagnostics.Process.Start(link.Text); };
+                Controls.Add(link);
             }
         }
         #endregion Routines

@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
-using InstGlobal;
-using InstGlobal.SpecialForms;
+using Splash = InstHost.SplashScreen;
+using Utils = SupportLib.Utils;
 using InstInterface;
 using InstInterface.InstallerActions;
 using InstResources;
@@ -14,6 +15,14 @@ using System.Runtime.CompilerServices;
 
 namespace InstHost
 {
+    /// <summary>
+    /// Manufacturer names under which products are registered.
+    /// </summary>
+    public static class Products
+    {
+        public const string MultimediaPlatform = "CyneRex";
+    }
+
     public class HelperActions
     {
         public static readonly string ProductDir;
@@ -24,9 +33,7 @@ namespace InstHost
             // ProductDir points at the sibling ".BH" installation. Every occurrence of
             // "MultimediaPlatform" in the startup path is replaced, not only the last folder name.
             ProductDir = Application.StartupPath.Replace("MultimediaPlatform", "MultimediaPlatform.BH");
-            // The path is wrapped in quotes so it can be passed as a command line when the folder
-            // contains spaces.
-            HidGenPath = string.Format("\"{0}\\HIDGen.exe\"", Application.StartupPath.Replace("MultimediaPlatform", "MultimediaPlatform.BH"));
+            HidGenPath = string.Format("{0}\\HIDGen.exe", Application.StartupPath.Replace("MultimediaPlatform", "MultimediaPlatform.BH"));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -73,14 +80,14 @@ namespace InstHost
                 // saleid empty, and the check below turns that into the user-facing refusal.
                 try
                 {
-                    var keyPath = string.Format("Software\\Veltevo\\{0}\\{1}\\{2}\\", locale, productName, version);
+                    var keyPath = string.Format("Software\\{0}\\{1}\\{2}", locale, productName, version);
                     using (var key = (RegistryKey)Registry.CurrentUser.OpenSubKey(keyPath))
                     {
                         if (key != null)
                         {
                             // A value that is missing or empty also ends up as an empty or null
                             // saleid and is rejected by the check below.
-                            saleid = (string)key.GetValue("SaleCustomId");
+                            saleid = (string)key.GetValue("SaleId");
                         }
                         else
                         {

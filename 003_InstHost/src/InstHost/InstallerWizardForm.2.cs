@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using InstInterface;
 using SupportLib;
-using SupportLib.UserAreaFunctions;
+using static SupportLib.UserAreaFunctions;
 
 namespace InstHost
 {
@@ -14,7 +14,7 @@ namespace InstHost
 	/// </summary>
 	public partial class InstallerWizardForm : DevExpress.XtraEditors.XtraForm, IProductInstallInstructionProcessor
 	{
-		private void GetAllTypesFromAssembly(Assembly assembly, string nameSpace, string ifaceName)
+		private void GetInstructionsFromAssembly(Assembly assembly, string nameSpace, string ifaceName)
 		{
 			Type[] ts = assembly.GetTypes();
 			int counterTypes = 0;
@@ -32,7 +32,7 @@ namespace InstHost
 
 					// Only the first matching type is evaluated; once a result is stored below,
 					// later matches are still instantiated but skipped.
-					if (kO6Tn5KEGl == null)
+					if (_productInstruction == null)
 					{
 						ProductDescription instructionProduct = productInstallInstruction.ProductDescription;
 						// A localization that is already set wins; the product language is only a
@@ -46,7 +46,7 @@ namespace InstHost
 						ProductDescription registeredProduct;
 						List<ProductDescription> registeredAll;
 						bool isProductRegistered
-							= Utils.CheckProductRegistration(instructionProduct.ParentProductId,
+							= SupportLib.Utils.CheckProductRegistration(instructionProduct.ParentProductId,
 							                                 instructionProduct.Language, instructionProduct.Name,
 							                                 instructionProduct.BuildVersion, out registeredProduct, out registeredAll);
 
@@ -108,70 +108,12 @@ namespace InstHost
 
 						// Every registered version found is collected, whatever status the
 						// instruction received.
-						uWhTDGj2p4.AddRange(registeredAll);
-						kO6Tn5KEGl = productInstallInstruction;
+						_otherProducts.AddRange(registeredAll);
+						_productInstruction = productInstallInstruction;
 					}
 				}
 				++counterTypes;
 			}
-		}
-
-		/// <summary>
-		/// Returns a negative number, zero or a positive number, like CompareTo. The numeric parts
-		/// go through System.Version, so text that does not parse as a version throws.
-		/// </summary>
-		private static int CompareVersions(string firstVersionText, string secondVersionText)
-		{
-			if (firstVersionText == secondVersionText)
-				return 0;
-
-			string firstNumber = firstVersionText;
-			string firstSuffix = "";
-			string secondNumber = secondVersionText;
-			string secondSuffix = "";
-
-			if (firstVersionText.Contains(""))
-			{
-				firstNumber = firstVersionText.Substring(0, firstVersionText.IndexOf(""));
-				firstSuffix = firstVersionText.Substring(firstVersionText.IndexOf(""), firstVersionText.Length - firstVersionText.IndexOf(""));
-			}
-			if (secondVersionText.Contains(""))
-			{
-				secondNumber = secondVersionText.Substring(0, secondVersionText.IndexOf(""));
-				secondSuffix = secondVersionText.Substring(secondVersionText.IndexOf(""), secondVersionText.Length - secondVersionText.IndexOf(""));
-			}
-
-			Version firstVersion = new Version(firstNumber);
-			Version secondVersion = new Version(secondNumber);
-
-			if (!firstVersion.Equals(secondVersion))
-				return firstVersion.CompareTo(secondVersion);
-			// With equal numbers, a version without a suffix ranks above one with a suffix: for
-			// the same number, no suffix compared with any suffix gives 1.
-			if (firstSuffix == "" && secondSuffix != "")
-				return 1;
-			if (firstSuffix != "" && secondSuffix == "")
-				return -1;
-			// Two suffixes are ordered by plain string comparison.
-			return string.Compare(firstSuffix, secondSuffix);
-		}
-
-		public void SelectCase()
-		{
-			if (AppSettings.Instance.Uninstall)
-			{
-				H4hTzqNXre.Text = "";
-				RAWv7hWuIs.Text = "";
-				UoHT25QRA5.Text = "";
-			}
-			else
-			{
-				H4hTzqNXre.Text = "";
-				RAWv7hWuIs.Text = "";
-				UoHT25QRA5.Text = "";
-			}
-			// The selected page is the same for both modes; only the titles differ.
-			IU1TYrOC8c.SelectedPage = P6iTNb43Hg;
 		}
 
 		#region IProductInstallInstructionProcessor Members

@@ -27,101 +27,101 @@ namespace InstHost
 
         private void WizardPageChanging(object sender, WizardPageChangingEventArgs e)
         {
-            Logger.Write(string.Concat(WUaftGTUlt46sJERFj.dCqW0GhO6j(11410), wl232S6KRyyuN85f5I6(e.Page)));
-            if (e.Page == UoHT25QRA5)
+            Logger.Write(string.Concat(WUaftGTUlt46sJERFj.dCqW0GhO6j(11410), e.Page.Name));
+            if (e.Page == completionWizardPage1)
             {
                 Logger.Write(WUaftGTUlt46sJERFj.dCqW0GhO6j(11456));
-                qSDf7n673bljbXckme9(VAcvaUoTWu);
+                Next9_commandControl.RefreshResult();
             }
             // When this flag is set, no page redirection happens at all, including the uninstall
             // handling further down.
-            if (CuST5lEDAb) return;
-            if (!hciF5S60LQU2lenTtYy(fPPMMC6A4Fx0BpmnG0U()))
+            if (AbortPending) return;
+            if (!AppSettings.Instance.Uninstall)
             {
-                if (e.Page == H4hTzqNXre)
+                if (e.Page == selProductsWizardPage)
                 {
-                    YojvvM9oOT.ProductSelectChanged = new DotNet4Replacement.Action(e1LTIbfleW);
-                    aNmwJ76OGZMhTkYuAlv(YojvvM9oOT);
+                    Next2_productList.ProductSelectChanged = new DotNet4Replacement.Action(UpdateProductsPageAllowNext);
+                    Next2_productList.RefreshList();
                 }
-                if (e.Page == zaJvm9uxsY)
+                if (e.Page == wizardPage1)
                 {
                     // ProductsSelected[0] requires at least one selected product, and an empty
                     // selection throws here. Only the first product decides whether the reinstall
                     // question is asked.
-                    if ((HiYC176x4nibyuO1IQu(YojvvM9oOT.ProductsSelected[0]) == ProductInstructionStatusEnum.Installed
-                            && YxHg9l6lOxss7nF6avV(YojvvM9oOT.ProductsSelected[0]) == null
-                            && t44sHW6RVTgqeURbYq7(YojvvM9oOT))
-                        || wyqlw86aL31rUsY41VJ(YojvvM9oOT.ProductsSelected[0]))
+                    if ((Next2_productList.ProductsSelected[0].Status == ProductInstructionStatusEnum.Installed
+                            && Next2_productList.ProductsSelected[0].UpdatedProduct == null
+                            && Next2_productList.OnlyOldInstallerStyleUpdate)
+                        || Next2_productList.ProductsSelected[0].ImportOldSettings)
                     {
-                        if (t57VEs6CZ6xBmXRNGuV(string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(11524), YYcMkE68dipuvdjx4Kq(YojvvM9oOT)), WUaftGTUlt46sJERFj.dCqW0GhO6j(11624), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
-                            sQLihS637bxNQyVaDIP(YojvvM9oOT.ProductsSelected[0], YojvvM9oOT.OldInstallerProduct);
+                        if (XtraMessageBox.Show(string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(11524), Next2_productList.OldInstallerStyleUpdateVersion), WUaftGTUlt46sJERFj.dCqW0GhO6j(11624), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
+                            Next2_productList.ProductsSelected[0].UpdatedProduct = Next2_productList.OldInstallerProduct;
                     }
-                    RmLCduoafkUV1NB5dUg(e.Page, G3aYwj6Qnw9vQoFGjAR(WKZv1Ij4Cc));
-                    if (WQHheb6LXEGSLXXURiX())
-                        lCW4mu6utVxjcno5QaA(gVMyUj6jdBNpblnBm6l(), SupportLib.Services.InstallerServiceCommand.None);
+                    e.Page.AllowNext = Next3_bottomHorzFlex.IsAgree;
+                    if (Program.TestSystem)
+                        InstallerService.Instance.ExecutedCommand = SupportLib.Services.InstallerServiceCommand.None;
                 }
                 // Going forward from this page, the requirements page comes first, then the folder
                 // page, and with neither, the first product's page directly. The cached selection
                 // is refreshed before that jump, because the folder-page branch below will not
                 // run.
-                if (e.PrevPage == zaJvm9uxsY && e.Direction == Direction.Forward)
+                if (e.PrevPage == wizardPage1 && e.Direction == Direction.Forward)
                 {
                     if (HasRequirements())
-                        e.Page = UgGTh9ZIdF;
+                        e.Page = requirementsPage;
                     else if (HasMatchingProducts())
-                        e.Page = Fuvv8GDluE;
+                        e.Page = Next1_countryChooser1;
                     else
                     {
-                        ysLT6mJ6Gl.Clear();
-                        ysLT6mJ6Gl.AddRange(YojvvM9oOT.ProductsSelected);
+                        _productsSelected.Clear();
+                        _productsSelected.AddRange(Next2_productList.ProductsSelected);
                         e.Page = SelectFirstProduct();
                     }
                 }
-                // ysLT6mJ6Gl holds the selection last shown on the requirements page. The page is
+                // _productsSelected holds the selection last shown on the requirements page. The page is
                 // rebuilt and its buttons disabled only when the flag is set or the selection has
                 // changed since then.
-                if (e.Page == UgGTh9ZIdF && e.PrevPage == zaJvm9uxsY
-                    && (a0NTpTW3FL || !InstInterface.Utils.Compare<IProductInstallInstruction>(ysLT6mJ6Gl, YojvvM9oOT.ProductsSelected)))
+                if (e.Page == requirementsPage && e.PrevPage == wizardPage1
+                    && (_isStarting || !InstInterface.Utils.Compare<IProductInstallInstruction>(_productsSelected, Next2_productList.ProductsSelected)))
                 {
-                    ysLT6mJ6Gl.Clear();
-                    ysLT6mJ6Gl.AddRange(YojvvM9oOT.ProductsSelected);
-                    kIodMuo88LRNgSDTyYl(UgGTh9ZIdF, false);
-                    RmLCduoafkUV1NB5dUg(UgGTh9ZIdF, false);
-                    jECvLdupAH.Soft = ysLT6mJ6Gl;
+                    _productsSelected.Clear();
+                    _productsSelected.AddRange(Next2_productList.ProductsSelected);
+                    requirementsPage.AllowBack = false;
+                    requirementsPage.AllowNext = false;
+                    requirementsControl.Soft = _productsSelected;
                     Logger.Write(WUaftGTUlt46sJERFj.dCqW0GhO6j(11666));
-                    jECvLdupAH.Defined = new DotNet4Replacement.Action(hgbTboio59);
-                    b9eKTv6qiKOFfqgYb6L(jECvLdupAH);
+                    requirementsControl.Defined = new DotNet4Replacement.Action(ApplyRequirementsCheck);
+                    requirementsControl.Define();
                 }
                 // Going back from requirements always returns to the selection page, whatever page
                 // the wizard proposed.
-                if (e.PrevPage == UgGTh9ZIdF)
+                if (e.PrevPage == requirementsPage)
                 {
                     if (e.Direction != Direction.Forward)
-                        e.Page = zaJvm9uxsY;
+                        e.Page = wizardPage1;
                     else if (HasMatchingProducts())
-                        e.Page = Fuvv8GDluE;
+                        e.Page = Next1_countryChooser1;
                     else
                         e.Page = SelectFirstProduct();
                 }
-                if (e.Page == Fuvv8GDluE && e.PrevPage == zaJvm9uxsY)
+                if (e.Page == Next1_countryChooser1 && e.PrevPage == wizardPage1)
                 {
-                    ysLT6mJ6Gl.Clear();
-                    ysLT6mJ6Gl.AddRange(YojvvM9oOT.ProductsSelected);
+                    _productsSelected.Clear();
+                    _productsSelected.AddRange(Next2_productList.ProductsSelected);
                 }
                 // Going back from the folder page skips the requirements page and returns straight
                 // to the selection page.
-                if (e.PrevPage == Fuvv8GDluE && e.Direction == Direction.Backward)
-                    e.Page = zaJvm9uxsY;
-                if (e.PrevPage == Fuvv8GDluE && e.Direction == Direction.Forward)
+                if (e.PrevPage == Next1_countryChooser1 && e.Direction == Direction.Backward)
+                    e.Page = wizardPage1;
+                if (e.PrevPage == Next1_countryChooser1 && e.Direction == Direction.Forward)
                 {
-                    string path = (string)RATUNy6z28AqpiNEkf4(nT8vwMwvdQ);
+                    string path = Next1_productChooser1.ChosenPath;
                     Exception error = null;
                     Regex regex = new Regex(WUaftGTUlt46sJERFj.dCqW0GhO6j(11734));
                     bool res = false;
-                    // The folder check runs only for a path of at least 3 characters with ':' at
-                    // index 1 that the regex does not match. Otherwise res stays false and error
+                    // The folder check runs only for a rooted path of at least 3 characters that
+                    // the regex does not match. Otherwise res stays false and error
                     // stays null, so the message shows an empty detail text.
-                    if (path.Length >= 3 && path[1] == ':' && !regex.IsMatch(path))
+                    if (path.Length >= 3 && Path.IsPathRooted(path) && !regex.IsMatch(path))
                     {
                         try
                         {
@@ -130,9 +130,9 @@ namespace InstHost
                             // ProductSize. For example, 524288000 free bytes is 500, and a
                             // ProductSize of 500 is still rejected, because equal counts as too
                             // small.
-                            if (ORJY4WSjbO9MWdEgog8(new DriveInfo(driveLetter)) / 1048576L <= YojvvM9oOT.ProductsSelected[0].ProductDescription.ProductSize)
+                            if (new DriveInfo(driveLetter).AvailableFreeSpace / 1048576L <= Next2_productList.ProductsSelected[0].ProductDescription.ProductSize)
                             {
-                                XtraMessageBox.Show(string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(11852), NRp8GySufK8IqCRdC2N(driveLetter)), WUaftGTUlt46sJERFj.dCqW0GhO6j(11996), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                                XtraMessageBox.Show(string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(11852), driveLetter), WUaftGTUlt46sJERFj.dCqW0GhO6j(11996), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                                 e.Cancel = true;
                                 return;
                             }
@@ -171,7 +171,8 @@ namespace InstHost
                     }
                     if (res)
                     {
-                        Logger.Write(string.Concat(WUaftGTUlt46sJERFj.dCqW0GhO6j(12150), RATUNy6z28AqpiNEkf4(nT8vwMwvdQ)));
+                        Logger.Write(string.Concat(WUaftGTUlt46sJERFj.dCqW0GhO6j(12150), Next1_productChooser1.ChosenPath));
+                        ChosenPath = path;
                         e.Page = SelectFirstProduct();
                     }
                     else
@@ -182,39 +183,41 @@ namespace InstHost
                 }
                 // Each forward pass from this page appends one more license to the current
                 // product's list.
-                if (e.PrevPage == jGQTQ9bSSF && e.Direction == Direction.Forward)
+                if (e.PrevPage == supportPage && e.Direction == Direction.Forward)
                 {
-                    iYcTR9i7ho.Licenses.Add((ILicense)jiV99jS9sU7TWwH6X5B(Nw4vKXJGqq));
-                    e.Page = qG4TLEXF28();
+                    _currentProduct.Licenses.Add((ILicense)GetSupportProductLicense(Next10_SupportControl));
+                    e.Page = StartInstallProcess();
                 }
-                if (e.PrevPage == BHxvqhYSQ9 && e.Direction == Direction.Forward)
+                if (e.PrevPage == wizardPage2 && e.Direction == Direction.Forward)
                 {
                     Logger.Write(WUaftGTUlt46sJERFj.dCqW0GhO6j(12200));
-                    YYDDboSTYdA7PiMhOeg(JfyvWxYO01);
-                    e.Page = (string)JBl0viSp1R0Klsov16Q(iYcTR9i7ho, WUaftGTUlt46sJERFj.dCqW0GhO6j(12260)) == WUaftGTUlt46sJERFj.dCqW0GhO6j(12284) ? o00TkXBDxw() : npCTdKhgbg();
-                    if (WQHheb6LXEGSLXXURiX())
-                        lCW4mu6utVxjcno5QaA(gVMyUj6jdBNpblnBm6l(), SupportLib.Services.InstallerServiceCommand.None);
+                    CreateSelectedShortcuts(Next12_shortcuts);
+                    e.Page = (string)GetInstructionCustomParam(_currentProduct, WUaftGTUlt46sJERFj.dCqW0GhO6j(12260)) == WUaftGTUlt46sJERFj.dCqW0GhO6j(12284) ? GetTestInstalledSoftwarePage() : GetRunAfterPage();
+                    if (Program.TestSystem)
+                        InstallerService.Instance.ExecutedCommand = SupportLib.Services.InstallerServiceCommand.None;
                 }
+                if (e.PrevPage == runAfterPage && e.Direction == Direction.Forward)
+                    e.Page = GoForwardFromIntroPage();
             }
             // Everything below applies only in uninstall mode. It also runs after the install
             // branch above when both conditions hold.
-            if (!((AppSettings)fPPMMC6A4Fx0BpmnG0U()).Uninstall)
+            if (!AppSettings.Instance.Uninstall)
                 return;
             // Entering the selection page rebinds the change handler, refreshes the list and
             // re-caches the current selection.
-            if (e.Page == H4hTzqNXre)
+            if (e.Page == selProductsWizardPage)
             {
-                YojvvM9oOT.ProductSelectChanged = new DotNet4Replacement.Action(DNmTgbNhlk);
-                YojvvM9oOT.RefreshList();
-                ysLT6mJ6Gl.Clear();
-                ysLT6mJ6Gl.AddRange(YojvvM9oOT.ProductsSelected);
+                Next2_productList.ProductSelectChanged = new DotNet4Replacement.Action(RefreshProductsPageAllowNext);
+                Next2_productList.RefreshList();
+                _productsSelected.Clear();
+                _productsSelected.AddRange(Next2_productList.ProductsSelected);
             }
-            if (e.PrevPage == H4hTzqNXre && e.Direction == Direction.Forward)
+            if (e.PrevPage == selProductsWizardPage && e.Direction == Direction.Forward)
                 e.Page = ShowUninstallDetails();
             // From the uninstall details page, forward moves to the first selected product and
             // back returns to the selection page.
-            if (e.PrevPage == qXFvew3mqN)
-                e.Page = e.Direction == Direction.Forward ? SelectFirstProduct() : H4hTzqNXre;
+            if (e.PrevPage == uninstallBuiltItemsPage)
+                e.Page = e.Direction == Direction.Forward ? SelectFirstProduct() : selProductsWizardPage;
         }
 
         #endregion Event Handlers
@@ -230,7 +233,7 @@ namespace InstHost
         private bool HasRequirements()
         {
             System.Collections.Generic.List<InstInterface.Requirements.ProductRequirement> requirements = new System.Collections.Generic.List<InstInterface.Requirements.ProductRequirement>();
-            foreach (InstInterface.IProductInstallInstruction instruction in YojvvM9oOT.ProductsSelected)
+            foreach (InstInterface.IProductInstallInstruction instruction in Next2_productList.ProductsSelected)
             {
                 requirements.AddRange(instruction.GetRequirements());
             }
@@ -240,26 +243,26 @@ namespace InstHost
         private bool HasMatchingProducts()
         {
             // True when at least one selected product passes the j.cg.cl filter.
-            return YojvvM9oOT.ProductsSelected.FindAll(j.cg.cl).Count > 0;
+            return Next2_productList.ProductsSelected.FindAll(x => x.Status == ProductInstructionStatusEnum.Install).Count > 0;
         }
 
         private WizardPage ShowUninstallDetails()
         {
             // The details page opens with both of these settings turned off before it is shown.
-            Lt9xJLSSI73AOqSrpWY(Dg6vJiZcbb, false);
-            c45JrMSZahjSbFGVVLq(Dg6vJiZcbb, false);
-            return qXFvew3mqN;
+            SetUninstallProgramFiles(uninstalDetailsControl, false);
+            SetUninstallAppData(uninstalDetailsControl, false);
+            return uninstallBuiltItemsPage;
         }
 
         /// <summary>
         /// Makes the first selected product current, so the selection must not be empty. The two
-        /// values from Dg6vJiZcbb are applied to that product before its page is chosen.
+        /// values from uninstalDetailsControl are applied to that product before its page is chosen.
         /// </summary>
         private WizardPage SelectFirstProduct()
         {
-            iYcTR9i7ho = YojvvM9oOT.ProductsSelected[0];
-            e6tumISWTG35O9khwY1(iYcTR9i7ho, ItFq7gSNdlPJ71djtxs(Dg6vJiZcbb));
-            yCP1XCSdof24nhhcSKb(iYcTR9i7ho, hJJZTbSVdL4AwfnslIg(Dg6vJiZcbb));
+            _currentProduct = Next2_productList.ProductsSelected[0];
+            SetDeleteFromProgramFiles(_currentProduct, GetUninstallProgramFiles(uninstalDetailsControl));
+            SetDeleteFromAppData(_currentProduct, GetUninstallAppData(uninstalDetailsControl));
             return GetProductPage();
         }
 
@@ -268,36 +271,36 @@ namespace InstHost
             // Cleared each time a product page is chosen, so a pending abort does not carry over
             // to the next product.
             AbortPending = false;
-            if (hciF5S60LQU2lenTtYy(fPPMMC6A4Fx0BpmnG0U()))
+            if (AppSettings.Instance.Uninstall)
             {
-                Logger.Write(string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(12362), iYcTR9i7ho.ProductDescription.Name));
-                return qG4TLEXF28();
+                Logger.Write(string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(12362), _currentProduct.ProductDescription.Name));
+                return StartInstallProcess();
             }
-            Logger.Write(string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(12296), YuTnMm6FpKQnFI1Ha5t(iYcTR9i7ho.ProductDescription)));
+            Logger.Write(string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(12296), _currentProduct.ProductDescription.Name));
             // Only commercial products go through the support page. Every other type goes straight
-            // to qG4TLEXF28.
-            if (iYcTR9i7ho.ProductDescription.ProductType != ProductTypeEnum.Commercial)
-                return qG4TLEXF28();
+            // to StartInstallProcess.
+            if (_currentProduct.ProductDescription.ProductType != ProductTypeEnum.Commercial)
+                return StartInstallProcess();
             return PrepareSupportPage();
         }
 
         private WizardPage PrepareSupportPage()
         {
             Logger.Write(WUaftGTUlt46sJERFj.dCqW0GhO6j(12426));
-            if ((string)JBl0viSp1R0Klsov16Q(iYcTR9i7ho, WUaftGTUlt46sJERFj.dCqW0GhO6j(12492)) == WUaftGTUlt46sJERFj.dCqW0GhO6j(12284))
+            if ((string)GetInstructionCustomParam(_currentProduct, WUaftGTUlt46sJERFj.dCqW0GhO6j(12492)) == WUaftGTUlt46sJERFj.dCqW0GhO6j(12284))
                 Logger.Write(WUaftGTUlt46sJERFj.dCqW0GhO6j(12530));
             // The same comparison is logged above and then passed on as the flag, so the log
             // matches what the page receives.
-            Kx1mcySPNICKrk4MI5b(Nw4vKXJGqq, iYcTR9i7ho, (string)JBl0viSp1R0Klsov16Q(iYcTR9i7ho, WUaftGTUlt46sJERFj.dCqW0GhO6j(12492)) == WUaftGTUlt46sJERFj.dCqW0GhO6j(12284));
-            kIodMuo88LRNgSDTyYl(jGQTQ9bSSF, false);
-            RmLCduoafkUV1NB5dUg(jGQTQ9bSSF, false);
-            ELS45ASyayyVCsi8b6X(Nw4vKXJGqq, string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(12580), iYcTR9i7ho.ProductDescription));
-            y9B4ACSF2mbglmtV3EY(Nw4vKXJGqq, new DotNet4Replacement.Action(U2DTBefi9F));
+            InitSupportControl(Next10_SupportControl, _currentProduct, (string)GetInstructionCustomParam(_currentProduct, WUaftGTUlt46sJERFj.dCqW0GhO6j(12492)) == WUaftGTUlt46sJERFj.dCqW0GhO6j(12284));
+            supportPage.AllowBack = false;
+            supportPage.AllowNext = false;
+            SetSupportHeaderText(Next10_SupportControl, string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(12580), _currentProduct.ProductDescription));
+            SetLicenseReceivedHandler(Next10_SupportControl, new DotNet4Replacement.Action(OnLicenseReceived));
             // The worker thread is started without waiting and keeps running while the support
             // page is displayed.
-            if (WQHheb6LXEGSLXXURiX())
-                new System.Threading.Thread(new ThreadStart(WyhTxATWfy)).Start();
-            return jGQTQ9bSSF;
+            if (Program.TestSystem)
+                new System.Threading.Thread(new ThreadStart(WaitForSupportInitialized)).Start();
+            return supportPage;
         }
 
         #endregion Work Methods

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraWizard;
+using System.Linq;
 using DotNet4Replacement;
 using InstInterface;
 using GlobalUtils;
@@ -38,8 +39,8 @@ namespace InstHost
         return;
       }
 
-      Nqgv3xDn81.ProgressPercent = progressState;
-      Nqgv3xDn81.OperationText = operationName;
+      Next5_productsStatusList.ProgressPercent = progressState;
+      Next5_productsStatusList.OperationText = operationName;
 
       if (writeToLog)
         Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12710) + progressState + Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12760) + operationName);
@@ -61,48 +62,67 @@ namespace InstHost
       if (isSuccess)
       {
         Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12896));
-        Nqgv3xDn81.ProgressPercent = 100;
+        Next5_productsStatusList.ProgressPercent = 100;
         // The install-in-progress flag is cleared on both outcomes. After this, ConfirmAbort goes
         // to the final page instead of only setting IsAbortedByUser.
-        CmfTUpxcai = false;
+        _isWorking = false;
 
         // Если формат установки - нестандартный, то правим визард по нему
-        if (iYcTR9i7ho.Format != string.Empty)
+        if (_currentProduct.Format != string.Empty)
         {
-          Nqgv3xDn81.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13010);
+          Next5_productsStatusList.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13010);
           // A product with a non-empty Format goes into a different list than a standard one. Both
           // lists are excluded in GoForwardFromIntroPage, so the product is not picked again
           // either way.
-          vyHTPr6sGF.Add(iYcTR9i7ho);
-          IU1TYrOC8c.SelectedPage = GoForwardFromIntroPage();
+          _productsUpdated.Add(_currentProduct);
+          WizControl.SelectedPage = GoForwardFromIntroPage();
         }
         else
         {
-          Nqgv3xDn81.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12968);
+          Next5_productsStatusList.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12968);
 
           // Отобразили установку данного продукта
-          PdWTCI48KO.Add(iYcTR9i7ho);
+          (AppSettings.Instance.Uninstall ? _productsRemoved : _productsInstalled).Add(_currentProduct);
 
-          IU1TYrOC8c.SelectedPage = GetNextPageBasedOnLastInstalledProduct();
+          WizControl.SelectedPage = GetNextPageBasedOnLastInstalledProduct();
         }
 
-        if (IgroDirectoryOpener.IsSomethingSafelyRequire())
-          ServiceHelper.SendNotificationToService(Const.IgroServiceName(IgroOs.DetectOs()), InstallerServiceCommand.None);
+        if (Program.TestSystem)
+          InstallerService.Instance.ExecutedCommand = InstallerServiceCommand.None;
       }
       else
       {
-        CmfTUpxcai = false;
+        _isWorking = false;
         Logger.Write(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13050), Logger.MessageStatus.Warning);
 
-        Nqgv3xDn81.ProgressPercent = 0;
+        Next5_productsStatusList.ProgressPercent = 0;
 
-        if (iYcTR9i7ho.Format == string.Empty)
-          Nqgv3xDn81.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(4092);
+        if (_currentProduct.Format == string.Empty)
+          Next5_productsStatusList.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(4092);
         else
-          Nqgv3xDn81.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13126);
+          Next5_productsStatusList.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13126);
 
-        IU1TYrOC8c.SelectedPage = UoHT25QRA5;
+        WizControl.SelectedPage = completionWizardPage1;
       }
+    }
+
+    public void InstallProcessError(string message)
+    {
+      Logger.Write(message, Logger.MessageStatus.Error);
+      _currentProduct.RollbackActions();
+    }
+
+    /// <summary>
+    /// Starts the current product's actions on a worker thread; its progress and end come back through ReportProgress and InstallProcessDone
+    /// </summary>
+    private WizardPage StartInstallProcess()
+    {
+      _isWorking = true;
+      IsAbortedByUser = false;
+      InstallPath = ChosenPath;
+      _workThread = new Thread(_currentProduct.DoActions);
+      _workThread.Start();
+      return productsDownloadPage;
     }
 
     #endregion
@@ -115,12 +135,12 @@ namespace InstHost
     {
       Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13164));
 
-      if (iYcTR9i7ho.ProductShortcuts.Count > 0)
+      if (_currentProduct.ProductShortcuts.Count > 0)
       {
-        JfyvWxYO01.InstalledProduct = iYcTR9i7ho;
-        JfyvWxYO01.HostSettings(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13268) + iYcTR9i7ho.Title);
-        JfyvWxYO01.RefreshShortcuts();
-        return BHxvqhYSQ9;
+        Next12_shortcuts.InstalledProduct = _currentProduct;
+        Next12_shortcuts.HostSettings(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13268) + _currentProduct.Title);
+        Next12_shortcuts.RefreshShortcuts();
+        return wizardPage2;
       }
 
       return GoForwardFromIntroPage();
@@ -133,11 +153,11 @@ namespace InstHost
     {
       Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13310));
 
-      if (iYcTR9i7ho.RunAfter != null)
+      if (_currentProduct.RunAfter != null)
       {
-        k0ivMdkDWe.InstalledProduct = iYcTR9i7ho;
-        k0ivMdkDWe.RefreshItems();
-        return WWDvoHIOr1;
+        Next4_progressMessage.InstalledProduct = _currentProduct;
+        Next4_progressMessage.RefreshItems();
+        return runAfterPage;
       }
 
       return GoForwardFromIntroPage();
@@ -152,17 +172,17 @@ namespace InstHost
       // The products still to install are the full queue minus three processed lists. Only the
       // first remaining product is taken, so the queue order sets the install order.
       List<IProductInstallInstruction> productsLeft = new List<IProductInstallInstruction>(
-        ysLT6mJ6Gl.Except(PdWTCI48KO).Except(vyHTPr6sGF).Except(yirTyC28u5));
+        _productsSelected.Except(_productsInstalled).Except(_productsUpdated).Except(_productsRemoved));
 
       if (productsLeft.Count > 0)
       {
-        iYcTR9i7ho = productsLeft[0];
-        return XmVTTOeiJC();
+        _currentProduct = productsLeft[0];
+        return GetProductPage();
       }
 
       // When nothing is left, the link labels are built just before the final page is returned.
-      VAcvaUoTWu.CreateLinkLabelsForIgroSite();
-      return UoHT25QRA5;
+      Next9_commandControl.CreateLinkLabelsForIgroSite();
+      return completionWizardPage1;
     }
 
     /// <summary>
@@ -175,13 +195,28 @@ namespace InstHost
 
     private void InstallerWizardForm_FormClosing(object sender, CancelEventArgs e)
     {
-      // Closing is blocked on every page except the final one, unless the rSTT40Cm9i flag is set.
+      // Closing is blocked on every page except the final one, unless the _loadFailed flag is set.
       // A blocked close asks for confirmation instead of closing.
-      if (IU1TYrOC8c.SelectedPage != UoHT25QRA5 && !rSTT40Cm9i)
+      if (WizControl.SelectedPage != completionWizardPage1 && !_loadFailed)
       {
         e.Cancel = true;
         ConfirmAbort();
       }
+    }
+
+    private void WizardFinishClick(object sender, CancelEventArgs e)
+    {
+      Close();
+    }
+
+    private void OnInstalledChecked(object sender, EventArgs e)
+    {
+      runAfterWizardPage_CommitPage(sender, e);
+    }
+
+    private void OnUninstallChecked(object sender, EventArgs e)
+    {
+      WizControl.SelectedPage = GetRunAfterPage();
     }
 
     private void OnAbortRequested(object sender, CancelEventArgs e)
@@ -201,7 +236,7 @@ namespace InstHost
 
       // While an install is running, the form stays on its page and only IsAbortedByUser is set
       // for the installer to see.
-      if (CmfTUpxcai)
+      if (_isWorking)
       {
         Logger.Write(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13586));
         IsAbortedByUser = true;
@@ -209,9 +244,9 @@ namespace InstHost
       }
 
       // Скроем сообщения для пользователя, так как он хочет закрыть окно
-      CuST5lEDAb = true;
+      AbortPending = true;
 
-      IU1TYrOC8c.SelectedPage = UoHT25QRA5;
+      WizControl.SelectedPage = completionWizardPage1;
     }
 
     /// <summary>
@@ -222,12 +257,12 @@ namespace InstHost
     {
       Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13672));
 
-      if (disposing && (TAbTsYhgu4 != null))
+      if (disposing && (components != null))
       {
-        TAbTsYhgu4.Dispose();
+        components.Dispose();
       }
       // The page opening runs after base.Dispose, so it happens once the form itself is released.
-      // It runs only if M0qTG1KEq8 returns non-null.
+      // It runs only if GetRunAfterProcessPath returns non-null.
       base.Dispose(disposing);
 
       OpenIgroClick();
@@ -235,34 +270,42 @@ namespace InstHost
 
     private void OpenIgroClick()
     {
-      if (M0qTG1KEq8() != null)
-        Process.Start(M0qTG1KEq8());
+      if (GetRunAfterProcessPath() != null)
+        Process.Start(GetRunAfterProcessPath());
+    }
+
+    /// <summary>
+    /// The program ticked on the run-after page, started once the form is gone
+    /// </summary>
+    private string GetRunAfterProcessPath()
+    {
+      return Next4_progressMessage.RunAfterProcessPath();
     }
 
     private BaseWizardPage GetTestInstalledSoftwarePage()
     {
       Logger.Write(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13706));
-      PMGvc5I1Ql.Enabled = true;
-      return RJ1vt8lIMh;
+      Next11_tester.Enabled = true;
+      return testInstalledSoftwarePage;
     }
 
     private void InstallerWizardForm_Shown(object sender, System.EventArgs e)
     {
       Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13766));
-      IU1TYrOC8c.SelectedPage = GoForwardFromIntroPage();
+      WizControl.SelectedPage = GoForwardFromIntroPage();
     }
 
     private void runAfterWizardPage_CommitPage(object sender, System.EventArgs e)
     {
-      PMGvc5I1Ql.Enabled = false;
+      Next11_tester.Enabled = false;
       Logger.Write(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13824));
 
-      // The progress animation runs on its own thread. It polls FDUTuiUsWj, which the test thread
+      // The progress animation runs on its own thread. It polls _testingState, which the test thread
       // is expected to move from NotStarted to Started and then to Finished.
       new Thread(ShowTestingProgress).Start();
 
-      xXwTjLQl0q = new Thread(DoTestInstalledProductThread);
-      xXwTjLQl0q.Start();
+      _workThread = new Thread(DoTestInstalledProductThread);
+      _workThread.Start();
     }
 
     private void ShowTestingProgress()
@@ -273,7 +316,7 @@ namespace InstHost
 
       while (true)
       {
-        switch (FDUTuiUsWj)
+        switch (_testingState)
         {
           case TestingStateEnum.NotStarted:
             Thread.Sleep(100);
@@ -292,7 +335,7 @@ namespace InstHost
             // The bar scales linearly to 90% over the 300-second timeout and stops there. For
             // example, 150 s elapsed gives 90 × 150 / 300 = 45%.
             percent = (int)(90d * Math.Min(elapsed.TotalSeconds, timeoutInSec) / timeoutInSec);
-            HGVT9C2ijo(percent);
+            UpdateCheckProgressBar(percent);
             Thread.Sleep(100);
 
             // Reaching 90% means the full 300 s have passed. The test thread is aborted, and a
@@ -301,7 +344,7 @@ namespace InstHost
             {
               try
               {
-                xXwTjLQl0q.Abort();
+                _workThread.Abort();
 
                 Process checkProcess = Process.GetProcesses().ToList().Find(item => !string.IsNullOrEmpty(item.MainWindowTitle) && item.ProcessName.ToLower() == Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(20070));
                 if (checkProcess != null)
@@ -311,15 +354,15 @@ namespace InstHost
               {
               }
 
-              LxhTtbHhMj(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13876), false, "");
+              SetCheckState(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13876), false, "");
               // The state is set to Finished, but the method returns before the Finished branch
               // runs, so the bar stays at 90%.
-              FDUTuiUsWj = TestingStateEnum.Finished;
+              _testingState = TestingStateEnum.Finished;
 
               // The second report comes 2 s later with its last argument non-empty; it includes
               // the 300-second timeout in its text.
               Thread.Sleep(2000);
-              LxhTtbHhMj(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13876), true, Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13936) + timeoutInSec + Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13994));
+              SetCheckState(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13876), true, Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13936) + timeoutInSec + Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13994));
               return;
             }
             break;
@@ -332,7 +375,7 @@ namespace InstHost
             for (int step = 0; step <= 20; step++)
             {
               percent = startPercent + (int)(step * (100 - startPercent) / 20d);
-              HGVT9C2ijo(percent);
+              UpdateCheckProgressBar(percent);
               Thread.Sleep(50);
             }
             return;

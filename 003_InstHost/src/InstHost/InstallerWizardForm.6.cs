@@ -17,48 +17,48 @@ namespace InstHost
     {
       // SelectedPage can be null when no page is active, so the guard avoids a
       // NullReferenceException.
-      if (IU1TYrOC8c.SelectedPage != null)
-        IU1TYrOC8c.SelectedPage.AllowNext = WKZv1Ij4Cc.IsAgree;
+      if (WizControl.SelectedPage != null)
+        WizControl.SelectedPage.AllowNext = Next3_bottomHorzFlex.IsAgree;
     }
 
     private void RefreshCurrentPage()
     {
-      MAjTrcw02l(null, null);
+      InstallerWizardForm_Shown(null, null);
     }
 
     private void UpdateProductsPageAllowNext()
     {
-      H4hTzqNXre.AllowNext = YojvvM9oOT.ProductsSelected.Count > 0;
+      selProductsWizardPage.AllowNext = Next2_productList.ProductsSelected.Count > 0;
     }
 
     private void ApplyRequirementsCheck()
     {
-      UgGTh9ZIdF.AllowBack = true;
-      UgGTh9ZIdF.AllowNext = !J76fWyNDt1Oon4O1Nio(jECvLdupAH);
+      requirementsPage.AllowBack = true;
+      requirementsPage.AllowNext = !requirementsControl.ContainsMissing;
       // The wizard jumps ahead and logs only when this check returns false, and Next stays
       // disabled in the same case where the check is true.
-      if (J76fWyNDt1Oon4O1Nio(jECvLdupAH))
+      if (requirementsControl.ContainsMissing)
         return;
 
-      WizardPage page = c9fT87p0uO() ? Fuvv8GDluE : RvvTqPa2UE();
-      ST17OaSMsrtDcYCLLES(IU1TYrOC8c, page);
-      Logger.Write(GetString(18212) + (!jECvLdupAH.ContainsMissing ? GetString(18340) : GetString(18330)),
-        J76fWyNDt1Oon4O1Nio(jECvLdupAH) ? Logger.MessageStatus.Warning : Logger.MessageStatus.Good);
+      WizardPage page = HasMatchingProducts() ? Next1_countryChooser1 : SelectFirstProduct();
+      SetSelectedPage(WizControl, page);
+      Logger.Write(GetString(18212) + (!requirementsControl.ContainsMissing ? GetString(18340) : GetString(18330)),
+        requirementsControl.ContainsMissing ? Logger.MessageStatus.Warning : Logger.MessageStatus.Good);
     }
 
     private void RefreshProductsPageAllowNext()
     {
-      H4hTzqNXre.AllowNext = oV6bqlS6qC91uAHafSi(YojvvM9oOT.ProductsSelected) > 0;
+      selProductsWizardPage.AllowNext = GetInstructionsCount(Next2_productList.ProductsSelected) > 0;
     }
 
-    private void PrepareSupportPage()
+    private void OnLicenseReceived()
     {
-      jGQTQ9bSSF.AllowBack = true;
-      jGQTQ9bSSF.AllowNext = jiV99jS9sU7TWwH6X5B(Nw4vKXJGqq) != null;
+      supportPage.AllowBack = true;
+      supportPage.AllowNext = GetSupportProductLicense(Next10_SupportControl) != null;
       if (Program.TestSystem)
       {
         InstallerService.Instance.ExecutedCommand = InstallerServiceCommand.None;
-        pjFcN6NBEPr4I5qjes1(InstallerService.Instance, true);
+        InstallerService.Instance.LicenseReceived = true;
       }
     }
 
@@ -66,7 +66,7 @@ namespace InstHost
     {
       // Polls every 200 ms with no timeout, blocking the calling thread until Initialized becomes
       // true.
-      while (Nw4vKXJGqq.Initialized == false)
+      while (Next10_SupportControl.Initialized == false)
       {
         Thread.Sleep(200);
       }

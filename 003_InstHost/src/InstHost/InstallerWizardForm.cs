@@ -67,7 +67,7 @@ namespace InstHost
         {
             // Recomputed on every read from the list control's current selection, so it reflects
             // choices made after the form was built.
-            get { return productListControl.ProductsSelected.FindAll(x => x.NeedCheckLicense); }
+            get { return Next2_productList.ProductsSelected.FindAll(x => x.NeedCheckLicense); }
         }
 
 
@@ -92,38 +92,38 @@ namespace InstHost
         private TestingStateEnum _testingState;
 
         private System.ComponentModel.IContainer components;
-        private MyWizardControl wizardControl;
-        private DevExpress.XtraWizard.CompletionWizardPage completionPage;
+        private MyWizardControl WizControl;
+        private DevExpress.XtraWizard.CompletionWizardPage completionWizardPage1;
         private DevExpress.XtraWizard.WizardPage wizardPage1;
-        private DevExpress.XtraWizard.WelcomeWizardPage welcomePage;
-        private DevExpress.XtraEditors.PanelControl panelControl1;
+        private DevExpress.XtraWizard.WelcomeWizardPage welcomePage1;
+        private DevExpress.XtraEditors.PanelControl Next0_panelControlLogo;
         private DevExpress.XtraWizard.WizardPage wizardPage2;
-        private DevExpress.XtraWizard.WizardPage wizardPage3;
-        private DevExpress.XtraWizard.WizardPage wizardPage4;
-        private DevExpress.XtraWizard.WizardPage wizardPage5;
-        private DevExpress.XtraWizard.WizardPage wizardPage6;
-        private DevExpress.XtraWizard.WizardPage wizardPage7;
-        private ProductListControl productListControl;
+        private DevExpress.XtraWizard.WizardPage requirementsPage;
+        private DevExpress.XtraWizard.WizardPage supportPage;
+        private DevExpress.XtraWizard.WizardPage productsDownloadPage;
+        private DevExpress.XtraWizard.WizardPage selProductsWizardPage;
+        private DevExpress.XtraWizard.WizardPage Next1_countryChooser1;
+        private ProductListControl Next2_productList;
         private RequirementsControl requirementsControl;
-        private FilesOperationsControl filesOperationsControl;
-        private FinalReportControl finalReportControl;
-        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
-        private DevExpress.XtraEditors.LabelControl labelControl1;
-        private DevExpress.XtraEditors.LabelControl labelControl2;
-        private ShortcutsControl shortcutsControl;
-        private SupportLib.MainSupportControl mainSupportControl;
-        private ChoosePathControl choosePathControl;
-        private DevExpress.LookAndFeel.DefaultLookAndFeel defaultLookAndFeel;
+        private FilesOperationsControl Next5_productsStatusList;
+        private FinalReportControl Next9_commandControl;
+        private System.Windows.Forms.TableLayoutPanel Main_tableLayoutPanel;
+        private DevExpress.XtraEditors.LabelControl Main_productMessage;
+        private DevExpress.XtraEditors.LabelControl Next0_welcomeLogoText;
+        private ShortcutsControl Next12_shortcuts;
+        private SupportLib.MainSupportControl Next10_SupportControl;
+        private ChoosePathControl Next1_productChooser1;
+        private DevExpress.LookAndFeel.DefaultLookAndFeel defaultLookAndFeel1;
         private DevExpress.XtraWizard.WizardPage runAfterPage;
-        private RunAfterControl runAfterControl;
+        private RunAfterControl Next4_progressMessage;
         private DevExpress.XtraWizard.WizardPage selectSkinPage;
         private SelectSkinControl selectSkinControl;
-        private DevExpress.XtraWizard.WizardPage testInstalledPage;
-        private TestInstalledSoftwareControl testInstalledSoftwareControl;
-        private DevExpress.XtraWizard.WizardPage uninstallDetailsPage;
+        private DevExpress.XtraWizard.WizardPage testInstalledSoftwarePage;
+        private TestInstalledSoftwareControl Next11_tester;
+        private DevExpress.XtraWizard.WizardPage uninstallBuiltItemsPage;
         private UninstalDetailsControl uninstalDetailsControl;
-        private DevExpress.XtraWizard.WizardPage termsPage;
-        private TermsOfServicesControl termsOfServicesControl;
+        private DevExpress.XtraWizard.WizardPage termsOfLicencesPage1;
+        private TermsOfServicesControl Next3_bottomHorzFlex;
 
         #endregion
 
@@ -148,47 +148,47 @@ namespace InstHost
 
             InitializeComponent();
 
-            Closing += new CancelEventHandler(WizardFormClosing);
-            wizardControl.SelectedPageChanging += new WizardPageChangingEventHandler(WizardSelectedPageChanging);
-            wizardControl.FinishClick += new CancelEventHandler(WizardFinishClick);
-            wizardControl.CancelClick += new CancelEventHandler(WizardCancelClick);
+            Closing += new CancelEventHandler(InstallerWizardForm_FormClosing);
+            WizControl.SelectedPageChanging += new WizardPageChangingEventHandler(WizardPageChanging);
+            WizControl.FinishClick += new CancelEventHandler(WizardFinishClick);
+            WizControl.CancelClick += new CancelEventHandler(wizardControl1_CancelClick);
             // Subscribes to a static event, so the service can drive this form from outside; the
             // handler runs on the thread that raised it.
             InstallerService.OnCommand += new EventHandler<ServiceCommandArgs>(OnServiceCommand);
 
             // The install-progress page can neither go back nor forward by the user; it is
             // advanced by code or by the service.
-            wizardPage5.AllowBack = false;
-            wizardPage5.AllowNext = false;
+            productsDownloadPage.AllowBack = false;
+            productsDownloadPage.AllowNext = false;
 
-            wizardPage6.AllowBack = false;
+            wizardPage2.AllowBack = false;
 
-            testInstalledPage.AllowBack = false;
-            testInstalledPage.AllowNext = false;
+            testInstalledSoftwarePage.AllowBack = false;
+            testInstalledSoftwarePage.AllowNext = false;
 
-            testInstalledSoftwareControl.InstalledChecked += new EventHandler(OnInstalledChecked);
-            testInstalledSoftwareControl.UninstallChecked += new EventHandler(OnUninstallChecked);
-            termsOfServicesControl.AcceptChanged += new EventHandler(OnTermsAcceptChanged);
+            Next11_tester.InstalledChecked += new EventHandler(OnInstalledChecked);
+            Next11_tester.UninstallChecked += new EventHandler(OnUninstallChecked);
+            Next3_bottomHorzFlex.AcceptChanged += new EventHandler(termsOfServecesControl_IsAgreeChanged);
 
             // Once finished, the user can only close; going back or cancelling after completion is
             // blocked.
-            completionPage.AllowBack = false;
-            completionPage.AllowCancel = false;
+            completionWizardPage1.AllowBack = false;
+            completionWizardPage1.AllowCancel = false;
 
-            productListControl.OtherProducts = _otherProducts;
+            Next2_productList.OtherProducts = _otherProducts;
             // _productInstruction is still null at this point; OnLoad assigns the loaded
             // instruction again once plug-ins have been read.
-            productListControl.ProductLoaded = _productInstruction;
+            Next2_productList.ProductLoaded = _productInstruction;
 
             // Same as above: this list holds a null entry until OnLoad replaces it with the loaded
             // instruction.
-            finalReportControl.ProductsLoaded = new List<IProductInstallInstruction>() { _productInstruction };
+            Next9_commandControl.ProductsLoaded = new List<IProductInstallInstruction>() { _productInstruction };
             // The report control shares these list instances, so products added to them later show
             // up in the final report without reassigning.
-            finalReportControl.ProductsSelected = _productsSelected;
-            finalReportControl.ProductsInstalled = _productsInstalled;
-            finalReportControl.ProductsUpdated = _productsUpdated;
-            finalReportControl.ProductsRemoved = _productsRemoved;
+            Next9_commandControl.ProductsSelected = _productsSelected;
+            Next9_commandControl.ProductsInstalled = _productsInstalled;
+            Next9_commandControl.ProductsUpdated = _productsUpdated;
+            Next9_commandControl.ProductsRemoved = _productsRemoved;
 
             Logger.Write("InstallerWizardForm created");
         }
@@ -210,8 +210,8 @@ namespace InstHost
                     {
                         try
                         {
-                            WizardPageCollection pages = wizardControl.Pages;
-                            BaseWizardPage selectedPage = wizardControl.SelectedPage;
+                            WizardPageCollection pages = WizControl.Pages;
+                            BaseWizardPage selectedPage = WizControl.SelectedPage;
 
                             // Stays -1 when the selected page is not in the collection, in which
                             // case the command is ignored.
@@ -232,7 +232,7 @@ namespace InstHost
                                     // The service event arrives off the UI thread, so the page
                                     // change is marshalled through Invoke; on the last page
                                     // nothing happens rather than stepping past the end.
-                                    Invoke(new MethodInvoker(delegate { wizardControl.SelectedPage = pages[pageIndex + 1]; }));
+                                    Invoke(new MethodInvoker(delegate { WizControl.SelectedPage = pages[pageIndex + 1]; }));
                                 }
                             }
                         }
@@ -271,7 +271,7 @@ namespace InstHost
 
         #region Form events
 
-        private void OnLoad(object sender, EventArgs e)
+        private void InstallerWizardForm_Load(object sender, EventArgs e)
         {
             if (DesignMode)
             {
@@ -289,11 +289,13 @@ namespace InstHost
                 _loadFailed = true;
                 Close();
             }
+            else
+                SetIntroductionText(welcomePage1, _productInstruction.ProductDescription.ToString());
 
             SelectCase();
-            productListControl.ProductLoaded = _productInstruction;
+            Next2_productList.ProductLoaded = _productInstruction;
 
-            finalReportControl.ProductsLoaded = new List<IProductInstallInstruction>() { _productInstruction };
+            Next9_commandControl.ProductsLoaded = new List<IProductInstallInstruction>() { _productInstruction };
         }
 
         #endregion
@@ -305,8 +307,8 @@ namespace InstHost
         /// </summary>
         public void LoadSoftInstructions()
         {
-            string instructionsNamespace = "InstallerInstructions.PI";
-            string nativeInstructionsName = "InstHost.PI.NativeInstructions";
+            string instructionsNamespace = "InstInterface";
+            string nativeInstructionsName = "IProductInstallInstruction";
 
             // Without external instructions, the instructions compiled into this executable are
             // used and the plug-in search below is skipped.

@@ -113,6 +113,8 @@ namespace InstHost
 		[STAThread]
 		private static void Main(string[] args)
 		{
+			// The log goes to the temp folder, which every user may write to on every system.
+			Logger.LogPath = Path.Combine(Path.GetTempPath(), "InstHost.log");
 			if (StartedSinceLastBoot())
 				return;
 

@@ -96,6 +96,8 @@ namespace InstHost
 
         #endregion
 
+        public bool ReadOnly { get; set; }
+
         public List<IProductInstallInstruction> Soft
         {
             get { return _Soft; }

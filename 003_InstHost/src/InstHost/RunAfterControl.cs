@@ -42,6 +42,17 @@ namespace InstHost
             set;
         }
 
+        public System.Collections.Generic.List<IProductInstallInstruction> InstalledProducts
+        {
+            get;
+            set;
+        }
+
+        public void RefreshItems()
+        {
+            ShowList();
+        }
+
         public void ShowList()
         {
             checkedListBoxControl1.Items.Clear();

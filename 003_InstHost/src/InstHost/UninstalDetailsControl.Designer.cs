@@ -11,6 +11,10 @@ namespace InstHost
 
         public bool ProgramFiles { get => checkProgramFiles.Checked; set => checkProgramFiles.Checked = value; }
         public bool AppData { get => checkAppData.Checked; set => checkAppData.Checked = value; }
+        /// <summary>
+        /// Read-only keeps both choices as they are set.
+        /// </summary>
+        public bool ReadOnly { get => !tableLayoutPanel.Enabled; set => tableLayoutPanel.Enabled = !value; }
         public UninstalDetailsControl()
         {
             InitializeComponent();

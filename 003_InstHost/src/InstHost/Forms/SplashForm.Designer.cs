@@ -9,6 +9,11 @@ namespace InstHost.Forms
         private System.ComponentModel.IContainer components = null;
         private Label messageLabel;
 
+        public SplashForm()
+        {
+            InitializeComponent();
+        }
+
         public string Message
         {
             get { return messageLabel.Text; }
