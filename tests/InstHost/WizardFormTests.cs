@@ -20,16 +20,16 @@ namespace Tests.Host
 	/// </summary>
 	public class WizardFormTests
 	{
-		private const string OldCopyKey = @"Software\CyneRex\RU\GallaNo MCS";
+		private const string OldCopyKey = @"Software\CyneRex\Software\RU\GallaNo MCS";
 
-		private sealed class Wizard : IDisposable
+		internal sealed class Wizard : IDisposable
 		{
-			public Wizard()
+			public Wizard(bool ext = false, bool uninstall = false)
 			{
-				Program.ExtInstallInstruction = false;
+				Program.ExtInstallInstruction = ext;
 				Program.TestSystem = false;
 				Program.NoAddSoftware = true;
-				AppSettings.Instance.Uninstall = false;
+				AppSettings.Instance.Uninstall = uninstall;
 				FormManager.RegisterSkins();
 				Form = (InstallerWizardForm)FormManager.CreateMainForm();
 				DismissDialogs(Form.Show);

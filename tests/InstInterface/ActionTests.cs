@@ -55,7 +55,7 @@ namespace Tests.Installer
 		public void Unregister_removes_what_Register_wrote_and_its_Undo_restores_it()
 		{
 			Assert.True(Joined(new RegisterProductAction()).Do());
-			string profile = @"Software\" + box.Manufacturer + @"\RU_App_1.0";
+			string profile = @"Software\" + box.Manufacturer + @"\Software\RU\App\1.0";
 			string entry = ProductProfile.UninstallerRoot + @"\App_RU_1.0";
 			using (RegistryKey key = Sandbox.Key(profile))
 				Assert.Equal(new DateTime(2017, 8, 8), DateTime.FromBinary(long.Parse((string)key.GetValue(ProductProfile.BuildDateKey))));

@@ -25,7 +25,7 @@ namespace Tests.Installer
 
 		private string Profile(string version)
 		{
-			return @"Software\" + box.Manufacturer + @"\RU_App_" + version;
+			return @"Software\" + box.Manufacturer + @"\Software\RU\App\" + version;
 		}
 
 		private static string UninstallEntry(string version)
@@ -97,8 +97,6 @@ namespace Tests.Installer
 			Assert.False(Directory.Exists(box.In("prog/App")));
 			Assert.Null(Sandbox.Key(Profile("1.0")));
 			Assert.Null(Sandbox.Key(UninstallEntry("1.0")));
-			using (RegistryKey disc = Sandbox.Key(@"Software\" + box.Manufacturer + @"\Software\RU\App\1.0\disc"))
-				Assert.Empty(disc.GetValueNames());
 		}
 
 		[Fact]

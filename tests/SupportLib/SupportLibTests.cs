@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using InstUniPacker;
@@ -114,7 +113,8 @@ namespace Tests.SupportLib
 			}
 		}
 
-		// Job 3: the stand-in sells nothing; the purchase list ends in "not bought" and no licence is handed on.
+		// Job 3: "Get licence" has the hardware tool (the waves.base resource) describe this machine; the stand-in
+		// sells nothing, so the purchase list ends in "not bought" and no licence is handed on.
 		[Fact]
 		public void UnpaidPurchaseListIsShownAsNotBought()
 		{
@@ -127,9 +127,9 @@ namespace Tests.SupportLib
 				var loggedIn = SignIn(ui, support, StandIn.Login, StandIn.Password);
 				Ui.WaitFor(() => Shows(ui, support, loggedIn));
 
-				// The hardware file, as the hardware tool hands it on to the page.
-				typeof(MainSupportControl).GetMethod("GetLicenseFileXmlDone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(support, new object[] { "aGFyZHdhcmU=" });
+				ui.Do(() => Click(loggedIn, "BtnGetLicense"));
 				Assert.Equal(ErrCode.NoSuchProduct.ToMessage(), ui.TakeMessage());
+				Ui.WaitFor(() => loggedIn.ClickGetLicenseDone);
 				Ui.WaitFor(() => Shows(ui, support, loggedIn));
 				Assert.Null(support.ProductLicense);
 				Assert.False(licenseReceived);
@@ -266,7 +266,7 @@ namespace Tests.SupportLib
 		{
 			StandIn.Ensure();
 			string name = "P" + Guid.NewGuid().ToString("N");
-			using (var key = Registry.CurrentUser.CreateSubKey(string.Format(@"Software\CyneRex\1.0.0.0\en\{0}\1.0.0.0", name)))
+			using (var key = Registry.CurrentUser.CreateSubKey(string.Format(@"Software\CyneRex\Software\en\{0}\1.0.0.0", name)))
 			{
 				key.SetValue("Product Guid", "type-1");
 				key.SetValue("Build date", DateTime.Now.ToBinary().ToString());
@@ -296,7 +296,7 @@ namespace Tests.SupportLib
 		public void LastLicenseHelperStartReadsBackWhatWasStored()
 		{
 			string product = "P" + Guid.NewGuid().ToString("N");
-			Registry.CurrentUser.CreateSubKey(string.Format(@"Software\SupportLibTests\1.0.0.0\en\{0}\1.0", product)).Close();
+			Registry.CurrentUser.CreateSubKey(string.Format(@"Software\SupportLibTests\Software\en\{0}\1.0", product)).Close();
 			var start = new DateTime(2026, 3, 4, 5, 6, 7);
 			Utils.SetLastLicenseHelperStart("SupportLibTests", "en", product, "1.0", start);
 			Assert.Equal(start, Utils.GetLastLicenseHelperStart("SupportLibTests", "en", product, "1.0"));

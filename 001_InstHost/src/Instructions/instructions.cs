@@ -180,7 +180,8 @@ namespace Instructions
             CopyFolderAction copyFolderAction = null; // from previous version
 
             // UpdatedProduct is non-null only when an earlier install is being replaced. Both copy
-            // steps read its InstallDir.
+            // steps read its InstallDir; for a newer-style copy that is the registered uninstaller, so
+            // its files are looked for where InstallProductPath put them.
             if (UpdatedProduct != null)
             {
                 if (UpdatedProduct.OldInstallStyle)
@@ -193,7 +194,7 @@ namespace Instructions
                 copyFolderAction = new CopyFolderAction
                   {
                       StartPercent = 80,
-                      FolderPath = System.IO.Path.Combine(UpdatedProduct.InstallDir, @"Progs\RC2"),
+                      FolderPath = System.IO.Path.Combine(UpdatedProduct.OldInstallStyle ? UpdatedProduct.InstallDir : string.Format(@"{0}\Exdat\{1}\{2}\{3}", InstructionProcessor.InstallPath, UpdatedProduct.Locale, UpdatedProduct.Name, UpdatedProduct.Version), @"Progs\RC2"),
                       CopyFolderPath = System.IO.Path.Combine(InstallProductPath, @"Progs\RC2")
                   };
             }

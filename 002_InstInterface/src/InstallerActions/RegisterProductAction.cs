@@ -29,9 +29,10 @@ namespace InstInterface.InstallerActions
                 var uninstallPath = string.Format(@"{0}\{1}\{2}\{3}\UninstProduct.exe", Processor.InstallPath,
                     Product.ProductDescription.Locale, Product.ProductDescription.Name, Product.ProductDescription.Version);
                 // With the same values, the product record under the manufacturer key is
-                // "en_App_1.2". Undo rebuilds both names in the same orders, so any change here
-                // must be made there too.
-                var appProfileKeyName = string.Format(@"{0}_{1}_{2}",
+                // "Software\en\App\1.2", where the install's file lists go too and SupportLib reads
+                // it back. Undo rebuilds both names in the same orders, so any change here must be
+                // made there too.
+                var appProfileKeyName = string.Format(@"Software\{0}\{1}\{2}",
                     Product.ProductDescription.Locale,
                     Product.ProductDescription.Name,
                     Product.ProductDescription.Version);
@@ -80,10 +81,10 @@ namespace InstInterface.InstallerActions
                         appKey.SetValue(ProductProfile.ProductCodeKey, Product.ProductDescription.TypeID);
                         appKey.SetValue(ProductProfile.VersionKey, Product.ProductDescription.Version);
                         appKey.SetValue(ProductProfile.LocaleKey, Product.ProductDescription.Locale);
-                        // BuildDate is stored as the 64-bit value from ToBinary, so it must be
-                        // read back with DateTime.FromBinary.
+                        // BuildDate is stored as the text of the 64-bit value from ToBinary, so it
+                        // must be read back with DateTime.FromBinary(long.Parse(...)).
                         appKey.SetValue(ProductProfile.BuildDateKey,
-                            Product.ProductDescription.BuildDate.ToBinary());
+                            Product.ProductDescription.BuildDate.ToBinary().ToString());
                         appKey.SetValue(ProductProfile.UninstallerPathKey,
                             uninstallPath);
                     }
@@ -146,7 +147,7 @@ namespace InstInterface.InstallerActions
                     Product.ProductDescription.Name,
                     Product.ProductDescription.Locale,
                     Product.ProductDescription.Version);
-                var appProfileKeyName = string.Format(@"{0}_{1}_{2}",
+                var appProfileKeyName = string.Format(@"Software\{0}\{1}\{2}",
                     Product.ProductDescription.Locale,
                     Product.ProductDescription.Name,
                     Product.ProductDescription.Version);

@@ -45,7 +45,7 @@ namespace InstInterface.InstallerActions
 			// Old-style installs use the bare product name for both keys; newer ones include
 			// locale and version in the key path.
 			string uninstallKey = updated.OldInstallStyle ? updated.Name : String.Format( @"Products\{0}_{1}_{2}", updated.Name, updated.Locale, updated.Version );
-			string productKey = updated.OldInstallStyle ? updated.Name : String.Format( @"{0}_{1}_{2}", updated.Locale, updated.Name, updated.Version );
+			string productKey = updated.OldInstallStyle ? updated.Name : String.Format( @"Software\{0}\{1}\{2}", updated.Locale, updated.Name, updated.Version );
 
 			// Only the dumps from the latest Do are kept, so Undo restores just what this run
 			// removed.

@@ -130,7 +130,7 @@ namespace InstHost
                             // ProductSize. For example, 524288000 free bytes is 500, and a
                             // ProductSize of 500 is still rejected, because equal counts as too
                             // small.
-                            if (new DriveInfo(driveLetter).AvailableFreeSpace / 1048576L <= Next2_productList.ProductsSelected[0].ProductDescription.ProductSize)
+                            if (ChoosePathControl.VolumeOf(driveLetter).AvailableFreeSpace / 1048576L <= Next2_productList.ProductsSelected[0].ProductDescription.ProductSize)
                             {
                                 XtraMessageBox.Show(string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(11852), driveLetter), WUaftGTUlt46sJERFj.dCqW0GhO6j(11996), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                                 e.Cancel = true;

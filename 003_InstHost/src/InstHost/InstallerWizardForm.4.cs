@@ -180,8 +180,10 @@ namespace InstHost
         return GetProductPage();
       }
 
-      // When nothing is left, the link labels are built just before the final page is returned.
+      // When nothing is left, the link labels and the report are built just before the final page is
+      // returned (a page set in place of the proposed one is not announced to the changing handler again).
       Next9_commandControl.CreateLinkLabelsForIgroSite();
+      Next9_commandControl.RefreshResult();
       return completionWizardPage1;
     }
 

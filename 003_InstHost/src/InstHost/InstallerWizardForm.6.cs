@@ -40,8 +40,9 @@ namespace InstHost
       if (requirementsControl.ContainsMissing)
         return;
 
-      WizardPage page = HasMatchingProducts() ? Next1_countryChooser1 : SelectFirstProduct();
-      SetSelectedPage(WizControl, page);
+      // Leaving the requirements page forward, the page-changing handler picks the folder page or
+      // the first product's page, so the product is made current (and its install started) once.
+      SetSelectedPage(WizControl, Next1_countryChooser1);
       Logger.Write(GetString(18212) + (!requirementsControl.ContainsMissing ? GetString(18340) : GetString(18330)),
         requirementsControl.ContainsMissing ? Logger.MessageStatus.Warning : Logger.MessageStatus.Good);
     }

@@ -194,12 +194,15 @@ namespace InstHost
 								string s = files[i];
 
 								// The running host is skipped. Every other .exe is written as
-								// InstHost.exe, and a later one overwrites an earlier one.
+								// InstHost.exe and its .config as InstHost.exe.config, and a later
+								// one overwrites an earlier one.
 								if (s.EndsWith("InstHost.exe"))
 									continue;
 
 								if (s.EndsWith(".exe"))
 									File.Copy(s, Path.Combine(newFolderPath, "InstHost.exe"), true);
+								else if (s.EndsWith(".exe.config"))
+									File.Copy(s, Path.Combine(newFolderPath, "InstHost.exe.config"), true);
 								else
 									File.Copy(s, Path.Combine(newFolderPath, Path.GetFileName(s)), true);
 							}

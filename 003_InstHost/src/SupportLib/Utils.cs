@@ -172,7 +172,7 @@ namespace SupportLib
             otherDescriptions = new List<ProductDescription>();
             try
             {
-                string keyname = string.Format(@"Software\{0}\1.0.0.0\{1}\{2}\{3}", manufacturer, locale, name, version);
+                string keyname = string.Format(@"Software\{0}\Software\{1}\{2}\{3}", manufacturer, locale, name, version);
                 // This parses the version before the registry is read, so a malformed version is
                 // caught below and the method returns false.
                 Version pattern = new Version(version);
@@ -191,7 +191,7 @@ namespace SupportLib
                         desc.BuildDate = DateTime.FromBinary(long.Parse((string)pKey.GetValue("Build date")));
                         desc.Version = (string)pKey.GetValue("Version");
                         desc.Locale = (string)pKey.GetValue("Locale");
-                        desc.Manufacturer = "1.0.0.0";
+                        desc.Manufacturer = manufacturer;
                         desc.RegistryPath = keyname;
                         desc.InstallDir = (string)pKey.GetValue("Product Installation Path");
                         // lets verify files
@@ -234,7 +234,7 @@ namespace SupportLib
                         // older layouts are searched only to collect earlier versions.
                         result = false;
                         string otherKeyname =
-                            string.Format(@"Software\{0}\{1}\{2}",
+                            string.Format(@"Software\{0}\Software\{1}\{2}",
                                           manufacturer,
                                           locale,
                                           name);
@@ -258,7 +258,7 @@ namespace SupportLib
                                             desc2.BuildDate = DateTime.FromBinary(long.Parse((string)sKey.GetValue("Build date")));
                                             desc2.Version = (string)sKey.GetValue("Version");
                                             desc2.Locale = (string)sKey.GetValue("Locale");
-                                            desc2.Manufacturer = "1.0.0.0";
+                                            desc2.Manufacturer = manufacturer;
                                             desc2.RegistryPath = string.Format(Resources.RegistryPath32, otherKeyname, item);
                                             desc2.InstallDir = (string)sKey.GetValue("Product Installation Path");
 
@@ -342,7 +342,7 @@ namespace SupportLib
         {
             try
             {
-                string keyname = string.Format(@"Software\{0}\1.0.0.0\{1}\{2}\{3}", manufacturer, locale, product, version);
+                string keyname = string.Format(@"Software\{0}\Software\{1}\{2}\{3}", manufacturer, locale, product, version);
 
                 using (var pKey = Registry.CurrentUser.OpenSubKey(keyname))
                 {
@@ -368,7 +368,7 @@ namespace SupportLib
         {
             try
             {
-                string keyname = string.Format(@"Software\{0}\1.0.0.0\{1}\{2}\{3}", manufacturer, locale, product, version);
+                string keyname = string.Format(@"Software\{0}\Software\{1}\{2}\{3}", manufacturer, locale, product, version);
                 // A missing key makes pKey null, and the write throws. That exception is only
                 // logged.
                 RegistryKey pKey = Registry.CurrentUser.OpenSubKey(keyname, true);

@@ -146,13 +146,13 @@ namespace SupportLib.Services {
     }
     public void ExecuteCommand(string command, string argument = null) {
       try {
+        InstallerServiceCommand _command;
+        if (!TryParseCommand(command, true, out _command)) {
+          Logger.WriteE(string.Format("Unknown command: {0}", command));
+          return;
+        }
+        ExecutedCommand = _command;
         new Thread(() => {
-            InstallerServiceCommand _command;
-            if (!TryParseCommand(command, true, out _command)) {
-              Logger.WriteE(string.Format("Unknown command: {0}", command));
-              return;
-            }
-            ExecutedCommand = _command;
             var e = new ServiceCommandArgs(_command, argument);
             RaiseOnCommand(e);
           }).Start();
