@@ -99,6 +99,9 @@ namespace Tests.Host
 				Pump(() => wizard.SelectedPage == Get<WizardPage>(form, "wizardPage1"));
 				Assert.Equal("OK", Send(socket, "GotoPage"));
 				Pump(() => wizard.SelectedPage == Get<WizardPage>(form, "Next1_countryChooser1"));
+				Assert.Equal("OK", Send(socket, "InsertPath|/tmp/TestModeFolder"));
+				Pump(() => InstallerService.Instance.ExecutedCommand == InstallerServiceCommand.None);
+				Assert.Equal("/tmp/TestModeFolder", Get<ChoosePathControl>(form, "Next1_productChooser1").ChosenPath);
 				Assert.Equal("OK", Send(socket, "Close"));
 
 				Assert.Equal("OK", Send(socket, "Reboot|now"));

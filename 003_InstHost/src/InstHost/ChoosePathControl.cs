@@ -3,6 +3,8 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
+using InstInterface;
+using SupportLib.Services;
 
 namespace InstHost
 {
@@ -19,6 +21,25 @@ namespace InstHost
 		{
 			InitializeComponent();
 			ChosenPath = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+			InstallerService.OnCommand += new EventHandler<ServiceCommandArgs>(OnInstallerCommand);
+		}
+
+		/// <summary>
+		/// The installer service's InsertPath types its argument in as the folder to install into.
+		/// </summary>
+		private void OnInstallerCommand(object sender, ServiceCommandArgs e)
+		{
+			if (e.Command != InstallerServiceCommand.InsertPath || !IsHandleCreated)
+				return;
+			try
+			{
+				Invoke((MethodInvoker)(() => ChosenPath = (string)e.Argument));
+				InstallerService.Instance.ExecutedCommand = InstallerServiceCommand.None;
+			}
+			catch (Exception ex)
+			{
+				Logger.WriteE(ex.ToString());
+			}
 		}
 
 		public string ChosenPath

@@ -77,7 +77,7 @@ namespace InstHost
 				// Index 0 is the executable path, so index 2 is the token after the first switch.
 				// If it is absent, the exception leaves the method and only the finally log runs.
 				string activateString = commandLineArgs[2];
-				string[] pathParts = Application.StartupPath.Split(new[] {"\\"}, StringSplitOptions.RemoveEmptyEntries);
+				string[] pathParts = Application.StartupPath.Split(new[] {"\\", "/"}, StringSplitOptions.RemoveEmptyEntries);
 				if (pathParts.Length > 4)
 				{
 					// The install path carries the activation data in its last folders. For
