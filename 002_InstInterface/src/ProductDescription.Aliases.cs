@@ -24,10 +24,5 @@ namespace InstInterface
         {
             get { return Manufacturer; }
         }
-
-        public string ProductCode
-        {
-            get { return TypeID; }
-        }
     }
 }

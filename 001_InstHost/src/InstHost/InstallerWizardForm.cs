@@ -43,8 +43,8 @@ namespace InstHost
 
                 // prod and upd are filled as out values even when the product is not registered;
                 // upd is read after every branch.
-                isInstalled = SupportLib.Utils.CheckProductRegistration(i.ProductDescription.ProductCode, 
-                    i.ProductDescription.Name, i.ProductDescription.Vendor, i.ProductDescription.Locale, out prod,
+                isInstalled = SupportLib.Utils.CheckProductRegistration(i.ProductDescription.Vendor, 
+                    i.ProductDescription.Locale, i.ProductDescription.Name, i.ProductDescription.Version, out prod,
                                                              out upd);
 
                 if (DSGlobals.Options.DeveloperMode)
