@@ -165,7 +165,7 @@ namespace InstHost
 
                                                             using (var formWait = new Splash("Получение списка entryId. Пожалуйста, подождите."))
                                                             {
-                                                                // The sale built from the registry SaleCustomId is
+                                                                // The sale built from the registry SaleId is
                                                                 // the only sale checked on this path.
                                                                 hardware = userArea.GetHardware(login, password, sale, fileContent, out errCode);
                                                             }

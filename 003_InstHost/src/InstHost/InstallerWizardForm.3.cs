@@ -242,7 +242,7 @@ namespace InstHost
 
         private bool HasMatchingProducts()
         {
-            // True when at least one selected product passes the j.cg.cl filter.
+            // True when at least one selected product has the Install status.
             return Next2_productList.ProductsSelected.FindAll(x => x.Status == ProductInstructionStatusEnum.Install).Count > 0;
         }
 
