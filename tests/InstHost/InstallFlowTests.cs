@@ -54,6 +54,8 @@ namespace Tests.Host
 			string desktopLink = Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "4972GallaNo MCS RU 2.8.1.013094";
 			string menuFolder = Environment.GetFolderPath(Environment.SpecialFolder.Programs) + "4972CyneRex4972GallaNo MCS4972";
 			string menuLink = menuFolder + "4972GallaNo MCS RU 2.8.1.013094";
+			string errFile = Path.GetTempFileName();
+			int savedErr = TestModeTests.dup(2);
 			try
 			{
 				using (var ui = new Wizard())
@@ -84,18 +86,21 @@ namespace Tests.Host
 					Assert.Same(ui.Get<CompletionWizardPage>("completionWizardPage1"), ui.Page);
 					ListBox report = (ListBox)typeof(FinalReportControl).GetField("imageListBoxControl1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.Get<FinalReportControl>("Next9_commandControl"));
 					Assert.Equal("GallaNo MCS: RU v:2.8.1.0: Installed.", Assert.Single(report.Items.Cast<object>()).ToString());
-					// The program, swapped for one that leaves a mark.
-					string started = Path.Combine(Folder, "started");
-					File.WriteAllText(Path.Combine(ProductDir, "Progs", "GallaNoMCS.exe"), "#!/bin/sh\ntouch '" + started + "'\n");
-					Process.Start("chmod", "+x '" + Path.Combine(ProductDir, "Progs", "GallaNoMCS.exe") + "'").WaitForExit();
+					// The started program inherits this standard error.
+					using (var err = new FileStream(errFile, FileMode.Create))
+						TestModeTests.dup2((int)err.SafeFileHandle.DangerousGetHandle(), 2);
 				}
-				// The form's release starts the ticked program.
-				for (int i = 0; i < 100 && !File.Exists(Path.Combine(Folder, "started")); i++)
+				// The form's release starts the installed launcher, which loads its libraries and ends at its licence check.
+				for (int i = 0; i < 300 && !File.ReadAllText(errFile).Contains("Exception"); i++)
 					Thread.Sleep(100);
-				Assert.True(File.Exists(Path.Combine(Folder, "started")));
+				TestModeTests.dup2(savedErr, 2);
+				Assert.Contains("LicenseException", File.ReadAllText(errFile));
+				Assert.DoesNotContain("FileNotFoundException", File.ReadAllText(errFile));
 			}
 			finally
 			{
+				TestModeTests.dup2(savedErr, 2);
+				File.Delete(errFile);
 				File.Delete(desktopLink);
 				File.Delete(menuLink);
 				if (Directory.Exists(menuFolder))

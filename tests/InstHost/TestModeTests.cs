@@ -157,10 +157,10 @@ namespace Tests.Host
 		}
 
 		[DllImport("libc")]
-		private static extern int dup(int fd);
+		internal static extern int dup(int fd);
 
 		[DllImport("libc")]
-		private static extern int dup2(int fd, int fd2);
+		internal static extern int dup2(int fd, int fd2);
 
 		[Fact]
 		public void RebootRequirementAsksAndYesCallsForTheShutdown()

@@ -273,7 +273,7 @@ namespace InstHost
     private void OpenIgroClick()
     {
       if (GetRunAfterProcessPath() != null)
-        Process.Start(GetRunAfterProcessPath());
+        Process.Start(GetRunAfterProcessPath().Replace('\\', System.IO.Path.DirectorySeparatorChar));
     }
 
     /// <summary>
