@@ -181,7 +181,7 @@ if (base.InvokeRequired)
 Invoke(new MethodInvoker(() => SetCheckState(state, done, errorText)));
 return;
 }
-Next11_tester.StateText = state;
+Next11_tester.OperationText = state;
 InstInterface.Logger.Write("Состояние проверки: " + state);
 if (!done)
 {

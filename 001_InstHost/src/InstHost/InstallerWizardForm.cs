@@ -43,7 +43,7 @@ namespace InstHost
 
                 // prod and upd are filled as out values even when the product is not registered;
                 // upd is read after every branch.
-                isInstalled = SupportLib.Utils.CheckProductRegistration(i.ProductDescription.Vendor, 
+                isInstalled = SupportLib.Utils.CheckProductRegistration(i.ProductDescription.Manufacturer, 
                     i.ProductDescription.Locale, i.ProductDescription.Name, i.ProductDescription.Version, out prod,
                                                              out upd);
 

@@ -31,19 +31,10 @@ namespace InstHost
 			set { labelOperation.Text = value; }
 		}
 
-		public int Progress
+		public int ProgressPercent
 		{
 			get { return progressBar.Position; }
 			set { progressBar.Position = value; }
-		}
-
-		/// <summary>
-		/// Progress under the name ReportProgress sets.
-		/// </summary>
-		public int ProgressPercent
-		{
-			get { return Progress; }
-			set { Progress = value; }
 		}
 
 		private void InitializeComponent()

@@ -38,17 +38,17 @@ namespace InstHost
 						// A localization that is already set wins; the product language is only a
 						// fallback.
 						if (string.IsNullOrEmpty(UserAreaLocalization.Localization))
-							UserAreaLocalization.Localization = instructionProduct.Language;
+							UserAreaLocalization.Localization = instructionProduct.Locale;
 						productInstallInstruction.InstructionProcessor = this;
-						Logger.Write(string.Format("", instructionProduct.Name, instructionProduct.BuildVersion,
+						Logger.Write(string.Format("", instructionProduct.Name, instructionProduct.Version,
 						                           instructionProduct.BuildDate.ToShortDateString()));
 
 						ProductDescription registeredProduct;
 						List<ProductDescription> registeredAll;
 						bool isProductRegistered
-							= SupportLib.Utils.CheckProductRegistration(instructionProduct.ParentProductId,
-							                                 instructionProduct.Language, instructionProduct.Name,
-							                                 instructionProduct.BuildVersion, out registeredProduct, out registeredAll);
+							= SupportLib.Utils.CheckProductRegistration(instructionProduct.Manufacturer,
+							                                 instructionProduct.Locale, instructionProduct.Name,
+							                                 instructionProduct.Version, out registeredProduct, out registeredAll);
 
 						#region Select suitable
 
@@ -59,11 +59,11 @@ namespace InstHost
 							if (isProductRegistered)
 							{
 								Logger.Write(string.Format(UserAreaStrings.GreaterOrEqualVersionHasAlreadyInstalled,
-								                           registeredProduct.Name, registeredProduct.BuildVersion,
+								                           registeredProduct.Name, registeredProduct.Version,
 								                           registeredProduct.BuildDate.ToShortDateString()));
 								// Both the version and the build date must match, so a rebuild
 								// with the same version number is not treated as this package.
-								if (CompareVersions(instructionProduct.BuildVersion, registeredProduct.BuildVersion) == 0
+								if (CompareVersions(instructionProduct.Version, registeredProduct.Version) == 0
 								    && instructionProduct.BuildDate == registeredProduct.BuildDate)
 								{
 									// The install folder is the first non-empty piece of
@@ -88,7 +88,7 @@ namespace InstHost
 						else if (isProductRegistered)
 						{
 							Logger.Write(string.Format(UserAreaStrings.GreaterOrEqualVersionHasAlreadyInstalled,
-							                           registeredProduct.Name, registeredProduct.BuildVersion,
+							                           registeredProduct.Name, registeredProduct.Version,
 							                           registeredProduct.BuildDate.ToShortDateString()));
 							productInstallInstruction.Status = ProductInstructionStatusEnum.None;
 							Logger.Write("" + instructionProduct.Name);

@@ -312,7 +312,7 @@ namespace InstHost
             this.Next5_productsStatusList.LookAndFeel.UseDefaultLookAndFeel = false;
             this.Next5_productsStatusList.Name = "Next5_productsStatusList";
             this.Next5_productsStatusList.OperationText = "";
-            this.Next5_productsStatusList.Progress = 0;
+            this.Next5_productsStatusList.ProgressPercent = 0;
             this.Next5_productsStatusList.Size = new System.Drawing.Size(514, 240);
             this.Next5_productsStatusList.TabIndex = 0;
             // 

@@ -188,7 +188,7 @@ namespace InstHost
 
         internal static void SetShortcutsHeader(object shortcutsControl, object header)
         {
-            ((ShortcutsControl)shortcutsControl).Header = (string)header;
+            ((ShortcutsControl)shortcutsControl).HeaderText = (string)header;
         }
 
         internal static void ShowShortcuts(object shortcutsControl)
@@ -223,7 +223,7 @@ namespace InstHost
 
         internal static void SetFilesOperationsProgress(object filesControl, int value)
         {
-            ((FilesOperationsControl)filesControl).Progress = value;
+            ((FilesOperationsControl)filesControl).ProgressPercent = value;
         }
 
         internal static void SetFilesOperationsHeaderText(object filesControl, object text)

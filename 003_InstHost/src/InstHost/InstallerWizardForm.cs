@@ -166,9 +166,9 @@ namespace InstHost
             testInstalledSoftwarePage.AllowBack = false;
             testInstalledSoftwarePage.AllowNext = false;
 
-            Next11_tester.InstalledChecked += new EventHandler(OnInstalledChecked);
-            Next11_tester.UninstallChecked += new EventHandler(OnUninstallChecked);
-            Next3_bottomHorzFlex.AcceptChanged += new EventHandler(termsOfServecesControl_IsAgreeChanged);
+            Next11_tester.TestButtonClicked += new EventHandler(OnInstalledChecked);
+            Next11_tester.SkipButtonClicked += new EventHandler(OnUninstallChecked);
+            Next3_bottomHorzFlex.IsAgreeChanged += new EventHandler(termsOfServecesControl_IsAgreeChanged);
 
             // Once finished, the user can only close; going back or cancelling after completion is
             // blocked.
@@ -255,7 +255,7 @@ namespace InstHost
                     // The service reservation is released before closing, and the short pause
                     // gives the service time to process EndWork before the form and its handlers
                     // go away.
-                    InstallerService.InstService.EndWork(InstallerServiceCommand.None);
+                    InstallerService.Instance.EndWork(InstallerServiceCommand.None);
                     Thread.Sleep(500);
                     // Close runs on the UI thread; any failure here is only written to debug
                     // output and the form stays open.

@@ -30,13 +30,6 @@ namespace InstHost
 			set { labelHeader.Text = value; }
 		}
 
-		public string Header
-		{
-			get { return HeaderText; }
-			set { HeaderText = value; }
-		}
-
-		/// <summary>
 		/// Sets the header the host shows for the product.
 		/// </summary>
 		public void HostSettings(string header)

@@ -14,15 +14,6 @@ namespace InstHost
 
 			public event EventHandler IsAgreeChanged;
 
-		/// <summary>
-		/// IsAgreeChanged under the name the wizard subscribes to.
-		/// </summary>
-		public event EventHandler AcceptChanged
-		{
-			add { IsAgreeChanged += value; }
-			remove { IsAgreeChanged -= value; }
-		}
-
 		#endregion /Public events
 
 		#region -- Public properties --

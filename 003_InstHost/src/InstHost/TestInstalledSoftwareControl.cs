@@ -55,24 +55,6 @@ namespace InstHost
         /// </summary>
         public event EventHandler SkipButtonClicked;
 
-        /// <summary>
-        /// Кнопка "Проверить" под именем, на которое подписывается мастер
-        /// </summary>
-        public event EventHandler InstalledChecked
-        {
-            add { this.TestButtonClicked += value; }
-            remove { this.TestButtonClicked -= value; }
-        }
-
-        /// <summary>
-        /// Кнопка "Пропустить" под именем, на которое подписывается мастер
-        /// </summary>
-        public event EventHandler UninstallChecked
-        {
-            add { this.SkipButtonClicked += value; }
-            remove { this.SkipButtonClicked -= value; }
-        }
-
         #endregion
 
         #region properties
@@ -119,15 +101,6 @@ namespace InstHost
         {
             get { return this.OperationLabel.Text; }
             set { this.OperationLabel.Text = value; }
-        }
-
-        /// <summary>
-        /// Состояние проверки (та же надпись операции)
-        /// </summary>
-        public string StateText
-        {
-            get { return this.OperationText; }
-            set { this.OperationText = value; }
         }
 
         public bool IsReadOnly { get; set; }

@@ -13,10 +13,6 @@ namespace SupportLib.Services {
       get { return instance ?? (instance = new InstallerService()); }
     }
 
-    public static InstallerService InstService {
-      get { return Instance; }
-    }
-
     public InstallerServiceCommand ExecutedCommand { get; set; }
     public bool LicenseReceived { get; set; }
 
