@@ -180,6 +180,38 @@ namespace Tests.Host
 		}
 
 		[Fact]
+		public void DeveloperModeSearchComparesVersionsAndSetsTheUninstallOfAnOlderBuild()
+		{
+			// The same version registered with another locale text and an earlier build date.
+			const string key = @"Software\CyneRex\Software\RU\DevModeProduct";
+			using (RegistryKey registered = Registry.CurrentUser.CreateSubKey(key + @"\1.0.0.0"))
+			{
+				registered.SetValue("Product Guid", "guid-DevModeProduct");
+				registered.SetValue("Build date", new DateTime(2016, 1, 1).ToBinary().ToString());
+				registered.SetValue("Version", "1.0.0.0");
+				registered.SetValue("Locale", "EN");
+				registered.SetValue("Product Installation Path", @"C:\Apps\EN\DevModeProduct");
+			}
+			DSGlobals.Options.DeveloperMode = true;
+			try
+			{
+				using (var ui = new Wizard())
+				{
+					typeof(InstallerWizardForm).GetField("_productInstruction", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ui.Form, null);
+					typeof(InstallerWizardForm).GetMethod("Search", BindingFlags.Instance | BindingFlags.NonPublic)
+						.Invoke(ui.Form, new object[] { typeof(DeveloperModeProduct).Assembly, "InstInterface", "IProductInstallInstruction" });
+					Assert.Equal(ProductInstructionStatusEnum.Uninstall, ui.Get<IProductInstallInstruction>("_productInstruction").Status);
+					Assert.Equal(@"C:\Apps", ui.Form.ChosenPath);
+				}
+			}
+			finally
+			{
+				DSGlobals.Options.DeveloperMode = false;
+				Registry.CurrentUser.DeleteSubKeyTree(key);
+			}
+		}
+
+		[Fact]
 		public void TermsPageKeepsNextOffUntilAgreeIsTicked()
 		{
 			using (var ui = new Wizard())
@@ -280,6 +312,19 @@ namespace Tests.Host
 					Directory.Delete(folder, true);
 				}
 			}
+		}
+	}
+}
+
+namespace InstInterface
+{
+	/// <summary>
+	/// A product for the form's Search, which takes only types in the interface's own namespace.
+	/// </summary>
+	public class DeveloperModeProduct : Tests.Installer.TestProduct
+	{
+		public DeveloperModeProduct() : base("CyneRex", "DevModeProduct", "1.0.0.0", null)
+		{
 		}
 	}
 }

@@ -54,10 +54,10 @@ namespace InstHost
                         Logger.Write(string.Format("Found complex product installer - {0} ({1}) {2}", 
                             prod.Name, prod.Locale, prod.BuildDate.ToShortDateString()));
 
-                        // Uninstall is chosen only when the compared values are equal and the
+                        // Uninstall is chosen only when the versions are equal and the
                         // packaged build date is strictly later than the registered one. An equal
                         // or older date falls through to Disabled.
-                        if (CompareVersions(i.ProductDescription.Locale, prod.Locale) == 0 &&
+                        if (CompareVersions(i.ProductDescription.Version, prod.Version) == 0 &&
                             i.ProductDescription.BuildDate > prod.BuildDate)
                         {
                             // The install directory is the part of the registered path before the
