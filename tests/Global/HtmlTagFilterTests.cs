@@ -21,7 +21,7 @@ namespace GlobalTests
             Assert.Equal(Lines("<td>One</td>", "<a href=\"x\">Two</a>", "<div>a<div>b</div>c</div>", "<td class=\"c\">Three</td>"), result);
         }
 
-        // Tags without a closing tag end at their first '>'; a closing tag written after one of them is joined to its line.
+        // Tags without a closing tag end at their first '>'; a closing tag written after one of them is joined to its line, one before any is dropped.
         [Fact]
         public void TagFilter_EndsSelfClosingTagsAndJoinsTheirClosingTag()
         {
@@ -29,6 +29,7 @@ namespace GlobalTests
 
             Assert.Equal(Lines("<img src=\"a\">", "<img src=\"b\">"), filter.TagFilter("img", "<p><img src=\"a\"><img src=\"b\"></p>"));
             Assert.Equal(Lines("<input name=\"q\"></input>"), filter.TagFilter("input", "<p><input name=\"q\"></input>t</p>"));
+            Assert.Equal(Lines("<input name=\"q\">"), filter.TagFilter("input", "<p></input><input name=\"q\"></p>"));
         }
     }
 }

@@ -70,15 +70,16 @@ namespace Global.Helpers
                 {
                     // Advances offer past the parsed tag, so the loop never re-reads it.
                     string temp = _tagers(source, ref offer);
-                    if (temp != null)
+                    // A closing tag met before any kept element has no line to join and is dropped.
+                    if (temp != null && (temp != FLAG || result.Length > 0))
                     {
                         if (temp == FLAG)
                         {
                             // Replaces the last emitted line with the raw source since the
                             // previous emit, so a self-closing kept tag also gets its later
                             // closing tag; add + 1 skips the character at the previous end
-                            // position.
-                            temp = source.Substring(add + 1, offer - add);
+                            // position, and an unterminated closing tag runs to the source's end.
+                            temp = source.Substring(add + 1, Math.Min(offer, source.Length - 1) - add);
                             result.Remove(result.Length - Environment.NewLine.Length, Environment.NewLine.Length);
                         }
                         add = offer;
