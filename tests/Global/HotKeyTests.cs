@@ -57,6 +57,8 @@ namespace GlobalTests
             Assert.Equal(2, manager.ValidateCombination("", out message));
             manager.AddActionWithTag("copy", "Copy", "Copy text");
             var copy = manager.Single(a => a.Tag == "copy");
+            copy.FromString("Ctrl+F10");
+            Assert.Equal(0, manager.ValidateCombination("Ctrl+F1", out message));
             copy.FromString("Ctrl+K, Ctrl+C");
             Assert.Equal(3, manager.ValidateCombination("Ctrl+K", out message));
             Assert.Equal(4, manager.ValidateCombination("Ctrl+NoSuchKey", out message));
@@ -86,6 +88,8 @@ namespace GlobalTests
             Assert.Equal(Shortcut(Keys.Control | Keys.O), loaded.FindShortcut(open).ToString());
             var copyItem = Item(new BarManager(), "Copy", Keys.None);
             Assert.Equal(Shortcut(Keys.Control | Keys.K | Keys.C), loaded.FindShortcut("copy", copyItem).ToString());
+            loaded.Single(a => a.Tag == "copy").FromString("Ctrl+A, Ctrl+B");
+            Assert.Equal(Shortcut(Keys.Control | Keys.A), loaded.FindShortcut("copy", copyItem).ToString());
         }
 
         // Job 3: the filter keeps modifiers and other keys apart while they are held, and a handler may swallow the message.

@@ -221,9 +221,9 @@ namespace Global.HotKeys
                     {
                         return 2;
                     }
-                    // Plain string prefix test on the text form, e.g. "Ctrl+K" against an existing
-                    // "Ctrl+K, Ctrl+C" gives 3.
-                    if (_actions.Any(a => a.ToString().StartsWith(input)))
+                    // Prefix test on whole steps of the text form, e.g. "Ctrl+K" against an existing
+                    // "Ctrl+K, Ctrl+C" gives 3, "Ctrl+F1" against "Ctrl+F10" does not.
+                    if (_actions.Any(a => a.ToString().StartsWith(input + ",")))
                     {
                         return 3;
                     }
@@ -641,9 +641,9 @@ namespace Global.HotKeys
                 }
                 if (action.KeyCombination != null && action.KeyCombination.Any())
                 {
-                    // All keys are ORed into one Keys value, so a multi-key sequence collapses
-                    // into a single flag set.
-                    keys = action.KeyCombination.Aggregate(keys, (current, key) => current | key);
+                    // Key codes are no flags and a shortcut holds one key, so a multi-key sequence
+                    // gives its first key.
+                    keys |= action.KeyCombination[0];
                 }
                 return new BarShortcut(keys);
             }
