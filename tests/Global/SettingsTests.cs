@@ -58,6 +58,7 @@ namespace GlobalTests
             Assert.True(loaded.ReadSetting<bool>("Main", "Sub", "Flag"));
             Assert.Equal(7, loaded.ReadSetting<int>("Main", "Sub", "Count"));
             Assert.Equal("abc", loaded.ReadSetting<string>("Main", "Sub", "Name"));
+            Assert.Equal(date, loaded.ReadSetting<DateTime>("Main", "Other", "Date"));
             Assert.Equal(date, loaded.ReadSetting("Main", "Other", "Date", true, null));
 
             var legacy = new SettingsDataStructure();
@@ -65,7 +66,7 @@ namespace GlobalTests
             Assert.Equal(9, legacy.ReadSetting<int>("Main", "Sub", "Count"));
         }
 
-        // A missing setting read with a default stores the default in the file it was loaded from; without one it reads null.
+        // A missing setting read with a default stores the default in the file it was loaded from, also after a read without one, which gives null.
         [Fact]
         public void SettingsDataStructure_MissingSettingTakesDefaultAndSavesIt()
         {
@@ -73,12 +74,14 @@ namespace GlobalTests
             var settings = new SettingsDataStructure();
             settings.LoadFromFile(file);
             Assert.Null(settings.ReadSetting("Main", "Sub", "Absent"));
+            Assert.Equal(4, settings.ReadSetting<int>("Main", "Sub", "Absent", 4));
             Assert.Equal(5, settings.ReadSetting<int>("Main", "Sub", "Limit", 5));
 
             var reloaded = new SettingsDataStructure();
             Assert.True(reloaded.LoadFromFile(file));
             Assert.Equal(5, reloaded.ReadSetting<int>("Main", "Sub", "Limit"));
             Assert.Equal(1, reloaded.ReadSetting<int>("Main", "Sub", "Count"));
+            Assert.Equal(4, reloaded.ReadSetting<int>("Main", "Sub", "Absent"));
         }
 
         // Job 1: groups and sub-groups write through GlobalSettings, which saves to and loads from the settings location.

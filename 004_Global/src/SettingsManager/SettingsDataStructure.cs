@@ -64,7 +64,8 @@ namespace Global.SettingsManager
         /// <returns>Ошибка при выполнении</returns>
         public bool LoadFromFile(string fileName)
         {
-            lock (this)
+            _readerWriterLock.EnterWriteLock();
+            try
             {
                 try
                 {
@@ -87,6 +88,7 @@ namespace Global.SettingsManager
                     _dataColumnType = DataSource.Columns[3];
                     _dataColumnValue = DataSource.Columns[4];
                     _fileName = fileName;
+                    _cache.Clear();
 
                     return true;
                 }
@@ -96,6 +98,10 @@ namespace Global.SettingsManager
                     Log.Error("File name: " + fileName);
                     return false;
                 }
+            }
+            finally
+            {
+                _readerWriterLock.ExitWriteLock();
             }
         }
 
@@ -140,6 +146,8 @@ namespace Global.SettingsManager
         public T ReadSetting<T>(string mainGroup, string subGroup, string name, object defaultValue = null)
         {
             var result = ReadSetting(mainGroup, subGroup, name, false, defaultValue);
+            if (result is string && !(result is T))
+                result = ReadSetting(mainGroup, subGroup, name, true, defaultValue);
             return result != null ? (T) result : default(T);
         }
 
@@ -160,7 +168,7 @@ namespace Global.SettingsManager
             _readerWriterLock.EnterReadLock();
             try
             {
-                if (_cache.TryGetValue(key, out resultValue))
+                if (!needDeserialization && _cache.TryGetValue(key, out resultValue) && resultValue != null)
                 {
                     return resultValue;
                 }
@@ -177,7 +185,7 @@ namespace Global.SettingsManager
             _readerWriterLock.EnterWriteLock();
             try
             {
-                if (_cache.TryGetValue(key, out resultValue))
+                if (!needDeserialization && _cache.TryGetValue(key, out resultValue) && resultValue != null)
                 {
                     return resultValue;
                 }
