@@ -27,6 +27,8 @@ namespace Global.SpecialForms
                 var bmp = new Bitmap(10, 10);
                 var g = Graphics.FromImage(bmp);
                 SizeF size = g.MeasureString(value, labelControl1.Font);
+                g.Dispose();
+                bmp.Dispose();
 
                 Width = Math.Max(Convert.ToInt32(size.Width + 20), minWidth);
 
