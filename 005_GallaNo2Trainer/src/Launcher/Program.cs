@@ -59,6 +59,7 @@ namespace Launcher {
         }
 
         private static void OnThreadException(object sender, object e) {
+            Log.ErrorException("Unhandled exception on the UI thread", ((ThreadExceptionEventArgs)e).Exception);
         }
 
         private static void OnUnhandledException(object sender, object e) {
