@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using InstInterface.Requirements;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Tests.Installer
@@ -88,6 +89,25 @@ namespace Tests.Installer
 			dotNetMissing.Define();
 			Assert.False(dotNetMissing.IsAvailable);
 			Assert.False(Directory.Exists(Path.Combine(Path.GetTempPath(), "InstEng_softwares")));
+		}
+
+		[Fact]
+		public void DotNetFramework_is_available_when_the_v4_release_number_shows_4_5()
+		{
+			const string setup = @"SOFTWARE\Microsoft\NET Framework Setup";
+			using (RegistryKey full = Registry.LocalMachine.CreateSubKey(setup + @"\NDP\v4\Full"))
+				full.SetValue("Release", 378389, RegistryValueKind.DWord);
+			try
+			{
+				DotNetFrameworkRequirement dotNet = new DotNetFrameworkRequirement { VersionDotNet = ".NET Framework 4.5", ResourceName = "dotnet" };
+				dotNet.Define();
+				Assert.True(dotNet.IsAvailable);
+				Assert.DoesNotContain(".NET Framework 4.5.2", dotNet.GetAllDotNetVersions());
+			}
+			finally
+			{
+				Registry.LocalMachine.DeleteSubKeyTree(setup);
+			}
 		}
 
 		[Fact]

@@ -89,25 +89,25 @@ namespace InstInterface.Requirements
                     // For v1.0 and v3.0 the Install flag sits in a Setup subkey. For the other
                     // versions it is on the version key itself.
                     RegistryKey versionRK = ndpRK.OpenSubKey("v1.0\\Setup");
-                    if (versionRK != null && (int)versionRK.GetValue("Install") == 1)
+                    if (versionRK != null && (int)versionRK.GetValue("Install", 0) == 1)
                     {
                         lstNames.Add("v1.0");
                     }
 
                     versionRK = ndpRK.OpenSubKey("v1.1");
-                    if (versionRK != null && (int)versionRK.GetValue("Install") == 1)
+                    if (versionRK != null && (int)versionRK.GetValue("Install", 0) == 1)
                     {
                         lstNames.Add("v1.1");
                     }
 
                     versionRK = ndpRK.OpenSubKey("v2.0.50727");
-                    if (versionRK != null && (int)versionRK.GetValue("Install") == 1)
+                    if (versionRK != null && (int)versionRK.GetValue("Install", 0) == 1)
                     {
                         lstNames.Add("v2.0.50727");
                     }
 
                     versionRK = ndpRK.OpenSubKey("v3.0\\Setup");
-                    if (versionRK != null && (int)versionRK.GetValue("Install") == 1)
+                    if (versionRK != null && (int)versionRK.GetValue("Install", 0) == 1)
                     {
                         lstNames.Add(".Net Framework 3.0");
                     }
@@ -117,7 +117,7 @@ namespace InstInterface.Requirements
                     // the numeric SP value to be present.
                     if (versionRK != null)
                     {
-                        if ((int)versionRK.GetValue("Install") == 1)
+                        if ((int)versionRK.GetValue("Install", 0) == 1)
                         {
                             lstNames.Add("v3.5");
                         }
@@ -125,8 +125,7 @@ namespace InstInterface.Requirements
                         if (updateValue != null)
                         {
                             // Each threshold adds its own label, so a higher value yields several
-                            // labels. For example, v = 394806 adds every label from 3.5 through
-                            // 4.5.2.
+                            // labels. For example, v = 379893 adds all three 3.5 labels.
                             int v = (int)updateValue;
                             if (v >= 378389)
                             {
@@ -140,39 +139,50 @@ namespace InstInterface.Requirements
                             {
                                 lstNames.Add(".Net Framework 3.5 Update(KB978125)");
                             }
-                            // The 4.5.x thresholds differ by branch, and the same label can need a
-                            // different minimum value depending on the OS version check.
+                        }
+                    }
+
+                    // The 4.5.x labels come from the Release number that only the v4\Full key holds.
+                    versionRK = ndpRK.OpenSubKey("v4\\Full");
+                    if (versionRK != null)
+                    {
+                        object updateValue = versionRK.GetValue("Release");
+                        if (updateValue != null)
+                        {
+                            int v = (int)updateValue;
+                            // Only the 4.5.1 threshold differs by branch: the build that ships with
+                            // OS version 6.3 has its own, lower Release number.
                             if (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Minor == 3)
                             {
-                                if (v >= 393295)
+                                if (v >= 378389)
                                 {
                                     lstNames.Add(".NET Framework 4.5");
                                 }
 
-                                if (v >= 394254)
+                                if (v >= 378675)
                                 {
                                     lstNames.Add(".NET Framework 4.5.1");
                                 }
 
-                                if (v >= 394802)
+                                if (v >= 379893)
                                 {
                                     lstNames.Add(".NET Framework 4.5.2");
                                 }
                             }
                             else
                             {
-                                if (v >= 393297)
+                                if (v >= 378389)
                                 {
 
                                     lstNames.Add(".NET Framework 4.5");
                                 }
 
-                                if (v >= 394271)
+                                if (v >= 378758)
                                 {
                                     lstNames.Add(".NET Framework 4.5.1");
                                 }
 
-                                if (v >= 394806)
+                                if (v >= 379893)
                                 {
                                     lstNames.Add(".NET Framework 4.5.2");
                                 }
@@ -237,6 +247,7 @@ namespace InstInterface.Requirements
                     // Blocks until the installer exits so that its exit code can be read.
                     proc.WaitForExit();
                     int exitCode = proc.ExitCode;
+                    proc.Dispose();
 
                     // Checked before reboot codes, so a reboot code that is missing from a
                     // non-empty SuccessCodes list is reported as an error.

@@ -81,6 +81,7 @@ namespace InstInterface.Requirements
                 // read afterwards.
                 proc.WaitForExit();
                 resultCode = proc.ExitCode;
+                proc.Dispose();
                 // A null or empty SuccessCodes list accepts any exit code, so only a configured
                 // list can fail the check.
                 if ((SuccessCodes != null) && (SuccessCodes.Count > 0))
