@@ -111,9 +111,10 @@ namespace InstInterface
             string[] valueNames = sourceKey.GetValueNames();
             foreach (string valueName in valueNames)
             {
-                object value = sourceKey.GetValue(valueName);
-                // The kind is kept so the value is written back with the same registry type rather
-                // than one inferred from the object.
+                object value = sourceKey.GetValue(valueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
+                // The kind is kept, and expandable strings are read unexpanded, so the value is
+                // written back with the same registry type and text rather than one inferred from
+                // the object.
                 RegistryValueKind kind = sourceKey.GetValueKind(valueName);
                 result.Values.Add(new RegValueDump()
                 {
@@ -126,10 +127,9 @@ namespace InstInterface
             string[] subKeyNames = sourceKey.GetSubKeyNames();
             foreach (string subKeyName in subKeyNames)
             {
-                // Opened subkeys are read-only and are not closed here, so each handle stays open
-                // until it is collected.
-                RegistryKey subKey = sourceKey.OpenSubKey(subKeyName);
-                result.SubKeys.Add(DumpKey(subKey));
+                // Opened subkeys are read-only and are closed once they are dumped.
+                using (RegistryKey subKey = sourceKey.OpenSubKey(subKeyName))
+                    result.SubKeys.Add(DumpKey(subKey));
             }
 
             return result;
@@ -166,9 +166,9 @@ namespace InstInterface
                 resultKey.SetValue(value.Name, value.Value, value.Kind);
 
             // Subkeys carry their own full names, so each is restored from its name rather than
-            // under the returned key, and their results are discarded.
+            // under the returned key, and the key each one returns is closed at once.
             foreach (RegKeyDump subDump in dump.SubKeys)
-                RestoreKey(subDump);
+                using (RegistryKey subKey = RestoreKey(subDump)) { }
 
             return resultKey;
         }

@@ -40,6 +40,7 @@ namespace Tests.Installer
 			{
 				key.SetValue("text", "t");
 				key.SetValue("number", 7, RegistryValueKind.DWord);
+				key.SetValue("folder", "%HOME%/data", RegistryValueKind.ExpandString);
 				using (RegistryKey sub = key.CreateSubKey(@"a\b"))
 					sub.SetValue("deep", new[] { "x", "y" });
 			}
@@ -54,6 +55,7 @@ namespace Tests.Installer
 				Assert.Equal("t", key.GetValue("text"));
 				Assert.Equal(RegistryValueKind.DWord, key.GetValueKind("number"));
 				Assert.Equal(7, key.GetValue("number"));
+				Assert.Equal("%HOME%/data", key.GetValue("folder", null, RegistryValueOptions.DoNotExpandEnvironmentNames));
 			}
 			using (RegistryKey sub = Registry.CurrentUser.OpenSubKey(path + @"\a\b"))
 				Assert.Equal(new[] { "x", "y" }, (string[])sub.GetValue("deep"));
