@@ -339,9 +339,10 @@ namespace InstInterface
             try
             {
                 stream.Write(imageBytes, 0, imageBytes.Length);
-                // Image.FromStream expects the stream to stay open for the life of the image, yet
-                // it is disposed on return.
-                return Image.FromStream(stream, true);
+                // Image.FromStream expects the stream to stay open for the life of the image, so
+                // a copy that needs no stream is returned and the stream is disposed.
+                using (Image image = Image.FromStream(stream, true))
+                    return new Bitmap(image);
             }
             finally
             {
@@ -462,10 +463,9 @@ namespace InstInterface
                     Thread postActions = new Thread(PostActions);
                     int l = 0;
                     postActions.Start();
-                    // The loop polls once a second while the post-processing thread is running; a
-                    // thread that has not yet reached Running or is blocked in a wait leaves the
-                    // loop at once and is no longer watched.
-                    while (postActions.ThreadState == System.Threading.ThreadState.Running)
+                    // The loop polls once a second until the post-processing thread has ended,
+                    // whether it is running or blocked in a wait.
+                    while (postActions.IsAlive)
                     {
                         Thread.Sleep(1000); //ждем минуту
                         l++;
