@@ -73,6 +73,19 @@ namespace Tests.Installer
 		}
 
 		[Fact]
+		public void RegisterFiles_lists_the_files_under_the_product_key_and_Undo_removes_them()
+		{
+			RegisterFilesAction register = Joined(new RegisterFilesAction { FileList = new List<FileSystemInfo> { new FileInfo(box.In("a.txt")), new DirectoryInfo(box.In("d")) } });
+			Assert.True(register.Do());
+			using (RegistryKey files = Sandbox.Key(ProductKey("Files")))
+				Assert.Equal("Folder", files.GetValue(box.In("d")));
+
+			register.Undo();
+			using (RegistryKey files = Sandbox.Key(ProductKey("Files")))
+				Assert.Empty(files.GetValueNames());
+		}
+
+		[Fact]
 		public void ExtractFiles_from_a_file_keeps_existing_files_records_and_undoes()
 		{
 			File.WriteAllBytes(box.In("a.zip"), Sandbox.Zip("a.txt", "new", "sub/b.txt", "b"));
@@ -82,14 +95,40 @@ namespace Tests.Installer
 			Assert.True(extract.Do());
 			Assert.Equal("old", File.ReadAllText(box.In("x/a.txt")));
 			Assert.Equal("b", File.ReadAllText(box.In("x/sub/b.txt")));
-			Assert.Equal(3, extract.PathList.Count);
+			Assert.Equal(2, extract.PathList.Count);
 			using (RegistryKey disc = Sandbox.Key(ProductKey("disc")))
 				Assert.Equal("DIR", disc.GetValue(box.In("x/sub")));
 
 			extract.Undo();
 			Assert.False(Directory.Exists(box.In("x/sub")));
+			Assert.Equal("old", File.ReadAllText(box.In("x/a.txt")));
 			using (RegistryKey disc = Sandbox.Key(ProductKey("disc")))
 				Assert.Empty(disc.GetValueNames());
+		}
+
+		[Fact]
+		public void ExtractFiles_reads_a_streamed_archive_another_reader_holds_and_undoes_without_a_processor()
+		{
+			// Written to a stream that cannot seek, the entry's size follows its data.
+			MemoryStream streamed = new ForwardOnlyStream();
+			using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream zip = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(streamed))
+			{
+				zip.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry("s.txt"));
+				zip.Write(new byte[] { (byte)'s' }, 0, 1);
+			}
+			File.WriteAllBytes(box.In("s.zip"), streamed.ToArray());
+			ExtractFilesAction extract = new ExtractFilesAction { ArchivePath = box.In("s.zip"), TargetDir = box.In("x") };
+
+			using (File.OpenRead(box.In("s.zip")))
+				Assert.True(extract.Do());
+			Assert.Equal("s", File.ReadAllText(box.In("x/s.txt")));
+			extract.Undo();
+			Assert.False(Directory.Exists(box.In("x")));
+		}
+
+		private class ForwardOnlyStream : MemoryStream
+		{
+			public override bool CanSeek { get { return false; } }
 		}
 
 		[Fact]

@@ -220,6 +220,9 @@ namespace InstInterface.InstallerActions
                         // archives need not list directory entries.
                         if (!Directory.Exists(dir))
                         {
+                            // CreateDirectory makes each missing parent too, so those are recorded as well.
+                            for (var up = Path.GetDirectoryName(dir); !Directory.Exists(up); up = Path.GetDirectoryName(up))
+                                paths.Add(new DirectoryInfo(up));
                             Directory.CreateDirectory(dir);
 
                             // keep track of paths affected by this action
@@ -231,15 +234,14 @@ namespace InstInterface.InstallerActions
                         {
                             using (var mf = fi.Create())
                             {
-                                var data = new byte[s.Length];
-                                s.Read(data, 0, data.Length);
-                                mf.Write(data, 0, data.Length);
+                                // Copied as read: a streamed archive stores the size only after the data.
+                                s.CopyTo(mf);
                                 mf.Close();
                             }
-                        }
 
-                        // keep track of paths affected by this action
-                        paths.Add(fi);
+                            // keep track of paths affected by this action
+                            paths.Add(fi);
+                        }
 
                         // count number of files extracted
                         extractionNum++;
@@ -339,7 +341,7 @@ namespace InstInterface.InstallerActions
         private Stream GetFileStream()
         {
             // A non-empty ArchivePath takes precedence over ArchiveResource and FromStream.
-            if (!string.IsNullOrEmpty(ArchivePath)) return File.Open(ArchivePath, FileMode.Open);
+            if (!string.IsNullOrEmpty(ArchivePath)) return File.OpenRead(ArchivePath);
 
             Stream f;
             try
@@ -387,7 +389,7 @@ namespace InstInterface.InstallerActions
                 }
 
                 // restore status notification
-                Processor.ReportProgress("Deleting files finished.", StartPercent, true);
+                if (Processor != null) Processor.ReportProgress("Deleting files finished.", StartPercent, true);
             }
 
             if (PathList == null || PathList.Count == 0) return;
@@ -428,7 +430,7 @@ namespace InstInterface.InstallerActions
                 percent = files.Count > 1
                     ? (int)(StartPercent + (double)((EndPercent - StartPercent) * ((files.Count - 1) - i)) / (double)(files.Count - 1))
                     : StartPercent;
-                Processor.ReportProgress("Deleting >> " + Path.GetFileName(files[i].FullName), percent, false);
+                if (Processor != null) Processor.ReportProgress("Deleting >> " + Path.GetFileName(files[i].FullName), percent, false);
             }
 
             for (var i = 0; i < dirs.Count; i++)
