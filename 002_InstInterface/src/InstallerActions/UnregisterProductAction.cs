@@ -56,10 +56,13 @@ namespace InstInterface.InstallerActions
                 using( RegistryKey key = Registry.CurrentUser.OpenSubKey( @"Software\" + updated.Manufacturer, true ) )
                 {
                     // The whole manufacturer key is dumped before the product subtree is deleted
-                    // so Undo can rebuild it.
-                    this.m_RestoreRegData.Add( RegistryUtilities.DumpKey( key ) );
-                    key.DeleteSubKeyTree( productKey );
-
+                    // so Undo can rebuild it. A missing key or subtree leaves nothing to delete, and
+                    // the uninstall entry below is still removed.
+                    if( key != null )
+                    {
+                        this.m_RestoreRegData.Add( RegistryUtilities.DumpKey( key ) );
+                        key.DeleteSubKeyTree( productKey, false );
+                    }
                 }
                 using( RegistryKey key2 = Registry.CurrentUser.OpenSubKey( @"Software\Microsoft\Windows\CurrentVersion\Uninstall", true ) )
                 {
