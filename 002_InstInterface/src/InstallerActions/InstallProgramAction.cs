@@ -79,6 +79,7 @@ namespace InstInterface.InstallerActions
 				proc.WaitForExit();
 
 				int exitCode = proc.ExitCode;
+				proc.Dispose();
 				// A null or empty SuccessCodes list accepts any exit code; otherwise the code must
 				// be in the list.
 				if (SuccessCodes != null && SuccessCodes.Count > 0 && !SuccessCodes.Contains(exitCode))

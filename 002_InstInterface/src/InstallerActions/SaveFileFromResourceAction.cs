@@ -123,7 +123,7 @@ namespace InstInterface.InstallerActions
 
                 ((IProductInstallInstructionProcessor)this.Processor).ReportProgress("Don't unpacking resource!", StartPercent, true);
             }
-            catch(Exception) { }
+            catch(Exception e) { Logger.Write("Error in " + Name + ": " + e, Logger.MessageStatus.Error); }
         }
     }
 }
