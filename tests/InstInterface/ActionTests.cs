@@ -223,18 +223,21 @@ namespace Tests.Installer
 		public void BackupFiles_Undo_puts_the_files_back()
 		{
 			string file = Write("app/conf.xml", "mine");
+			string overwritten = Write("etc/user.cfg", "user");
 			BackupFilesAction backup = Joined(new BackupFilesAction
 			{
 				BackupDirectory = box.In("bak"),
-				SourcePathList = new List<FileSystemInfo> { new DirectoryInfo(box.In("app")), new FileInfo(file) }
+				SourcePathList = new List<FileSystemInfo> { new DirectoryInfo(box.In("app")), new FileInfo(file), new FileInfo(overwritten) }
 			});
 
 			Assert.True(backup.Do());
-			Assert.Equal(2, backup.BackupPathList.Count);
+			Assert.Equal(3, backup.BackupPathList.Count);
 			Directory.Delete(box.In("app"), true);
+			File.WriteAllText(overwritten, "installed");
 
 			backup.Undo();
 			Assert.Equal("mine", File.ReadAllText(file));
+			Assert.Equal("user", File.ReadAllText(overwritten));
 		}
 
 		[Fact]

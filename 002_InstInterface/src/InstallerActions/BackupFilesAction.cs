@@ -172,8 +172,8 @@ namespace InstInterface.InstallerActions
                     }
 
                     // Move rather than copy, so the backup copies are used up; a file already
-                    // present at the source path makes Move throw and stops the rest of the
-                    // restore.
+                    // present at the source path, such as one the install wrote, is replaced.
+                    File.Delete(fileCopyHistory.SourcePath.FullName);
                     File.Move(fileCopyHistory.BackupPath.FullName, fileCopyHistory.SourcePath.FullName);
                 }
             }
