@@ -364,6 +364,34 @@ namespace Tests.Installer
 		}
 
 		[Fact]
+		public void CheckOrInstallDotNetFramework_tells_a_4_0_install_from_4_5()
+		{
+			// Mono's machine hive is shared; a domain of its own reads one from the sandbox.
+			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", box.In("machine"));
+			AppDomain domain = AppDomain.CreateDomain("machine", null, AppDomain.CurrentDomain.SetupInformation);
+			try
+			{
+				domain.DoCallBack(ListVersionsWhereOnly4_0IsInstalled);
+				Assert.Equal("4.0", domain.GetData("versions"));
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+				Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", null);
+			}
+		}
+
+		private static void ListVersionsWhereOnly4_0IsInstalled()
+		{
+			using (RegistryKey full = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full"))
+			{
+				full.SetValue("Install", 1);
+				full.SetValue("Version", "4.0.30319");
+			}
+			AppDomain.CurrentDomain.SetData("versions", string.Join(",", new CheckOrInstallDotNetFrameworkAction().GetAllDotNetVersions()));
+		}
+
+		[Fact]
 		public void Programs_that_start_Windows_tools_report_their_error_path()
 		{
 			Assert.False(Joined(new InstallProgramAction { ResourceName = "setup.exe" }).Do());

@@ -49,7 +49,7 @@ namespace InstInterface.InstallerActions
         {
             List<string> frameworks = new List<string>();
 
-            // Any exception, such as a missing Install or Version value failing the cast, ends the
+            // Any exception, such as a missing Version value under v4\Full, ends the
             // scan. The versions found up to that point are still returned, so a later failure
             // cannot hide an earlier match.
             try
@@ -61,47 +61,47 @@ namespace InstInterface.InstallerActions
                     RegistryKey key = ndpKey.OpenSubKey(@"v1.1.4322");
                     if (key != null)
                     {
-                        if ((int)key.GetValue("Install") == 1)
+                        if (Equals(key.GetValue("Install"), 1))
                         {
                             frameworks.Add("1.1.4322");
                         }
                     }
 
                     key = ndpKey.OpenSubKey(@"v2.0.50727\");
-                    if (key != null && (int)key.GetValue("Install") == 1)
+                    if (key != null && Equals(key.GetValue("Install"), 1))
                     {
                         frameworks.Add(@"v2.0.50727\");
                     }
 
                     key = ndpKey.OpenSubKey(@"v3.0");
-                    if (key != null && (int)key.GetValue("Install") == 1)
+                    if (key != null && Equals(key.GetValue("Install"), 1))
                     {
                         frameworks.Add(@"v3.0");
                     }
 
                     key = ndpKey.OpenSubKey(@"v3.5");
-                    if (key != null && (int)key.GetValue("Install") == 1)
+                    if (key != null && Equals(key.GetValue("Install"), 1))
                     {
                         frameworks.Add("3.5");
                     }
 
-                    // Any v4 Full install with Install = 1 is reported as "4.5", whatever its
-                    // Version value.
+                    // A v4 Full install with Install = 1 is reported as "4.5" when it has the
+                    // Release value that 4.5 and later write.
                     key = ndpKey.OpenSubKey(@"v4\Full");
-                    if (key != null && (int)key.GetValue("Install") == 1)
+                    if (key != null && Equals(key.GetValue("Install"), 1) && key.GetValue("Release") != null)
                     {
                         frameworks.Add("4.5");
                     }
 
-                    // The same key is read again so that a 4.0-series Version is also reported as
-                    // "4.0". A single key can therefore yield both "4.5" and "4.0".
+                    // The same key is read again so that a 4.0-series Version is reported as
+                    // "4.0".
                     key = ndpKey.OpenSubKey(@"v4\Full");
 
                     if (key != null)
                     {
                         string release = (string)key.GetValue("Version");
-                        int installed = (int)key.GetValue("Install");
-                        if (release.StartsWith("4.0") && installed == 1)
+                        object installed = key.GetValue("Install");
+                        if (release.StartsWith("4.0") && Equals(installed, 1))
                         {
                             frameworks.Add("4.0");
                         }
