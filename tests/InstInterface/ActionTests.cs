@@ -217,6 +217,15 @@ namespace Tests.Installer
 			Assert.False(Directory.Exists(box.In("dst")));
 			using (RegistryKey key = Sandbox.Key(installFiles))
 				Assert.Empty(key.GetValueNames());
+
+			// A nested folder is made at its own place under the target.
+			Write("src/sub/inner/h.txt", "h");
+			Assert.True(Joined(new CopyFilesAction
+			{
+				SourceDir = box.In("src"), TargetDir = box.In("dst"),
+				RelativePathList = new List<FileSystemInfo> { new DirectoryInfo("sub"), new DirectoryInfo(@"sub\inner"), new FileInfo(@"sub\inner\h.txt") }
+			}).Do());
+			Assert.Equal("h", File.ReadAllText(box.In("dst/sub/inner/h.txt")));
 		}
 
 		[Fact]

@@ -94,9 +94,9 @@ namespace InstInterface.InstallerActions
                 {
                     if (info is DirectoryInfo) // 创建目录
                     {
-                        string name = TargetDir + @"\" + info.Name;
-                        // Only folders created here are recorded, for the same reason. Only
-                        // info.Name is used, so each one is created directly under TargetDir.
+                        string name = TargetDir + @"\" + info;
+                        // Only folders created here are recorded, for the same reason. The whole
+                        // relative path is used, so a nested folder keeps its place under TargetDir.
                         if (!Directory.Exists(name))
                         {
                             Directory.CreateDirectory(name);
