@@ -163,8 +163,13 @@ namespace Tests.Installer
 			copy.Undo();
 			Assert.False(File.Exists(box.In("b.txt")));
 
-			Assert.False(Joined(new CopyFileAction { FilePath = box.In("none.txt"), CopyFilePath = box.In("c.txt") }).Do());
+			Write("c.txt", "mine");
+			CopyFileAction failed = Joined(new CopyFileAction { FilePath = box.In("none.txt"), CopyFilePath = box.In("c.txt") });
+			Assert.False(failed.Do());
 			Assert.Single(processor.Errors);
+			// A target that was there before is not the copy's to delete.
+			failed.Undo();
+			Assert.Equal("mine", File.ReadAllText(box.In("c.txt")));
 		}
 
 		[Fact]

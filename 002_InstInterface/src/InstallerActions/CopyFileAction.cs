@@ -19,6 +19,7 @@ namespace InstInterface.InstallerActions
         }
 
         string copyFilePath;
+        bool created;
 
         public string CopyFilePath {
             get { return copyFilePath; }
@@ -31,7 +32,9 @@ namespace InstInterface.InstallerActions
             {
                 this.Processor.ReportProgress(Messages.CP_CopyingFiles, StartPercent, true);
                 // Passing true replaces an existing target file. A missing target folder or source
-                // file throws, which lands in the catch and makes Do return false.
+                // file throws, which lands in the catch and makes Do return false. Undo deletes
+                // the target only when it did not exist before.
+                created = !File.Exists(CopyFilePath);
                 File.Copy(FilePath, CopyFilePath, true);
                 this.Processor.ReportProgress(Messages.CP_AllFilesCopied, EndPercent, true);
                 return true;
@@ -55,7 +58,7 @@ namespace InstInterface.InstallerActions
             {
                 // Failures while deleting are swallowed so Undo never throws, and progress is
                 // still reported afterwards.
-                File.Delete(CopyFilePath);
+                if (created) File.Delete(CopyFilePath);
             }
             catch (Exception)
             {
