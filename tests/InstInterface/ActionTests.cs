@@ -351,10 +351,16 @@ namespace Tests.Installer
 			Directory.CreateDirectory(box.In("prog/App"));
 			File.Copy("/bin/sleep", box.In("prog/App/sleep"));
 			Process sleeper = Process.Start(new ProcessStartInfo(box.In("prog/App/sleep"), "30") { UseShellExecute = false });
+			// A program in a sibling folder whose name starts the same is not the product's.
+			Directory.CreateDirectory(box.In("prog/App2"));
+			File.Copy("/bin/sleep", box.In("prog/App2/sleep"));
+			Process other = Process.Start(new ProcessStartInfo(box.In("prog/App2/sleep"), "30") { UseShellExecute = false });
 			Thread.Sleep(300);
 
 			Assert.True(Joined(new KillProcessesAction { WorkingDirectory = box.In("prog/App") }).Do());
 			Assert.True(sleeper.WaitForExit(5000));
+			Assert.False(other.HasExited);
+			other.Kill();
 		}
 
 		[Fact]

@@ -45,10 +45,9 @@ namespace InstInterface.InstallerActions
 				{
 					try
 					{
-						// Matching uses a substring test on the full path, so any process whose
-						// executable path contains the folder path is killed, including
-						// subfolders.
-						if (process.MainModule.FileName.Contains(Path.GetFullPath(WorkingDirectory)))
+						// Any process whose executable path starts with the folder path and a
+						// separator is killed, including subfolders; letter case is ignored.
+						if (process.MainModule.FileName.StartsWith(Path.GetFullPath(WorkingDirectory).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
 						{
 							Logger.Write(Properties.Resources.KillingProcess + process.ProcessName);
 							process.Kill();
