@@ -7,7 +7,7 @@ namespace InstInterface.InstallerActions
 {
     /// <summary>
     /// Copies the files of FolderPath into CopyFolderPath, and by default its subfolders at every
-    /// depth. Only files this action wrote are recorded, so Undo can remove them.
+    /// depth. Only files this action created are recorded, so Undo can remove them.
     /// </summary>
     public class CopyFolderAction : InstallerAction
     {
@@ -81,9 +81,9 @@ namespace InstInterface.InstallerActions
                     if (!Directory.Exists(CopyFolderPath))
                         Directory.CreateDirectory(CopyFolderPath);
 
-                    // The list is rebuilt on each Do. Files that were skipped, including existing
-                    // targets kept when Overwrite is false, are never recorded, so Undo leaves
-                    // them alone.
+                    // The list is rebuilt on each Do. Files that were skipped and targets that
+                    // already existed, kept or replaced as Overwrite says, are never recorded, so
+                    // Undo leaves them alone.
                     copied = new List<string>();
 
                     allfiles = Directory.GetFiles(FolderPath);
@@ -115,8 +115,8 @@ namespace InstInterface.InstallerActions
                         if (!File.Exists(currentFile))
                             continue;
 
+                        if (!File.Exists(CopyPlace)) copied.Add(CopyPlace);
                         File.Copy(currentFile, CopyPlace, true);
-                        copied.Add(CopyPlace);
                     }
 
                     if (!NotCopySubDirectories)
@@ -143,9 +143,9 @@ namespace InstInterface.InstallerActions
                             // removed. For example, FolderPath C:\src and sub C:\src\a\b give a\b,
                             // so the destination is CopyFolderPath\a\b.
                             if (FolderPath.EndsWith("\\"))
-                                relativePath = sub.Replace(FolderPath, String.Empty);
+                                relativePath = sub.Substring(FolderPath.Length);
                             else
-                                relativePath = sub.Replace(FolderPath + "\\", String.Empty);
+                                relativePath = sub.Substring(FolderPath.Length + 1);
 
                             string destFolder = Path.Combine(CopyFolderPath, relativePath);
 
@@ -173,8 +173,8 @@ namespace InstInterface.InstallerActions
                                 if (!File.Exists(currentFile))
                                     continue;
 
+                                if (!File.Exists(CopyPlace)) copied.Add(CopyPlace);
                                 File.Copy(currentFile, CopyPlace, true);
-                                copied.Add(CopyPlace);
                             }
                         }
                     }
@@ -209,7 +209,15 @@ namespace InstInterface.InstallerActions
             {
                 foreach (string o in copied)
                 {
-                    if (File.Exists(o)) File.Delete(o);
+                    // A file that cannot be deleted is logged, and the rest are still removed.
+                    try
+                    {
+                        if (File.Exists(o)) File.Delete(o);
+                    }
+                    catch (Exception e)
+                    {
+                        Logger.Write(String.Format(Messages.E_was_ist_err, this.Name, e), Logger.MessageStatus.Error);
+                    }
                 }
                 // The target folder is removed only when it holds no files and no subfolders.
                 // Subfolders created by Do are not deleted here, so after a recursive copy the
@@ -221,8 +229,9 @@ namespace InstInterface.InstallerActions
                     Directory.Delete(CopyFolderPath);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Logger.Write(String.Format(Messages.E_was_ist_err, this.Name, e), Logger.MessageStatus.Error);
             }
             this.Processor.ReportProgress(Messages.CP_RemovingFiles, StartPercent, true);
         }
