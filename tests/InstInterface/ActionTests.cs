@@ -386,29 +386,20 @@ namespace Tests.Installer
 		[Fact]
 		public void CheckOrInstallDotNetFramework_tells_a_4_0_install_from_4_5()
 		{
-			// Mono's machine hive is shared; a domain of its own reads one from the sandbox.
-			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", box.In("machine"));
-			AppDomain domain = AppDomain.CreateDomain("machine", null, AppDomain.CurrentDomain.SetupInformation);
-			try
-			{
-				domain.DoCallBack(ListVersionsWhereOnly4_0IsInstalled);
-				Assert.Equal("4.0", domain.GetData("versions"));
-			}
-			finally
-			{
-				AppDomain.Unload(domain);
-				Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", null);
-			}
-		}
-
-		private static void ListVersionsWhereOnly4_0IsInstalled()
-		{
-			using (RegistryKey full = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full"))
+			const string setup = @"SOFTWARE\Microsoft\NET Framework Setup";
+			using (RegistryKey full = Registry.LocalMachine.CreateSubKey(setup + @"\NDP\v4\Full"))
 			{
 				full.SetValue("Install", 1);
 				full.SetValue("Version", "4.0.30319");
 			}
-			AppDomain.CurrentDomain.SetData("versions", string.Join(",", new CheckOrInstallDotNetFrameworkAction().GetAllDotNetVersions()));
+			try
+			{
+				Assert.Equal(new[] { "4.0" }, new CheckOrInstallDotNetFrameworkAction().GetAllDotNetVersions());
+			}
+			finally
+			{
+				Registry.LocalMachine.DeleteSubKeyTree(setup);
+			}
 		}
 
 		[Fact]
