@@ -71,7 +71,7 @@ namespace Tests.Host
 						Assert.Contains(Path.Combine(ProductDir, "Progs", "GallaNoMCS.exe"), key.OpenSubKey("disc").GetValueNames());
 					}
 					using (RegistryKey key = Registry.CurrentUser.OpenSubKey(ProductProfile.UninstallerRoot + @"\GallaNo MCS_RU_2.8.1.0"))
-						Assert.EndsWith(@"UninstProduct.exe -U", (string)key.GetValue("UninstallString"));
+						Assert.EndsWith(@"UninstProduct.exe"" -U", (string)key.GetValue("UninstallString"));
 
 					// Diagnostic's shortcut is unticked.
 					CheckedListBoxControl shortcuts = (CheckedListBoxControl)typeof(ShortcutsControl).GetField("listShortcuts", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.Get<ShortcutsControl>("Next12_shortcuts"));

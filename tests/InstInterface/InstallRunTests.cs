@@ -67,7 +67,7 @@ namespace Tests.Installer
 			Assert.True(File.Exists(uninstaller));
 			Assert.Equal(box.In("prog/RU/App/1.0/UninstProduct.exe"), new FileInfo(uninstaller).FullName);
 			using (RegistryKey entry = Sandbox.Key(UninstallEntry("1.0")))
-				Assert.Equal(uninstaller + " -U", entry.GetValue("UninstallString"));
+				Assert.Equal("\"" + uninstaller + "\" -U", entry.GetValue("UninstallString"));
 			Assert.True(File.Exists(box.In("prog/RU/App/1.0/Core/Uninstall.dll")));
 			using (FileStream config = File.OpenRead(box.In("prog/RU/App/1.0/Uninstall.config")))
 			{

@@ -103,8 +103,8 @@ namespace InstInterface.InstallerActions
                         {
                             uninstallEntryKey.SetValue("DisplayName", uninstallerKeyName);
                             uninstallEntryKey.SetValue("InstallLocation", uninstallPath);
-                            // The " -U" argument is appended to the unquoted uninstaller path.
-                            uninstallEntryKey.SetValue("UninstallString", $@"{uninstallPath} -U");
+                            // The " -U" argument follows the quoted uninstaller path.
+                            uninstallEntryKey.SetValue("UninstallString", $@"""{uninstallPath}"" -U");
                             if (!string.IsNullOrEmpty(uninstallerKeyName))
                                 uninstallEntryKey.SetValue("DisplayVersion", Product.ProductDescription.Version);
                             if (!string.IsNullOrEmpty(Product.ProductDescription.Manufacturer))
