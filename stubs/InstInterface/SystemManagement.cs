@@ -22,11 +22,14 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectCollection : List<ManagementObject>
+    public class ManagementObjectCollection : List<ManagementObject>, IDisposable
     {
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly string queryString;
 
@@ -52,6 +55,10 @@ namespace System.Management
             ManagementObjectCollection result = new ManagementObjectCollection();
             result.Add(computer);
             return result;
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

@@ -20,11 +20,13 @@ namespace InstInterface.Requirements
         private bool CheckWMI(string wmi)
         {
             // Calling Get forces the query to run, so a broken management service throws here; the
-            // result itself is discarded.
+            // result itself is discarded, and it and the searcher are disposed.
             try
             {
-                (new ManagementObjectSearcher(@"Select * From " +
-                                            wmi)).Get().ToString();
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(@"Select * From " +
+                                            wmi))
+                using (ManagementObjectCollection found = searcher.Get())
+                    found.ToString();
             }
             catch (Exception ex)
             {
