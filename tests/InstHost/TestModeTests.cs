@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
@@ -131,6 +132,28 @@ namespace Tests.Host
 					typeof(InstallerWizardForm).GetField("_loadFailed", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, true);
 					form.Dispose();
 				}
+			}
+		}
+
+		// A pipe that cannot be made (a folder holds its name) ends the service's thread instead of spinning.
+		[Fact]
+		public void PipeThreadEndsWhenThePipeCannotBeMade()
+		{
+			const string socketPath = "/tmp/WSInstPipe";
+			File.Delete(socketPath);
+			Directory.CreateDirectory(socketPath);
+			try
+			{
+				InstallerService.Instance.Init();
+				Thread.Sleep(500);
+				TimeSpan before = Process.GetCurrentProcess().TotalProcessorTime;
+				Thread.Sleep(2000);
+				Assert.InRange((Process.GetCurrentProcess().TotalProcessorTime - before).TotalSeconds, 0, 0.5);
+			}
+			finally
+			{
+				InstallerService.Instance.Close();
+				Directory.Delete(socketPath);
 			}
 		}
 

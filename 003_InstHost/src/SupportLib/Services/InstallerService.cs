@@ -23,6 +23,7 @@ namespace SupportLib.Services {
     private const uint PIPE_ACCESS_DUPLEX = 0x00000003, PIPE_WAIT = 0x00000000;
     const uint ERROR_PIPE_CONNECTED = 535;
     const uint ERROR_IO_PENDING = 997;
+    static readonly IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
 
     [DllImport("kernel32.dll", SetLastError=true)]
                                 static extern IntPtr CreateNamedPipe(string lpName, uint dwOpenMode, uint dwPipeMode,
@@ -55,6 +56,8 @@ namespace SupportLib.Services {
 
     public void Init() {
       var t = new Thread(Thread);
+      // The thread may stay blocked waiting for a client or data after Close; it keeps no process alive.
+      t.IsBackground = true;
       t.Start();
     }
 
@@ -78,7 +81,7 @@ namespace SupportLib.Services {
                                    1, 16384, 16384,
                                    0, IntPtr.Zero);
         Exit = false;
-        while(pipe != IntPtr.Zero && !Exit) {
+        while(pipe != INVALID_HANDLE_VALUE && !Exit) {
           if(!ConnectNamedPipe(pipe, IntPtr.Zero))
             if(GetLastError() != ERROR_PIPE_CONNECTED) {
               DisconnectNamedPipe(pipe);
@@ -109,7 +112,7 @@ namespace SupportLib.Services {
             WriteDataToPipe(pipe, "OK");
           }
         }
-        if(pipe != IntPtr.Zero)
+        if(pipe != INVALID_HANDLE_VALUE)
           DisconnectNamedPipe(pipe);
       } catch (Exception e) {
         Logger.WriteE(string.Format("Error in executed command pipe thread: \n{0}", e));
