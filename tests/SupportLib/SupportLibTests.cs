@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using InstUniPacker;
@@ -178,6 +179,10 @@ namespace Tests.SupportLib
 				ui.Do(() => Click(select, "btnLeft"));
 				Assert.Same(activate, chosen);
 			}
+			// Disposed with its form, the control no longer answers the installer service's commands.
+			var onCommand = (Delegate)typeof(InstallerService).GetField("OnCommand", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Assert.True(select.IsDisposed);
+			Assert.DoesNotContain(onCommand == null ? new Delegate[0] : onCommand.GetInvocationList(), handler => handler.Target == select);
 		}
 
 		// The plan keeps within the sale's limits: the least recently used machine makes room, the oldest

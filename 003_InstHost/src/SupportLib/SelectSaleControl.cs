@@ -53,8 +53,8 @@ namespace SupportLib
             // Binding happens after InitializeComponent, which creates lstItems.
             lstItems.DataSource = Accessibility;
             lstItems.SelectedValueChanged += new EventHandler(lstItems_SelectedValueChanged);
-            // Subscribes to a static event; the handler stays referenced for as long as that event
-            // holds it.
+            // Subscribes to a static event; Dispose unsubscribes, so a disposed control gets no
+            // more commands.
             SupportLib.Services.InstallerService.OnCommand += new EventHandler<SupportLib.Services.ServiceCommandArgs>(InstallerService_OnCommand);
         }
 
@@ -158,6 +158,8 @@ namespace SupportLib
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+                SupportLib.Services.InstallerService.OnCommand -= new EventHandler<SupportLib.Services.ServiceCommandArgs>(InstallerService_OnCommand);
             if (disposing && (components != null))
             {
                 components.Dispose();
