@@ -262,6 +262,10 @@ namespace Tests.SupportLib
 			Assert.True(new RsaUniPacker((string)null).DecryptData(package).IsErrorDecryption);
 			package[package.Length - 1] ^= 1;
 			Assert.False(new RsaUniPacker(recipient[0]).DecryptData(package).IsSigned);
+
+			// Bytes come back as they were packed, without the rest of the read buffer.
+			package = new RsaUniPacker(sender[0]).EncryptData(System.Text.Encoding.Unicode.GetBytes("licence text"));
+			Assert.Equal("licence text", new RsaUniPacker(sender[0]).DecryptData2(package).DecriptionResult);
 		}
 
 		// Job 7: the command-line activation helper signs in to the stand-in with the kept account, has the

@@ -328,7 +328,7 @@ namespace InstUniPacker {
                         while (count == 32768) {
                             var bufs = new byte[32768];
                             count = br.Read(bufs, 0, 32768);
-                            srcData.AddRange(bufs);
+                            srcData.AddRange(Linq.Take(bufs, count));
                         }
 
                         result.DecriptionResult = GetStringFromBytes(srcData.ToArray());
