@@ -146,9 +146,12 @@ namespace SupportLib
 
         private void GetActivationKeys()
         {
-            // When TestHashString fails, the thread ends quietly and the loading view stays on
-            // screen.
-            if (!Utils.TestHashString()) return;
+            // When TestHashString fails, the thread ends and the sign-in view comes back.
+            if (!Utils.TestHashString())
+            {
+                Invoke(new MethodInvoker(Reset));
+                return;
+            }
 
             // Stored credentials from the registry are already hashed (LoadAuthInfo sets IsHash),
             // so they are sent as they are; typed passwords are hashed first.
