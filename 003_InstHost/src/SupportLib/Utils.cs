@@ -126,32 +126,28 @@ namespace SupportLib
                 if (ex.Message.Contains("IntPtr"))
                 {
 
-                    var key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\FIPS", true);
+                    var key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\FIPS");
                     if (key != null)
                     {
                         // The value is cast straight to int, so an Enabled value stored as another
                         // type throws and ends the method with that exception. Zero means the
-                        // policy is already off, so nothing is changed and false is returned.
+                        // policy is off, so false is returned.
                         if ((int)key.GetValue("Enabled") != 0)
                         {
-                            // This switches off the system-wide crypto policy under HKLM. It needs
-                            // the key to be opened for writing, which requires administrator
-                            // rights, and it stays switched off after setup ends.
-                            key.SetValue("Enabled", 0);
+                            // The system-wide crypto policy is only read, never switched off.
                             try
                             {
 
-                                // The policy may not take effect in the running process, so the
-                                // hash is tried again. If it still fails the same way, the user is
-                                // asked to reboot.
-                                Utils.HashString("testHash"); //To proof that it will work now...
+                                // The hash is tried again. If it still fails the same way, the user
+                                // is told that the policy blocks it.
+                                Utils.HashString("testHash");
                                 return true;
 
                             }
                             catch (InvalidOperationException ex2)
                             {
                                 if (ex2.Message.Contains("IntPtr"))
-                                    XtraMessageBox.Show("Try rebooting your computer after installation done", "Hash error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                    XtraMessageBox.Show("The system crypto policy (FIPS) blocks the password hash", "Hash error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 return false;
                             }
                         }
