@@ -399,26 +399,34 @@ namespace SupportLib
                 if (pKey == null)
                     return false;
 
-                // Each subkey under the manufacturer is treated as one product, and the subkey
-                // name becomes the product name.
-                foreach (string keyname in new List<string>(pKey.GetSubKeyNames()))
+                try
                 {
-                    // A subkey without a readable "Build date" throws, and the method then returns
-                    // false with the products gathered so far.
-                    var key = pKey.OpenSubKey(keyname);
-                    var desc = new ProductDescription
-                                   {
-                                       Name = keyname,
-                                       TypeID = (string)key.GetValue("Product Guid"),
-                                       BuildDate = DateTime.FromBinary(long.Parse((string)key.GetValue("Build date"))),
-                                       Version = (string)key.GetValue("Version"),
-                                       Locale = (string)key.GetValue("Locale"),
-                                       InstallDir = (string)key.GetValue("Product Installation Path")
-                                   };
-                    products.Add(desc);
+                    // Each subkey under the manufacturer is treated as one product, and the subkey
+                    // name becomes the product name.
+                    foreach (string keyname in new List<string>(pKey.GetSubKeyNames()))
+                    {
+                        // A subkey without a readable "Build date" throws, and the method then returns
+                        // false with the products gathered so far.
+                        using (var key = pKey.OpenSubKey(keyname))
+                        {
+                            var desc = new ProductDescription
+                                           {
+                                               Name = keyname,
+                                               TypeID = (string)key.GetValue("Product Guid"),
+                                               BuildDate = DateTime.FromBinary(long.Parse((string)key.GetValue("Build date"))),
+                                               Version = (string)key.GetValue("Version"),
+                                               Locale = (string)key.GetValue("Locale"),
+                                               InstallDir = (string)key.GetValue("Product Installation Path")
+                                           };
+                            products.Add(desc);
+                        }
 
+                    }
                 }
-                pKey.Close();
+                finally
+                {
+                    pKey.Close();
+                }
                 return true;
             }
             catch (Exception ex)
