@@ -11,6 +11,7 @@ using InstHost;
 using InstHost.DiddenForm;
 using InstInterface;
 using Microsoft.Win32;
+using SupportLib.Services;
 using Xunit;
 
 namespace Tests.Host
@@ -209,6 +210,17 @@ namespace Tests.Host
 				DSGlobals.Options.DeveloperMode = false;
 				Registry.CurrentUser.DeleteSubKeyTree(key);
 			}
+		}
+
+		[Fact]
+		public void ClosedWizardsControlsNoLongerTakeTheServicesCommands()
+		{
+			Control[] controls;
+			using (var ui = new Wizard())
+				controls = new Control[] { ui.Get<ProductListControl>("Next2_productList"), ui.Get<TestInstalledSoftwareControl>("Next11_tester"), ui.Get<RunAfterControl>("Next4_progressMessage") };
+			Delegate commands = (Delegate)typeof(InstallerService).GetField("OnCommand", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			foreach (Control control in controls)
+				Assert.DoesNotContain(control, commands == null ? new object[0] : commands.GetInvocationList().Select(d => d.Target));
 		}
 
 		[Fact]

@@ -167,6 +167,7 @@ namespace InstHost
 
 		protected override void Dispose(bool disposing)
 		{
+			InstallerService.OnCommand -= new EventHandler<ServiceCommandArgs>(OnInstallerCommand);
 			if (disposing)
 			{
 				if (this.components != null)

@@ -10,8 +10,8 @@ namespace InstHost
         public RunAfterControl()
         {
             InitializeComponent();
-            // The handler is attached to a static event and never detached, so the event keeps
-            // this control alive.
+            // The handler is attached to a static event, which keeps this control alive until
+            // Dispose detaches it.
             InstallerService.OnCommand += new EventHandler<ServiceCommandArgs>(InstallerService_OnCommand);
         }
 
@@ -86,6 +86,7 @@ namespace InstHost
 
         protected override void Dispose(bool disposing)
         {
+            InstallerService.OnCommand -= new EventHandler<ServiceCommandArgs>(InstallerService_OnCommand);
             if (disposing && (components != null))
             {
                 components.Dispose();

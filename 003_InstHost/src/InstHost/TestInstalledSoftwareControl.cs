@@ -135,8 +135,7 @@ namespace InstHost
             this.InitializeComponent();
             this.IsShowQuestion = true;
             // This is a static event, so the service keeps a reference to this control for as long
-            // as the subscription lasts, and OnCommand can fire even after the control is
-            // disposed.
+            // as the subscription lasts; Dispose ends it.
             InstallerService.OnCommand += this.OnCommand;
         }
         #endregion
@@ -217,6 +216,7 @@ namespace InstHost
         /// <param name="disposing"></param>
         protected override void Dispose(bool disposing)
         {
+            InstallerService.OnCommand -= this.OnCommand;
             if ((disposing) && (this.components != null))
             {
                 this.components.Dispose();
