@@ -172,6 +172,13 @@ namespace Tests.Host
 					Assert.Equal(ProductInstructionStatusEnum.Update, chosen.Status);
 					Assert.Equal("2.7.0.0", chosen.UpdatedProduct.Version);
 					Assert.True(ui.Page.AllowNext);
+					// Back to the welcome page and in again twice: the list is built afresh and still offers that one copy.
+					for (int i = 0; i < 2; i++)
+					{
+						ui.Control.SelectedPage = ui.Get<WelcomeWizardPage>("welcomePage1");
+						ui.Next();
+					}
+					Assert.Equal("2.7.0.0", ui.Get<ProductListControl>("Next2_productList").OldInstallerStyleUpdateVersion);
 				}
 			}
 			finally

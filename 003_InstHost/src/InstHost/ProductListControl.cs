@@ -214,10 +214,10 @@ namespace InstHost
 			try
 			{
 				listBoxProducts.SelectedIndexChanged -= new System.EventHandler(this.OnSelectedChanged);
-				// Only the list items are cleared here; toUpdateOldFormatProduct keeps its earlier
-				// entries, so on a second call new entries are appended after the old ones and the
-				// indexes no longer line up with the items.
+				// The items and toUpdateOldFormatProduct are cleared together, so that the refill
+				// keeps the indexes in line with the items.
 				listBoxProducts.Items.Clear();
+				toUpdateOldFormatProduct.Clear();
 				if (!AppSettings.Instance.Uninstall)
 				{
 					if (productLoaded.Status != ProductInstructionStatusEnum.NotInstalled)
