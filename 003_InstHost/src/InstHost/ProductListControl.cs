@@ -348,11 +348,13 @@ namespace InstHost
 					gr.FillRectangle(e.Appearance.GetBackBrush(e.Cache), e.Bounds);
 					if (listBoxProducts.Focused)
 					{
-						Pen p = new Pen(Color.DimGray, 1f);
-						p.DashPattern = new float[] { 1f, 1f };
-						// Width and height are reduced by 1 because DrawRectangle draws its right
-						// and bottom edges on the outside of the given size.
-						gr.DrawRectangle(p, e.Bounds.X, e.Bounds.Y, e.Bounds.Width - 1, e.Bounds.Height - 1);
+						using (Pen p = new Pen(Color.DimGray, 1f))
+						{
+							p.DashPattern = new float[] { 1f, 1f };
+							// Width and height are reduced by 1 because DrawRectangle draws its right
+							// and bottom edges on the outside of the given size.
+							gr.DrawRectangle(p, e.Bounds.X, e.Bounds.Y, e.Bounds.Width - 1, e.Bounds.Height - 1);
+						}
 					}
 				}
 				// Only the parts at index 0 and 1 are used; any text after a second ":::" is never
@@ -367,11 +369,13 @@ namespace InstHost
 					return;
 				}
 				SizeF stringSize = gr.MeasureString(t, listBoxProducts.Appearance.Font);
-				gr.DrawString(t, listBoxProducts.Appearance.Font, new SolidBrush(listBoxProducts.Appearance.ForeColor), e.Bounds.X, e.Bounds.Y);
+				using (SolidBrush brush = new SolidBrush(listBoxProducts.Appearance.ForeColor))
+					gr.DrawString(t, listBoxProducts.Appearance.Font, brush, e.Bounds.X, e.Bounds.Y);
 
 				// The second line starts right below the measured height of the first line, so
 				// both fit within the 28-pixel item height only while the fonts stay small.
-				gr.DrawString(format, boldFont, new SolidBrush(boldColor), (float)e.Bounds.X, e.Bounds.Y + stringSize.Height);
+				using (SolidBrush brush = new SolidBrush(boldColor))
+					gr.DrawString(format, boldFont, brush, (float)e.Bounds.X, e.Bounds.Y + stringSize.Height);
 				e.Handled = true;
 			}
 			catch (Exception) { e.Handled = false; }
