@@ -189,11 +189,15 @@ namespace Tests.Host
 					InstallInto(ui);
 					ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("wizardPage2"));
 				}
+				// Another program beside the uninstaller, which the copy runs once it closes.
+				File.WriteAllText(Path.Combine(UninstallDir, "Finish.exe"), "finish");
 				// The installed uninstaller starts its copy in the temp folder and ends.
 				using (Process uninstaller = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(UninstallDir, "UninstProduct.exe") + "\"") { UseShellExecute = false }))
 					Assert.True(uninstaller.WaitForExit(60000));
 				Assert.True(File.Exists(Path.Combine(temp, "InstHost.exe.config")));
 				Assert.True(File.Exists(Path.Combine(temp, "Uninstall.config")));
+				Assert.True(File.Exists(Path.Combine(temp, "Finish.exe")));
+				Assert.Equal(new FileInfo(Path.Combine(UninstallDir, "UninstProduct.exe")).Length, new FileInfo(Path.Combine(temp, "InstHost.exe")).Length);
 				int copy = 0;
 				for (int i = 0; i < 100 && copy == 0; i++)
 				{

@@ -34,8 +34,9 @@ namespace InstHost
 					DateTime recent = DateTime.FromBinary(Convert.ToInt64(key.GetValue("Recent")));
 					DateTime now = DateTime.Now;
 					// Boot time is now minus the milliseconds since boot. For example, with
-					// TickCount at 3,600,000 the machine booted one hour ago.
-					DateTime bootTime = now.AddMilliseconds(-Environment.TickCount);
+					// TickCount at 3,600,000 the machine booted one hour ago. The counter is read
+					// unsigned, as it turns negative after about 25 days.
+					DateTime bootTime = now.AddMilliseconds(-(uint)Environment.TickCount);
 
 					Logger.Write("Time: " + bootTime + ", Now: " + DateTime.Now);
 
@@ -189,19 +190,20 @@ namespace InstHost
 
 							Logger.Write("Копирование файлов программы в: " + newFolderPath);
 							string[] files = Directory.GetFiles(baseDirectory);
+							string hostFile = Path.GetFileName(Assembly.GetExecutingAssembly().Location);
 							for (int i = 0; i < files.Length; i++)
 							{
 								string s = files[i];
 
-								// The running host is skipped. Every other .exe is written as
-								// InstHost.exe and its .config as InstHost.exe.config, and a later
-								// one overwrites an earlier one.
-								if (s.EndsWith("InstHost.exe"))
+								// The running host is written as InstHost.exe and its .config as
+								// InstHost.exe.config; another file of that name is skipped, and
+								// every other file keeps its name.
+								if (s.EndsWith("InstHost.exe") && Path.GetFileName(s) != hostFile)
 									continue;
 
-								if (s.EndsWith(".exe"))
+								if (Path.GetFileName(s) == hostFile)
 									File.Copy(s, Path.Combine(newFolderPath, "InstHost.exe"), true);
-								else if (s.EndsWith(".exe.config"))
+								else if (Path.GetFileName(s) == hostFile + ".config")
 									File.Copy(s, Path.Combine(newFolderPath, "InstHost.exe.config"), true);
 								else
 									File.Copy(s, Path.Combine(newFolderPath, Path.GetFileName(s)), true);
