@@ -262,6 +262,25 @@ namespace Tests.Host
 		}
 
 		[Fact]
+		public void RequirementsCheckEndsQuietlyWhenItsControlIsClosedMeanwhile()
+		{
+			RequirementsControl requirements = new RequirementsControl();
+			// Shown, so it has its window.
+			Assert.NotEqual(IntPtr.Zero, requirements.Handle);
+			// The check as Define starts it, on its own thread; it waits a second before it reports.
+			Exception error = null;
+			Thread check = new Thread(() =>
+			{
+				try { typeof(RequirementsControl).GetMethod("AnalyseProcess", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(requirements, null); }
+				catch (TargetInvocationException e) { error = e.InnerException; }
+			});
+			check.Start();
+			requirements.Dispose();
+			check.Join();
+			Assert.Null(error);
+		}
+
+		[Fact]
 		public void RequirementsPageKeepsNextOffWhileTheProgramRuns()
 		{
 			// A process under the product's program name makes the running-process requirement missing.

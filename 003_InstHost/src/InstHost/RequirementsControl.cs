@@ -238,7 +238,10 @@ namespace InstHost
                 }
             }
             // Grid, picture and message box belong to the UI thread, so the results are marshalled
-            // there. Invoke blocks this worker until the user answers the reboot prompt.
+            // there. Invoke blocks this worker until the user answers the reboot prompt, and fails
+            // once the control is closed; that is logged, not left to end the process.
+            try
+            {
             this.Invoke(new MethodInvoker(delegate ()
                 {
                     gridSurvey.Visible = true;
@@ -262,6 +265,11 @@ namespace InstHost
                         }
                     }
                 }));
+            }
+            catch (Exception ex)
+            {
+                Logger.Write("Не удалось показать результат проверки требований. \n" + ex, Logger.MessageStatus.Error);
+            }
             #endregion
 
             if (Program.TestSystem)
@@ -281,9 +289,10 @@ namespace InstHost
         private void SaveRebootTime()
         {
             RegistryKey key = null;
+            RegistryKey root = null;
             try
             {
-                RegistryKey root = Registry.CurrentUser.OpenSubKey("Software\\InstHost", true);
+                root = Registry.CurrentUser.OpenSubKey("Software\\InstHost", true);
                 if (root == null)
                 {
                     return;
@@ -305,11 +314,17 @@ namespace InstHost
                 // Stored as a 64-bit ToBinary value, which keeps the local-time kind so it can be
                 // restored with DateTime.FromBinary.
                 key.SetValue("RebootTime", DateTime.Now.ToBinary());
-                key.Close();
             }
             catch (Exception ex)
             {
                 Logger.Write("Не удалось сохранить время перезагрузки. \n" + ex, Logger.MessageStatus.Error);
+            }
+            finally
+            {
+                if (key != null)
+                    key.Close();
+                if (root != null)
+                    root.Close();
             }
         }
 
@@ -402,16 +417,20 @@ namespace InstHost
                     return;
 
                 int index = gridViewRequirements.GetRowHandle(n1);
-                int rowVisibleIndex = gridViewRequirements.GetVisibleIndex(index);
 
                 GridViewInfo gvi = gridViewRequirements.GetViewInfo() as GridViewInfo;
 
                 if (gvi == null)
                     return;
 
-                // The next row must be visible to have view info. If it is scrolled out of view,
-                // the index is not valid and the exception is logged instead of drawn.
-                GridRowInfo nextRow = gvi.RowsInfo[rowVisibleIndex];
+                // The next row has view info only while it is on screen, so it is looked up by its
+                // handle. If it is scrolled out of view, the cell is left to the editor's drawing.
+                GridRowInfo nextRow = null;
+                foreach (GridRowInfo rowInfo in gvi.RowsInfo)
+                    if (rowInfo.RowHandle == index)
+                        nextRow = rowInfo;
+                if (nextRow == null)
+                    return;
 
                 object picNum = e.CellValue;
                 int imageNum;
