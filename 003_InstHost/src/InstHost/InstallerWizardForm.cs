@@ -351,7 +351,11 @@ namespace InstHost
                     {
                         instructionAssembly = Assembly.LoadFile(instructionFile);
                     }
-                    catch { continue; }
+                    catch (Exception ex)
+                    {
+                        Logger.Write("CreateInstance: " + ex, Logger.MessageStatus.Failure);
+                        continue;
+                    }
                     
                     GetInstructionsFromAssembly(instructionAssembly, instructionsNamespace, nativeInstructionsName);
                 }

@@ -48,7 +48,7 @@ namespace InstHost.Forms
             messageLabel.Font = new Font((string)Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(888), 9f, FontStyle.Regular, GraphicsUnit.Point, (byte)204);
             messageLabel.ForeColor = Color.White;
             messageLabel.Location = new Point(0, 0);
-            messageLabel.MaximumSize = new Size(187, 40);
+            messageLabel.MaximumSize = new Size(0, 40);
             messageLabel.Name = (string)Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(19258);
             messageLabel.Size = new Size(187, 40);
             messageLabel.TabIndex = 0;
