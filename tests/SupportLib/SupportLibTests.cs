@@ -85,6 +85,9 @@ namespace Tests.SupportLib
 				Assert.Equal(StandIn.Login, login);
 				Assert.Equal(Utils.HashString(StandIn.Password), hash);
 			}
+			// Disposed with the page, the sign-in view no longer answers the installer service's commands.
+			var onCommand = (Delegate)typeof(InstallerService).GetField("OnCommand", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Assert.DoesNotContain(onCommand == null ? new Delegate[0] : onCommand.GetInvocationList(), handler => handler.Target == Ui.Field<AuthorizationControl>(support, "_authorizationControl"));
 		}
 
 		// Job 2: a new e-mail is registered as a demo user and kept; the demo sale is then refused as expired.

@@ -42,6 +42,12 @@ namespace InstHost
 			}
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			InstallerService.OnCommand -= new EventHandler<ServiceCommandArgs>(OnInstallerCommand);
+			base.Dispose(disposing);
+		}
+
 		public string ChosenPath
 		{
 			get { return (string)textPath.EditValue ?? ""; }

@@ -258,6 +258,7 @@ namespace InstHost
     protected override void Dispose(bool disposing)
     {
       Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13672));
+      InstallerService.OnCommand -= new EventHandler<ServiceCommandArgs>(OnServiceCommand);
 
       if (disposing && (components != null))
       {

@@ -152,8 +152,8 @@ namespace InstHost
             WizControl.SelectedPageChanging += new WizardPageChangingEventHandler(WizardPageChanging);
             WizControl.FinishClick += new CancelEventHandler(WizardFinishClick);
             WizControl.CancelClick += new CancelEventHandler(wizardControl1_CancelClick);
-            // Subscribes to a static event, so the service can drive this form from outside; the
-            // handler runs on the thread that raised it.
+            // Subscribes to a static event, so the service can drive this form from outside until
+            // Dispose unsubscribes; the handler runs on the thread that raised it.
             InstallerService.OnCommand += new EventHandler<ServiceCommandArgs>(OnServiceCommand);
 
             // The install-progress page can neither go back nor forward by the user; it is

@@ -141,6 +141,7 @@ namespace SupportLib
 
         protected override void Dispose(bool disposing)
         {
+            InstallerService.OnCommand -= new EventHandler<ServiceCommandArgs>(this.bkg_port_cmp_ExecutedCommand);
             if (disposing && (components != null))
             {
                 components.Dispose();
