@@ -211,6 +211,23 @@ BOOL DisconnectNamedPipe(HANDLE h)
 	return 1;
 }
 
+/* Closing a pipe removes its socket; the token's pseudo-handle has nothing to release. */
+BOOL CloseHandle(HANDLE h)
+{
+	PIPE *pipe = as_pipe(h);
+
+	if (h == (HANDLE)(intptr_t)-4)
+		return 1;
+	if (pipe == NULL)
+		return fail(ERROR_INVALID_HANDLE);
+	DisconnectNamedPipe(h);
+	close(pipe->listen_fd);
+	unlink(pipe->path);
+	free(pipe);
+	last_error = ERROR_SUCCESS;
+	return 1;
+}
+
 HANDLE GetCurrentProcess(void)
 {
 	return INVALID_HANDLE_VALUE;

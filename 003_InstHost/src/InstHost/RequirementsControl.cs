@@ -94,6 +94,9 @@ namespace InstHost
         [DllImport("advapi32.dll", EntryPoint = "LookupPrivilegeValue", SetLastError = true)]
         internal static extern bool LookupPrivilegeValue(string systemName, string name, ref long luid);
 
+        [DllImport("kernel32.dll", EntryPoint = "CloseHandle", SetLastError = true)]
+        internal static extern bool CloseHandle(IntPtr handle);
+
         #endregion
 
         public bool ReadOnly { get; set; }
@@ -344,6 +347,7 @@ namespace InstHost
                     tp.Luid = 0L;
                     LookupPrivilegeValue(null, "SeShutdownPrivilege", ref tp.Luid);
                     AdjustTokenPrivileges(htok, false, ref tp, 0, IntPtr.Zero, IntPtr.Zero);
+                    CloseHandle(htok);
                 }
             }
             catch (Exception ex)

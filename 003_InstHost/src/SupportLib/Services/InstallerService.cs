@@ -40,6 +40,8 @@ namespace SupportLib.Services {
                                 static extern bool DisconnectNamedPipe(IntPtr hNamedPipe);
     [DllImport("kernel32.dll", SetLastError=true)]
                                 static extern uint GetLastError();
+    [DllImport("kernel32.dll", SetLastError=true)] [return: MarshalAs(UnmanagedType.Bool)]
+                                static extern bool CloseHandle(IntPtr hObject);
 
 
 #endregion
@@ -72,10 +74,11 @@ namespace SupportLib.Services {
     static void Thread() {
       var i = 0U;
       string line = null;
+      var pipe = INVALID_HANDLE_VALUE;
       try {
         var pipeName = "\\\\.\\\\pipe\\\\WSInstPipe" ;
         var buffer = new byte[1024];
-        var pipe = CreateNamedPipe(pipeName, 
+        pipe = CreateNamedPipe(pipeName, 
                                    PIPE_ACCESS_DUPLEX, 
                                    PIPE_WAIT,
                                    1, 16384, 16384,
@@ -117,6 +120,8 @@ namespace SupportLib.Services {
       } catch (Exception e) {
         Logger.WriteE(string.Format("Error in executed command pipe thread: \n{0}", e));
       }
+      if(pipe != INVALID_HANDLE_VALUE)
+        CloseHandle(pipe);
     }
 
     static void WriteDataToPipe(IntPtr pipe, string s) {
