@@ -30,6 +30,7 @@ namespace InstHost
 			set { labelHeader.Text = value; }
 		}
 
+		/// <summary>
 		/// Sets the header the host shows for the product.
 		/// </summary>
 		public void HostSettings(string header)
