@@ -225,9 +225,8 @@ namespace Tests.Host
 			Control[] controls;
 			using (var ui = new Wizard())
 				controls = new Control[] { ui.Form, ui.Get<ProductListControl>("Next2_productList"), ui.Get<ChoosePathControl>("Next1_productChooser1"), ui.Get<TestInstalledSoftwareControl>("Next11_tester"), ui.Get<RunAfterControl>("Next4_progressMessage") };
-			Delegate commands = (Delegate)typeof(InstallerService).GetField("OnCommand", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 			foreach (Control control in controls)
-				Assert.DoesNotContain(control, commands == null ? new object[0] : commands.GetInvocationList().Select(d => d.Target));
+				Assert.DoesNotContain(control, Tests.SupportLib.StandIn.CommandTargets());
 		}
 
 		[Fact]

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -7,6 +9,7 @@ using System.Threading;
 using System.Windows.Forms;
 using InstInterface;
 using SupportLib;
+using SupportLib.Services;
 using UserAreaServer;
 using Xunit;
 
@@ -48,6 +51,15 @@ namespace Tests.SupportLib
 		{
 			config.AppSettings.Settings.Remove(key);
 			config.AppSettings.Settings.Add(key, value);
+		}
+
+		/// <summary>
+		/// The objects whose handlers the installer service's static command event still calls.
+		/// </summary>
+		public static IEnumerable<object> CommandTargets()
+		{
+			var onCommand = (Delegate)typeof(InstallerService).GetField("OnCommand", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			return onCommand == null ? new object[0] : onCommand.GetInvocationList().Select(handler => handler.Target);
 		}
 
 		public static ProductDescription Product()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using InstUniPacker;
@@ -86,8 +85,7 @@ namespace Tests.SupportLib
 				Assert.Equal(Utils.HashString(StandIn.Password), hash);
 			}
 			// Disposed with the page, the sign-in view no longer answers the installer service's commands.
-			var onCommand = (Delegate)typeof(InstallerService).GetField("OnCommand", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-			Assert.DoesNotContain(onCommand == null ? new Delegate[0] : onCommand.GetInvocationList(), handler => handler.Target == Ui.Field<AuthorizationControl>(support, "_authorizationControl"));
+			Assert.DoesNotContain(Ui.Field<AuthorizationControl>(support, "_authorizationControl"), StandIn.CommandTargets());
 		}
 
 		// Job 2: a new e-mail is registered as a demo user and kept; the demo sale is then refused as expired.
@@ -183,9 +181,8 @@ namespace Tests.SupportLib
 				Assert.Same(activate, chosen);
 			}
 			// Disposed with its form, the control no longer answers the installer service's commands.
-			var onCommand = (Delegate)typeof(InstallerService).GetField("OnCommand", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 			Assert.True(select.IsDisposed);
-			Assert.DoesNotContain(onCommand == null ? new Delegate[0] : onCommand.GetInvocationList(), handler => handler.Target == select);
+			Assert.DoesNotContain(select, StandIn.CommandTargets());
 		}
 
 		// The plan keeps within the sale's limits: the least recently used machine makes room, the oldest
