@@ -35,7 +35,7 @@ namespace GlobalTests
             return new BarShortcut(keys).ToString();
         }
 
-        // Job 3: scan a BarManager, validate combinations, change one, reset to default, save and load the XML.
+        // Scan a BarManager, validate combinations, change one, reset to default, save and load the XML.
         [Fact]
         public void HotKeyManager_ScansValidatesChangesResetsSavesAndLoads()
         {
@@ -92,7 +92,7 @@ namespace GlobalTests
             Assert.Equal(Shortcut(Keys.Control | Keys.A), loaded.FindShortcut("copy", copyItem).ToString());
         }
 
-        // Job 3: the filter keeps modifiers and other keys apart while they are held, and a handler may swallow the message.
+        // The filter keeps modifiers and other keys apart while they are held, and a handler may swallow the message.
         [Fact]
         public void KeyMessageFilter_TracksHeldKeys()
         {

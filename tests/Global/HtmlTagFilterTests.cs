@@ -11,7 +11,7 @@ namespace GlobalTests
             return string.Join(Environment.NewLine, lines) + Environment.NewLine;
         }
 
-        // Job 4: only the named elements stay, with their attributes and nested same-name elements, each on its own line.
+        // Only the named elements stay, with their attributes and nested same-name elements, each on its own line.
         [Fact]
         public void TagFilter_KeepsNamedElements()
         {

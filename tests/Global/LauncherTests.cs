@@ -31,7 +31,7 @@ namespace GlobalTests
             }
         }
 
-        // Job 6: what Program does after the licence check, in its order; the main form closes the loading form when shown.
+        // What Program does after the licence check, in its order; the main form closes the loading form when shown.
         [Fact]
         public void AfterTheLicenceCheck_MainFormComesUpAndClosesLoadingForm()
         {

@@ -38,7 +38,7 @@ namespace GlobalTests
             return file;
         }
 
-        // Job 1: each kind of value goes to JSON and back; a legacy binary file is read when no JSON stands beside it.
+        // Each kind of value goes to JSON and back; a legacy binary file is read when no JSON stands beside it.
         [Fact]
         public void SettingsDataStructure_SavesJsonReloadsAndReadsLegacy()
         {
@@ -84,7 +84,7 @@ namespace GlobalTests
             Assert.Equal(4, reloaded.ReadSetting<int>("Main", "Sub", "Absent"));
         }
 
-        // Job 1: groups and sub-groups write through GlobalSettings, which saves to and loads from the settings location.
+        // Groups and sub-groups write through GlobalSettings, which saves to and loads from the settings location.
         [Fact]
         public void SettingsGroups_ForwardToGlobalSettings()
         {
@@ -98,7 +98,7 @@ namespace GlobalTests
             Assert.Equal(640, new SettingsDataGroup("Trainer").ReadSettings<int>("Window", "Width", 0));
         }
 
-        // Job 2: a folder of settings files and single files, with each answer code.
+        // A folder of settings files and single files, with each answer code.
         [Fact]
         public void BaseSettings_AddsFolderAndFilesWithEachAnswer()
         {
@@ -118,7 +118,7 @@ namespace GlobalTests
             Assert.Equal(BaseSetingsFileManagerAnswer.FileDoesNotExists, baseSettings.RemoveSettingsFile(good));
         }
 
-        // Job 2: the profile paths, and "-sp <path>" taken out of the arguments.
+        // The profile paths, and "-sp <path>" taken out of the arguments.
         [Fact]
         public void SettingsLocations_GivePathsAndTakeSpArgument()
         {

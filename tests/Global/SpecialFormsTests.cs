@@ -25,7 +25,7 @@ namespace GlobalTests
             Assert.True(condition());
         }
 
-        // Job 5: the splash runs its form on its own thread, takes a new message there and closes on Dispose.
+        // The splash runs its form on its own thread, takes a new message there and closes on Dispose.
         [Fact]
         public void AsyncSplash_ShowsTakesMessageAndCloses()
         {
@@ -56,7 +56,7 @@ namespace GlobalTests
             Assert.Null(FormOf(splash));
         }
 
-        // Job 5: the transparent ribbon builds its own view info, whose page header is the custom one.
+        // The transparent ribbon builds its own view info, whose page header is the custom one.
         [Fact]
         public void TransparentRibbonControl_BuildsItsViewInfo()
         {
@@ -65,7 +65,7 @@ namespace GlobalTests
             Assert.Same(ribbon, ribbon.ViewInfo.Header.ViewInfo.Ribbon);
         }
 
-        // Job 5: the browser defaults; the hardware concurrency is this machine's processor count.
+        // The browser defaults; the hardware concurrency is this machine's processor count.
         [Fact]
         public void ZenvalorDefaultSettings_GivesDefaults()
         {

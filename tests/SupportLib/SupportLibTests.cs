@@ -54,7 +54,7 @@ namespace Tests.SupportLib
 			return Ui.Field<LoggedInControl>(support, "_loggedInControl");
 		}
 
-		// Job 1: the right password signs in and is kept; a wrong password or an empty login gets the server's error.
+		// The right password signs in and is kept; a wrong password or an empty login gets the server's error.
 		// The sign-in view also answers the installer service's commands.
 		[Fact]
 		public void SignInKeepsTheAccountAndShowsTheServerErrorOtherwise()
@@ -88,7 +88,7 @@ namespace Tests.SupportLib
 			Assert.DoesNotContain(Ui.Field<AuthorizationControl>(support, "_authorizationControl"), StandIn.CommandTargets());
 		}
 
-		// Job 2: a new e-mail is registered as a demo user and kept; the demo sale is then refused as expired.
+		// A new e-mail is registered as a demo user and kept; the demo sale is then refused as expired.
 		[Fact]
 		public void DemoRegistrationRegistersTheEmailAndReportsTheExpiredDemo()
 		{
@@ -115,7 +115,7 @@ namespace Tests.SupportLib
 			}
 		}
 
-		// Job 3: "Get licence" has the hardware tool (the waves.base resource) describe this machine; the stand-in
+		// "Get licence" has the hardware tool (the waves.base resource) describe this machine; the stand-in
 		// sells nothing, so the purchase list ends in "not bought" and no licence is handed on.
 		[Fact]
 		public void UnpaidPurchaseListIsShownAsNotBought()
@@ -157,7 +157,7 @@ namespace Tests.SupportLib
 			return Ui.Field<List<ISaleOperation>>(accessibility, "operations").ConvertAll(o => o.GetType());
 		}
 
-		// Job 4: with sales made by the test, "select automatically" highlights the cheapest and Select hands it on.
+		// With sales made by the test, "select automatically" highlights the cheapest and Select hands it on.
 		[Fact]
 		public void SelectAutomaticallyPicksTheCheapestSale()
 		{
@@ -211,7 +211,7 @@ namespace Tests.SupportLib
 			Assert.Equal(0, alreadyActive.Cost);
 		}
 
-		// Job 5: the licence request for a chosen sale is refused; no licence reaches the product, and the
+		// The licence request for a chosen sale is refused; no licence reaches the product, and the
 		// chosen sale is kept where the activation helper reads it.
 		[Fact]
 		public void RefusedLicenceRequestHandsNoLicenceOn()
@@ -243,7 +243,7 @@ namespace Tests.SupportLib
 			}
 		}
 
-		// Job 6: a package made for a second recipient opens for both, is signed by the sender, and opens
+		// A package made for a second recipient opens for both, is signed by the sender, and opens
 		// for nobody else; a changed byte breaks the signature.
 		[Fact]
 		public void RsaUniPackerEncryptsForBothRecipientsAndSigns()
@@ -268,7 +268,7 @@ namespace Tests.SupportLib
 			Assert.Equal("licence text", new RsaUniPacker(sender[0]).DecryptData2(package).DecriptionResult);
 		}
 
-		// Job 7: the command-line activation helper signs in to the stand-in with the kept account, has the
+		// The command-line activation helper signs in to the stand-in with the kept account, has the
 		// hardware file made, and reports the stand-in's refusal.
 		[Fact]
 		public void ActivationHelperReportsTheRefusal()
