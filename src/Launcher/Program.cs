@@ -43,7 +43,7 @@ namespace Launcher {
             // culture.
             Thread.CurrentThread.CurrentCulture = new CultureInfo(Bootstrapper.GetString(18608));
             Thread.CurrentThread.CurrentUICulture = new CultureInfo(Bootstrapper.GetString(18622));
-            keysPair = new RsaUniPacker((string)null).GenKeysPair();
+            keysPair = new RsaUniPacker(null).GenKeysPair();
             new Thread(WarmUp).Start();
             Log.Trace(Bootstrapper.GetString(18630));
             GlobalSettings.Init();
@@ -52,17 +52,17 @@ namespace Launcher {
                 ShowSplash(true);
             }
             Splash.LoadingForm.Message = Bootstrapper.GetString(18762);
-            ((Control)Splash.LoadingForm).Show();
+            Splash.LoadingForm.Show();
             // Lets the loading form paint before the main form's constructor blocks the UI thread.
             Application.DoEvents();
             Application.Run(new GallaNo_2_Trainer.NewMainForm());
         }
 
-        private static void OnThreadException(object sender, object e) {
-            Log.ErrorException("Unhandled exception on the UI thread", ((ThreadExceptionEventArgs)e).Exception);
+        private static void OnThreadException(object sender, ThreadExceptionEventArgs e) {
+            Log.ErrorException("Unhandled exception on the UI thread", e.Exception);
         }
 
-        private static void OnUnhandledException(object sender, object e) {
+        private static void OnUnhandledException(object sender, UnhandledExceptionEventArgs e) {
         }
 
         private static void ShowSplash(bool visible) {
