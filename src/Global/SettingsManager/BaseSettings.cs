@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using CyneRex.LogLibrary;
-using Global.CyneRex.Json;
-using Formatting = Global.CyneRex.Json.Formatting;
+using Newtonsoft.Json;
 
 namespace Global.SettingsManager
 {

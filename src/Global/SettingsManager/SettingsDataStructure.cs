@@ -7,11 +7,10 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Threading;
 using System.Xml.Serialization;
-using Global.CyneRex.Json;
+using Newtonsoft.Json;
 using NLog;
 using CyneRex.LogLibrary;
 using DataSet = System.Data.DataSet;
-using Formatting = Global.CyneRex.Json.Formatting;
 
 namespace Global.SettingsManager
 {
