@@ -19,10 +19,10 @@ namespace Global.Helpers
         #region private constants
 
         /// <summary>
-        /// Sentinel returned by _tagers for a closing tag of a kept self-closing tag; it cannot
+        /// Sentinel returned by _readElement for a closing tag of a kept self-closing tag; it cannot
         /// clash with real output only while no such text is produced.
         /// </summary>
-        private const string FLAG = "_!d4Rt)-1Nu";
+        private const string CLOSING_TAG_MARK = "_!d4Rt)-1Nu";
 
         #endregion
 
@@ -62,33 +62,33 @@ namespace Global.Helpers
         {
             _tags = filter.ToLower().Split(';').Select(s => s.Trim()).ToArray();
             StringBuilder result = new StringBuilder();
-            int offer = 0;
-            int add = 0;
-            while (offer < source.Length)
+            int position = 0;
+            int lastEnd = 0;
+            while (position < source.Length)
             {
-                if (_opers.Contains(Char.ToLower(source[offer])))
+                if (_opers.Contains(Char.ToLower(source[position])))
                 {
-                    // Advances offer past the parsed tag, so the loop never re-reads it.
-                    string temp = _tagers(source, ref offer);
+                    // Advances position past the parsed tag, so the loop never re-reads it.
+                    string element = _readElement(source, ref position);
                     // A closing tag met before any kept element has no line to join and is dropped.
-                    if (temp != null && (temp != FLAG || result.Length > 0))
+                    if (element != null && (element != CLOSING_TAG_MARK || result.Length > 0))
                     {
-                        if (temp == FLAG)
+                        if (element == CLOSING_TAG_MARK)
                         {
                             // Replaces the last emitted line with the raw source since the
                             // previous emit, so a self-closing kept tag also gets its later
-                            // closing tag; add + 1 skips the character at the previous end
+                            // closing tag; lastEnd + 1 skips the character at the previous end
                             // position, and an unterminated closing tag runs to the source's end.
-                            temp = source.Substring(add + 1, Math.Min(offer, source.Length - 1) - add);
+                            element = source.Substring(lastEnd + 1, Math.Min(position, source.Length - 1) - lastEnd);
                             result.Remove(result.Length - Environment.NewLine.Length, Environment.NewLine.Length);
                         }
-                        add = offer;
-                        result.AppendLine(temp);
+                        lastEnd = position;
+                        result.AppendLine(element);
                     }
                 }
                 else
                 {
-                    offer++;
+                    position++;
                 }
             }
             return result.ToString();
@@ -100,9 +100,9 @@ namespace Global.Helpers
         
         /// <summary>
         /// Called at a '&lt;'; returns the kept tag with its content up to the matching close, null
-        /// for a dropped tag, or FLAG.
+        /// for a dropped tag, or CLOSING_TAG_MARK.
         /// </summary>
-        private string _tagers(string input, ref int index)
+        private string _readElement(string input, ref int index)
         {
             string tag = _getTag(input, ref index);
 
@@ -120,7 +120,7 @@ namespace Global.Helpers
                     && notBorderTags.Contains(tag.Substring(1).ToLower())
                 )
                 {
-                    return FLAG;
+                    return CLOSING_TAG_MARK;
                 }
 
                 return null;
@@ -131,24 +131,24 @@ namespace Global.Helpers
 
             // Nesting depth of the same tag name; opening again adds one, the matching closing tag
             // subtracts one.
-            int cueIn = 1; // счетчик тэгов. индикатор стрелзания закрывающего тэга
+            int depth = 1; // счетчик тэгов. индикатор стрелзания закрывающего тэга
 
-            while (cueIn != 0 && index < input.Length)
+            while (depth != 0 && index < input.Length)
             {
                 if (_opers.Contains(Char.ToLower(input[index])))
                 {
                     result.Append(input[index]);
-                    string tmp = _getTag(input, ref index); //ищем тэг
-                    result.Append(tmp);
-                    if (tmp.Equals(tag, StringComparison.OrdinalIgnoreCase))
+                    string innerTag = _getTag(input, ref index); //ищем тэг
+                    result.Append(innerTag);
+                    if (innerTag.Equals(tag, StringComparison.OrdinalIgnoreCase))
                     {
-                        cueIn++;
+                        depth++;
                     }
                     else
                     {
-                        if ((tmp.StartsWith("/")) && tmp.Equals("/" + tag, StringComparison.OrdinalIgnoreCase))
+                        if ((innerTag.StartsWith("/")) && innerTag.Equals("/" + tag, StringComparison.OrdinalIgnoreCase))
                         {
-                            cueIn--;
+                            depth--;
                         }
                     }
                 }
@@ -159,7 +159,7 @@ namespace Global.Helpers
                     if (notBorderTags.Contains(tag.ToLower()) && input[index] == '>')
                     {
                         //закрытие тэга по умолчанию
-                        cueIn = 0;
+                        depth = 0;
                     }
                     else
                     {
@@ -169,7 +169,7 @@ namespace Global.Helpers
                 
             }
             // А есть ли закрывающий тэг?
-            if (cueIn == 0)
+            if (depth == 0)
             {
                 result.Append(">");
             }
