@@ -103,9 +103,9 @@ namespace Global.SettingsManager
             var index = argList.FindIndex(s => s.Equals("-sp", StringComparison.OrdinalIgnoreCase));
             if (index < 0 || (argList.Count - 1 == index))
                 throw new Exception("arguments is invalid");
-            var spWay = argList[index + 1];
+            var settingsPath = argList[index + 1];
             argList.RemoveRange(index, 2);
-            SettingsLocationManager.Instance.Init(spWay);
+            SettingsLocationManager.Instance.Init(settingsPath);
             return argList.ToArray();
             
         }
