@@ -88,12 +88,11 @@ public void DoTestInstalledProductThread()
 {
 SetCheckState("Запуск программы.", false, "");
 _testingState = InstallerWizardForm.TestingStateEnum.Started;
-string productName = ((ProductDescription)_currentProduct.ProductDescription).Name;
 string productPath = _currentProduct.InstallProductPath + "\\";
-string text = Application.StartupPath + "\\Install.exe";
-UnregisterProzessIcon();
+string hostInstallerPath = Application.StartupPath + "\\Install.exe";
+UnregisterProcessIcon();
 SetCheckState("Программа запущена, ожидание признака запуска.", false, "");
-int exitCode = ProcRun(productPath, text, true);
+int exitCode = ProcRun(productPath, hostInstallerPath, true);
 if (exitCode == 0)
 {
 SetCheckState("Признак запуска установленной программы создан.", false, "");
@@ -111,8 +110,8 @@ if (exitCode >= 0)
 return;
 }
 SetCheckState("Проверка создания признака запуска.", false, "");
-RegisterProzessIcon();
-int retryCode = ProcRun(productPath, text, true);
+RegisterProcessIcon();
+int retryCode = ProcRun(productPath, hostInstallerPath, true);
 if (retryCode == 0)
 {
 SetCheckState("Признак запуска установленной программы создан.", false, "");
@@ -126,7 +125,7 @@ if (retryCode == -1)
 {
 if (exitCode == -100)
 {
-UnregisterProzessIcon();
+UnregisterProcessIcon();
 SetCheckState("Проверка программы", false, "");
 _testingState = InstallerWizardForm.TestingStateEnum.Finished;
 Thread.Sleep(2000);
@@ -216,9 +215,9 @@ result = process.ExitCode;
 return result;
 }
 [MethodImpl(MethodImplOptions.NoInlining)]
-private void UnregisterProzessIcon()
+private void UnregisterProcessIcon()
 {
-string productName = ((ProductDescription)_currentProduct.ProductDescription).Name;
+string productName = _currentProduct.ProductDescription.Name;
 string productPath = _currentProduct.InstallProductPath + "\\";
 string uninstallerPath = productPath + "unins000.exe";
 string installerPath = productPath + "Install.exe";
@@ -237,9 +236,9 @@ ClearExcludedApps(uninstallerPath);
 }
 }
 [MethodImpl(MethodImplOptions.NoInlining)]
-private void RegisterProzessIcon()
+private void RegisterProcessIcon()
 {
-string productName = ((ProductDescription)_currentProduct.ProductDescription).Name;
+string productName = _currentProduct.ProductDescription.Name;
 string productPath = _currentProduct.InstallProductPath + "\\";
 string uninstallerPath = productPath + "unins000.exe";
 string installerPath = productPath + "Install.exe";
@@ -259,40 +258,39 @@ SetIconToRegistry(uninstallerPath);
 }
 }
 [MethodImpl(MethodImplOptions.NoInlining)]
-private void SetIconToRegistry(string registryUnRegKeyPath)
+private void SetIconToRegistry(string appPath)
 {
-if (string.IsNullOrEmpty(registryUnRegKeyPath))
+if (string.IsNullOrEmpty(appPath))
 {
 return;
 }
 try
 {
 var osMinimalVersion = new Version(6, 1, 7600);
-Version osVersion = Environment.OSVersion.Version;
 // Below version 6.1.7600 nothing is written and nothing is logged.
-if (osVersion.CompareTo(osMinimalVersion) < 0)
+if (Environment.OSVersion.Version.CompareTo(osMinimalVersion) < 0)
 {
 return;
 }
 // "##" in the path is turned into a backslash before it is used as a value name.
-registryUnRegKeyPath = registryUnRegKeyPath.Replace("##", "\\");
+appPath = appPath.Replace("##", "\\");
 // CreateSubKey opens the key or creates it under HKCU, so no elevation is needed.
 Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\App Paths");
 try
 {
 if (registryKey != null)
 {
-registryKey.SetValue(registryUnRegKeyPath, "0");
+registryKey.SetValue(appPath, "0");
 }
 }
 finally
 {
 if (registryKey != null)
 {
-((IDisposable)registryKey).Dispose();
+registryKey.Dispose();
 }
 }
-InstInterface.Logger.Write(string.Concat("Добавлен ", registryUnRegKeyPath, " в раздел Windows Firewall - \"Приложения, которым разрешена работа через брандмауэр\""));
+InstInterface.Logger.Write(string.Concat("Добавлен ", appPath, " в раздел Windows Firewall - \"Приложения, которым разрешена работа через брандмауэр\""));
 }
 catch (Exception ex)
 {
@@ -300,9 +298,9 @@ InstInterface.Logger.Write("Ошибка регистрации программ
 }
 }
 [MethodImpl(MethodImplOptions.NoInlining)]
-private void ClearExcludedApps(string registryUnRegKeyPath)
+private void ClearExcludedApps(string appPath)
 {
-if (string.IsNullOrEmpty(registryUnRegKeyPath))
+if (string.IsNullOrEmpty(appPath))
 {
 return;
 }
@@ -313,7 +311,7 @@ if (Environment.OSVersion.Version.CompareTo(osMinimalVersion) < 0)
 {
 return;
 }
-registryUnRegKeyPath = registryUnRegKeyPath.Replace("##", "\\");
+appPath = appPath.Replace("##", "\\");
 string text = "Исключение не существует, нечего чистить";
 Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\App Paths", true);
 try
@@ -321,9 +319,9 @@ try
 if (registryKey != null)
 {
 // The name is deleted only if it exists, because DeleteValue throws on a missing name.
-if (DotNet4Replacement.Linq.Contains<string>(registryKey.GetValueNames(), registryUnRegKeyPath))
+if (DotNet4Replacement.Linq.Contains<string>(registryKey.GetValueNames(), appPath))
 {
-registryKey.DeleteValue(registryUnRegKeyPath);
+registryKey.DeleteValue(appPath);
 }
 else
 {
@@ -335,10 +333,10 @@ finally
 {
 if (registryKey != null)
 {
-((IDisposable)registryKey).Dispose();
+registryKey.Dispose();
 }
 }
-InstInterface.Logger.Write(string.Concat("Очищено исключение &", registryUnRegKeyPath, "Раздеел реестра: ", text));
+InstInterface.Logger.Write(string.Concat("Очищено исключение &", appPath, "Раздеел реестра: ", text));
 }
 catch (Exception ex)
 {
