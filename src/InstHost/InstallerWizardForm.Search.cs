@@ -147,27 +147,27 @@ namespace InstHost
 
             string version1 = installed;
             string version2 = available;
-            string sufix1, sufix2;
+            string suffix1, suffix2;
             if(installed.Contains("-"))
             {
                 version1 = installed.Substring(0, installed.IndexOf("-"));
-                sufix1 = installed.Substring(installed.IndexOf("-") + 1, installed.Length - installed.IndexOf("-") - 1);
+                suffix1 = installed.Substring(installed.IndexOf("-") + 1, installed.Length - installed.IndexOf("-") - 1);
             }
             else
             {
-                sufix1 = "";
+                suffix1 = "";
             }
             
             if (available.Contains("-"))
             {
                 version2 = available.Substring(0, available.IndexOf("-"));
-                sufix2 = available.Substring(available.IndexOf("-") + 1,
+                suffix2 = available.Substring(available.IndexOf("-") + 1,
                                              available.Length -
                                              available.IndexOf("-") - 1);
             }
             else
             {
-                sufix2 = "";
+                suffix2 = "";
             }
 
             Version v1 = new Version(version1);
@@ -180,17 +180,17 @@ namespace InstHost
                 return v1.CompareTo(v2);
             }
             
-            if (sufix1 == "" && sufix2 == "")
+            if (suffix1 == "" && suffix2 == "")
             {
                 return 0;
             }
             // With equal numbers, a version without a suffix ranks below one with a suffix. For
             // example, "1.2" < "1.2-beta".
-            if (sufix1 == "" && sufix2 != "") return -1;
-            if (sufix1 != "" && sufix2 == "") return 1;
+            if (suffix1 == "" && suffix2 != "") return -1;
+            if (suffix1 != "" && suffix2 == "") return 1;
             // Suffixes are compared as culture-sensitive strings, not numerically, so "rc10" sorts
             // before "rc9".
-            return string.Compare(sufix1, sufix2);
+            return string.Compare(suffix1, suffix2);
         }
 
         /// <summary>
