@@ -76,7 +76,7 @@ namespace InstInterface.InstallerActions
                     int i = 0;
 
                     this.Processor.ReportProgress(
-                      String.Format(Messages.CP_CopingFolder, FolderPath, CopyFolderPath), StartPercent, true);
+                      String.Format(Messages.CP_CopyingFolder, FolderPath, CopyFolderPath), StartPercent, true);
 
                     if (!Directory.Exists(CopyFolderPath))
                         Directory.CreateDirectory(CopyFolderPath);
@@ -188,7 +188,7 @@ namespace InstInterface.InstallerActions
                 }
 
                 this.Processor.ReportProgress(
-                  String.Format(Messages.CP_CopingFolder, FolderPath, CopyFolderPath), EndPercent, true);
+                  String.Format(Messages.CP_CopyingFolder, FolderPath, CopyFolderPath), EndPercent, true);
 
                 return true;
             }
