@@ -22,10 +22,7 @@ namespace InstResources
         {
             try
             {
-                Object o = manager.GetObject(name);    // get object with name
-                byte[] res = (byte[])o;       //converts it to byte[]
-
-                return res;
+                return (byte[])manager.GetObject(name);
             }
             catch (Exception)
             {
@@ -42,10 +39,7 @@ namespace InstResources
         {
             try
             {
-                Assembly my_assembly = typeof(ResourcesProvider).Assembly;
-                Stream str = my_assembly.GetManifestResourceStream(name);
-
-                return str;
+                return typeof(ResourcesProvider).Assembly.GetManifestResourceStream(name);
             }
             catch (Exception)
             {
