@@ -350,7 +350,7 @@ namespace Instructions
             // Always false, so the "Pro" shortcuts are never created.
             if (!"GallaNo MCS".StartsWith("GallaNo MCS"))
             {
-                var desctop = new ProductShortcut
+                var desktop = new ProductShortcut
                  {
                      Destination = ShortcutDestinationEnum.Desctop,
                      Name = "GallaNo Pro " + ProductDescription.Locale + " " + ProductDescription.Version,
@@ -365,11 +365,11 @@ namespace Instructions
                     IconLocation = System.IO.Path.Combine(installDir, @"Progs\GallaNo.exe"),
                     TargetPath = System.IO.Path.Combine(installDir, @"Progs\GallaNo.exe")
                 };
-                shortCuts.Add(desctop);
+                shortCuts.Add(desktop);
                 shortCuts.Add(menu);
             }
 
-            var old_desctop = new ProductShortcut
+            var old_desktop = new ProductShortcut
             {
                 Destination = ShortcutDestinationEnum.Desctop,
                 Name = "GallaNo MCS " + ProductDescription.Locale + " " + ProductDescription.Version,
@@ -384,7 +384,7 @@ namespace Instructions
                 IconLocation = System.IO.Path.Combine(installDir, @"Progs\GallaNoMCS.exe"),
                 TargetPath = System.IO.Path.Combine(installDir, @"Progs\GallaNoMCS.exe")
             };
-            shortCuts.Add(old_desctop);
+            shortCuts.Add(old_desktop);
             shortCuts.Add(old_menu);
 
            var diagnostic = new ProductShortcut
@@ -443,8 +443,8 @@ namespace Instructions
                     return true;
                 }
                 Logger.Write("DeleteModuleDescriptions start");
-                var appDataFile = string.Format("{0}\\CyneRex", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
-                var fileName = Path.Combine(appDataFile, @"GallaNo\2\GallaNo\ModulesSettings.xml");
+                var appDataDir = string.Format("{0}\\CyneRex", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
+                var fileName = Path.Combine(appDataDir, @"GallaNo\2\GallaNo\ModulesSettings.xml");
 
                 if (File.Exists(fileName))
                 {
@@ -475,9 +475,9 @@ namespace Instructions
                     return true;
                 }
                 Logger.Write("DeleteZLModuleDescriptions start");
-                var appDataFile = string.Format("{0}\\CyneRex",
+                var appDataDir = string.Format("{0}\\CyneRex",
                                                 Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
-                var fileName = Path.Combine(appDataFile, @"GallaNo\2\GallaNo\ModulesSettings.xml");
+                var fileName = Path.Combine(appDataDir, @"GallaNo\2\GallaNo\ModulesSettings.xml");
 
                 if (File.Exists(fileName))
                 {
@@ -569,8 +569,8 @@ namespace Instructions
                 var userNode = xml.CreateNode(XmlNodeType.Element, "UserModules", string.Empty);
                 rootNode.AppendChild(userNode);
 
-                var appDataFile =  string.Format("{0}\\CyneRex", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
-                var fileName = Path.Combine(appDataFile,@"GallaNo\2\GallaNo\ModulesSettings.xml");
+                var appDataDir =  string.Format("{0}\\CyneRex", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
+                var fileName = Path.Combine(appDataDir,@"GallaNo\2\GallaNo\ModulesSettings.xml");
 
                 var dir = Path.GetDirectoryName(fileName);
                 // The settings folder may not exist yet on a first install, and Save will not
