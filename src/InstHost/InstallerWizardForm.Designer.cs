@@ -6,12 +6,8 @@ using System.Windows.Forms;
 using Instructions;
 using DevExpress.XtraEditors;
 using DevExpress.Skins;
-using InstClasses;
 using InstInterface;
 using DevExpress.XtraWizard;
-using InstallerForms.BuiltInControls;
-using InstGlobal;
-using InstGlobal.InstSoft;
 using DevExpress.LookAndFeel;
 using SupportLib;
 

@@ -10,7 +10,6 @@ using DevExpress.XtraWizard;
 using System.Linq;
 using DotNet4Replacement;
 using InstInterface;
-using GlobalUtils;
 using SupportLib.Services;
 
 namespace InstHost
