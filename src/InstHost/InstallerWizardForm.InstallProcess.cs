@@ -71,10 +71,10 @@ namespace InstHost
         {
           Next5_productsStatusList.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13010);
           // A product with a non-empty Format goes into a different list than a standard one. Both
-          // lists are excluded in GoForwardFromIntroPage, so the product is not picked again
+          // lists are excluded in GetNextProductPage, so the product is not picked again
           // either way.
           _productsUpdated.Add(_currentProduct);
-          WizControl.SelectedPage = GoForwardFromIntroPage();
+          WizControl.SelectedPage = GetNextProductPage();
         }
         else
         {
@@ -142,7 +142,7 @@ namespace InstHost
         return wizardPage2;
       }
 
-      return GoForwardFromIntroPage();
+      return GetNextProductPage();
     }
 
     /// <summary>
@@ -159,14 +159,14 @@ namespace InstHost
         return runAfterPage;
       }
 
-      return GoForwardFromIntroPage();
+      return GetNextProductPage();
     }
 
     /// <summary>
     /// Метод, выбирающий ту страницу визарда, которая нужна в данный момент для установки
     /// </summary>
     /// <returns></returns>
-    private BaseWizardPage GoForwardFromIntroPage()
+    private BaseWizardPage GetNextProductPage()
     {
       // The products still to install are the full queue minus three processed lists. Only the
       // first remaining product is taken, so the queue order sets the install order.
@@ -210,12 +210,12 @@ namespace InstHost
       Close();
     }
 
-    private void OnInstalledChecked(object sender, EventArgs e)
+    private void OnTestButtonClicked(object sender, EventArgs e)
     {
-      runAfterWizardPage_CommitPage(sender, e);
+      StartInstalledProductTest(sender, e);
     }
 
-    private void OnUninstallChecked(object sender, EventArgs e)
+    private void OnSkipButtonClicked(object sender, EventArgs e)
     {
       WizControl.SelectedPage = GetRunAfterPage();
     }
@@ -294,10 +294,10 @@ namespace InstHost
     private void InstallerWizardForm_Shown(object sender, System.EventArgs e)
     {
       Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13766));
-      WizControl.SelectedPage = GoForwardFromIntroPage();
+      WizControl.SelectedPage = GetNextProductPage();
     }
 
-    private void runAfterWizardPage_CommitPage(object sender, System.EventArgs e)
+    private void StartInstalledProductTest(object sender, System.EventArgs e)
     {
       Next11_tester.Enabled = false;
       Logger.Write(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13824));

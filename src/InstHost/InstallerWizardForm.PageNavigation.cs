@@ -197,7 +197,7 @@ namespace InstHost
                         InstallerService.Instance.ExecutedCommand = SupportLib.Services.InstallerServiceCommand.None;
                 }
                 if (e.PrevPage == runAfterPage && e.Direction == Direction.Forward)
-                    e.Page = GoForwardFromIntroPage();
+                    e.Page = GetNextProductPage();
             }
             // Everything below applies only in uninstall mode. It also runs after the install
             // branch above when both conditions hold.

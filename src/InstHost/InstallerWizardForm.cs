@@ -166,8 +166,8 @@ namespace InstHost
             testInstalledSoftwarePage.AllowBack = false;
             testInstalledSoftwarePage.AllowNext = false;
 
-            Next11_tester.TestButtonClicked += new EventHandler(OnInstalledChecked);
-            Next11_tester.SkipButtonClicked += new EventHandler(OnUninstallChecked);
+            Next11_tester.TestButtonClicked += new EventHandler(OnTestButtonClicked);
+            Next11_tester.SkipButtonClicked += new EventHandler(OnSkipButtonClicked);
             Next3_bottomHorzFlex.IsAgreeChanged += new EventHandler(termsOfServecesControl_IsAgreeChanged);
 
             // Once finished, the user can only close; going back or cancelling after completion is
