@@ -16,11 +16,11 @@ namespace InstHost
 	{
 		private void GetInstructionsFromAssembly(Assembly assembly, string nameSpace, string ifaceName)
 		{
-			Type[] ts = assembly.GetTypes();
-			int counterTypes = 0;
-			while (counterTypes < ts.Length)
+			Type[] types = assembly.GetTypes();
+			int typeIndex = 0;
+			while (typeIndex < types.Length)
 			{
-				var type = ts[counterTypes];
+				var type = types[typeIndex];
 
 				// Types in the interface's own namespace are excluded, so only implementations in
 				// other namespaces qualify.
@@ -112,7 +112,7 @@ namespace InstHost
 						_productInstruction = productInstallInstruction;
 					}
 				}
-				++counterTypes;
+				++typeIndex;
 			}
 		}
 

@@ -117,9 +117,9 @@ namespace InstHost
                     string path = Next1_productChooser1.ChosenPath;
                     Exception error = null;
                     Regex regex = new Regex(WUaftGTUlt46sJERFj.dCqW0GhO6j(11734));
-                    bool res = false;
+                    bool isWritable = false;
                     // The folder check runs only for a rooted path of at least 3 characters that
-                    // the regex does not match. Otherwise res stays false and error
+                    // the regex does not match. Otherwise isWritable stays false and error
                     // stays null, so the message shows an empty detail text.
                     if (path.Length >= 3 && Path.IsPathRooted(path) && !regex.IsMatch(path))
                     {
@@ -140,7 +140,7 @@ namespace InstHost
                         catch (Exception ex)
                         {
                             // A failed free-space query does not stop the step. The write check
-                            // below still runs, and if it succeeds, res becomes true and this
+                            // below still runs, and if it succeeds, isWritable becomes true and this
                             // error is never shown.
                             error = ex;
                         }
@@ -153,23 +153,23 @@ namespace InstHost
                                 System.IO.Directory.CreateDirectory(path);
                             else
                             {
-                                string s = string.Concat(path, WUaftGTUlt46sJERFj.dCqW0GhO6j(12058), new Random().Next(0, 999999));
-                                using (StreamWriter sw = new StreamWriter(s))
+                                string probeFile = string.Concat(path, WUaftGTUlt46sJERFj.dCqW0GhO6j(12058), new Random().Next(0, 999999));
+                                using (StreamWriter sw = new StreamWriter(probeFile))
                                     sw.Write(WUaftGTUlt46sJERFj.dCqW0GhO6j(9556));
                                 // The probe file is deleted only after this 100 ms pause. Any
                                 // exception here or in the delete makes the folder invalid.
                                 System.Threading.Thread.Sleep(100);
-                                File.Delete(s);
+                                File.Delete(probeFile);
                             }
-                            res = true;
+                            isWritable = true;
                         }
                         catch (Exception ex)
                         {
                             error = ex;
-                            res = false;
+                            isWritable = false;
                         }
                     }
-                    if (res)
+                    if (isWritable)
                     {
                         Logger.Write(string.Concat(WUaftGTUlt46sJERFj.dCqW0GhO6j(12150), Next1_productChooser1.ChosenPath));
                         ChosenPath = path;
