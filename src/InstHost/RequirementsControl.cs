@@ -158,25 +158,25 @@ namespace InstHost
                     _Requirements.Clear();
                     bool breakFlag = false;
 
-                    foreach (IProductInstallInstruction p1 in Soft)
+                    foreach (IProductInstallInstruction product in Soft)
                     {
                         if (breakFlag) break;
 
-                        foreach (ProductRequirement p2 in p1.GetRequirements())
+                        foreach (ProductRequirement requirement in product.GetRequirements())
                         {
                             // The same requirement can be returned by several products, so
                             // duplicates are checked once and listed once. Contains uses the
                             // requirement's own equality.
-                            if (_Requirements.Contains(p2))
+                            if (_Requirements.Contains(requirement))
                             {
                                 continue;
                             }
-                            p2.NoAddSoftware = Program.NoAddSoftware;
-                            p2.Define();
-                            _Requirements.Add(p2);
+                            requirement.NoAddSoftware = Program.NoAddSoftware;
+                            requirement.Define();
+                            _Requirements.Add(requirement);
                             // A requirement with BreakProccess stops the whole scan. Products and
                             // requirements after it are not checked and do not appear in the grid.
-                            if (p2.BreakProccess)
+                            if (requirement.BreakProccess)
                             {
                                 breakFlag = true;
                                 break;
@@ -209,7 +209,7 @@ namespace InstHost
                     continue;
                 }
 
-                object text;
+                string text;
 
                 if (req.NeedReboot)
                 {
@@ -224,13 +224,12 @@ namespace InstHost
                     text = req.Name;
                 }
 
-                string text2 = (string)text;
                 // Image index 0 is missing, 1 is available and 2 is warning, matching the key
                 // names in imgColImages. Image is stored as a string so link rows can use
                 // LinkImage ("-1"), which has no picture.
                 int image = req.IsAvailable ? req.IsWarning ? 2 : 1 : 0;
 
-                list.Add(new GridItem(text2, image.ToString()));
+                list.Add(new GridItem(text, image.ToString()));
 
                 if (!string.IsNullOrEmpty(req.ExternalLink))
                 {
@@ -401,26 +400,26 @@ namespace InstHost
                 // This is the data index of the row after the one being drawn. If that next item
                 // is a link, the status icon is drawn centered over the combined height of this
                 // row and the link row.
-                int n1 = gridViewRequirements.GetDataSourceRowIndex(e.RowHandle) + 1;
+                int nextIndex = gridViewRequirements.GetDataSourceRowIndex(e.RowHandle) + 1;
 
-                List<GridItem> l = gridSurvey.DataSource as List<GridItem>;
+                List<GridItem> items = gridSurvey.DataSource as List<GridItem>;
 
-                if (l == null)
+                if (items == null)
                     return;
 
-                if (n1 >= l.Count)
+                if (nextIndex >= items.Count)
                     return;
                 // An index of zero would mean the current row's data index is -1, as with a row
                 // handle that has no data row.
-                if (n1 <= 0)
+                if (nextIndex <= 0)
                     return;
 
                 // Only rows followed by a link are custom drawn. Every other cell falls back to
                 // the image combo box editor.
-                if (l[n1].Image != LinkImage)
+                if (items[nextIndex].Image != LinkImage)
                     return;
 
-                int index = gridViewRequirements.GetRowHandle(n1);
+                int nextRowHandle = gridViewRequirements.GetRowHandle(nextIndex);
 
                 GridViewInfo gvi = gridViewRequirements.GetViewInfo() as GridViewInfo;
 
@@ -431,24 +430,23 @@ namespace InstHost
                 // handle. If it is scrolled out of view, the cell is left to the editor's drawing.
                 GridRowInfo nextRow = null;
                 foreach (GridRowInfo rowInfo in gvi.RowsInfo)
-                    if (rowInfo.RowHandle == index)
+                    if (rowInfo.RowHandle == nextRowHandle)
                         nextRow = rowInfo;
                 if (nextRow == null)
                     return;
 
-                object picNum = e.CellValue;
                 int imageNum;
 
-                if (!(int.TryParse(picNum as string, out imageNum)))
+                if (!(int.TryParse(e.CellValue as string, out imageNum)))
                     return;
 
                 Image image = imgColImages.Images[imageNum];
 
                 // Example: row heights of 20 and 16 with a 16-pixel icon give (20+16)/2 - 8 = 10,
                 // so the icon is drawn 10 pixels below the top of this row.
-                float Up = (e.Bounds.Height + nextRow.Bounds.Height) / 2f - image.Height / 2f;
+                float iconTop = (e.Bounds.Height + nextRow.Bounds.Height) / 2f - image.Height / 2f;
 
-                e.Graphics.DrawImage(image, new Point(e.Bounds.Location.X, e.Bounds.Y + (int)Up));
+                e.Graphics.DrawImage(image, new Point(e.Bounds.Location.X, e.Bounds.Y + (int)iconTop));
 
                 e.Handled = true;
 
@@ -459,16 +457,16 @@ namespace InstHost
             }
         }
 
-        private void gridView1_CustomRowCellEdit(object b, CustomRowCellEditEventArgs e)
+        private void gridView1_CustomRowCellEdit(object sender, CustomRowCellEditEventArgs e)
         {
             if (e.Column.FieldName != "Text")
                 return;
 
-            GridView v = b as GridView;
+            GridView view = sender as GridView;
 
             // Link rows get the single-click hyperlink editor. All other rows get the memo editor
             // so long warning text wraps under RowAutoHeight.
-            if (v.GetRowCellValue(e.RowHandle, v.Columns["Image"]).ToString() == LinkImage)
+            if (view.GetRowCellValue(e.RowHandle, view.Columns["Image"]).ToString() == LinkImage)
             {
                 e.RepositoryItem = hlinkeExternal;
                 return;
