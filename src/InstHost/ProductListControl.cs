@@ -22,8 +22,8 @@ namespace InstHost
 		private IProductInstallInstruction productLoaded = null;
 		private List<ProductDescription> otherProducts = null;
 		public DotNet4Replacement.Action ProductSelectChanged = null;
-		private readonly Font boldFont = new Font("Arial", 7f, FontStyle.Regular, GraphicsUnit.Point);
-		private readonly Color boldColor = Color.Gray;
+		private readonly Font secondLineFont = new Font("Arial", 7f, FontStyle.Regular, GraphicsUnit.Point);
+		private readonly Color secondLineColor = Color.Gray;
 		private readonly SolidBrush brushFormatHelperItem;
 
 		private System.ComponentModel.IContainer components = null;
@@ -240,7 +240,7 @@ namespace InstHost
 
 						foreach (ProductDescription pd in otherProducts)
 						{
-							listBoxProducts.Items.Add(string.Format("   {0} (v{1}) in {2}", pd, ((ProductDescription)productLoaded.ProductDescription).Version, pd.InstallDir));
+							listBoxProducts.Items.Add(string.Format("   {0} (v{1}) in {2}", pd, productLoaded.ProductDescription.Version, pd.InstallDir));
 							this.toUpdateOldFormatProduct.Add(pd);
 						}
 					}
@@ -330,11 +330,11 @@ namespace InstHost
 
 		void listBoxProducts_DrawItem(object sender, DevExpress.XtraEditors.ListBoxDrawItemEventArgs e)
 		{
-			string s = e.Item.ToString();
+			string itemText = e.Item.ToString();
 
 			// Items without ":::" are left to the list box's default drawing. With it, the text
 			// before the marker is the main line and the text after it a smaller grey second line.
-			if (!s.Contains(":::"))
+			if (!itemText.Contains(":::"))
 			{
 				e.Handled = false;
 				return;
@@ -342,7 +342,7 @@ namespace InstHost
 
 			try
 			{
-				System.Drawing.Graphics gr = (System.Drawing.Graphics)e.Graphics;
+				System.Drawing.Graphics gr = e.Graphics;
 				if (listBoxProducts.SelectedItem == e.Item)
 				{
 					gr.FillRectangle(e.Appearance.GetBackBrush(e.Cache), e.Bounds);
@@ -359,23 +359,23 @@ namespace InstHost
 				}
 				// Only the parts at index 0 and 1 are used; any text after a second ":::" is never
 				// drawn.
-				string t = s.Split(new string[] { ":::" }, StringSplitOptions.None)[0];
-				string format = s.Split(new string[] { ":::" }, StringSplitOptions.None)[1];
+				string firstLine = itemText.Split(new string[] { ":::" }, StringSplitOptions.None)[0];
+				string secondLine = itemText.Split(new string[] { ":::" }, StringSplitOptions.None)[1];
 				// With nothing after the marker, the item is marked handled without drawing any
 				// text, so only the selection background shows.
-				if (string.IsNullOrEmpty(format))
+				if (string.IsNullOrEmpty(secondLine))
 				{
 					e.Handled = true;
 					return;
 				}
-				SizeF stringSize = gr.MeasureString(t, listBoxProducts.Appearance.Font);
+				SizeF stringSize = gr.MeasureString(firstLine, listBoxProducts.Appearance.Font);
 				using (SolidBrush brush = new SolidBrush(listBoxProducts.Appearance.ForeColor))
-					gr.DrawString(t, listBoxProducts.Appearance.Font, brush, e.Bounds.X, e.Bounds.Y);
+					gr.DrawString(firstLine, listBoxProducts.Appearance.Font, brush, e.Bounds.X, e.Bounds.Y);
 
 				// The second line starts right below the measured height of the first line, so
 				// both fit within the 28-pixel item height only while the fonts stay small.
-				using (SolidBrush brush = new SolidBrush(boldColor))
-					gr.DrawString(format, boldFont, brush, (float)e.Bounds.X, e.Bounds.Y + stringSize.Height);
+				using (SolidBrush brush = new SolidBrush(secondLineColor))
+					gr.DrawString(secondLine, secondLineFont, brush, (float)e.Bounds.X, e.Bounds.Y + stringSize.Height);
 				e.Handled = true;
 			}
 			catch (Exception) { e.Handled = false; }
