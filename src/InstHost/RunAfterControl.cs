@@ -65,18 +65,18 @@ namespace InstHost
 
         public string RunAfterProcessPath()
         {
-            if (((global::DevExpress.XtraEditors.BaseCheckedListBoxControl)(checkedListBoxControl1)).CheckedItems.Count == 0)
+            if (checkedListBoxControl1.CheckedItems.Count == 0)
                 return null;
             try
             {
-                DevExpress.XtraEditors.Controls.CheckedListBoxItem i = null;
+                DevExpress.XtraEditors.Controls.CheckedListBoxItem lastChecked = null;
                 // The loop keeps only the last checked item; with several ticked, its path is the
                 // one returned.
-                foreach (var x in ((global::DevExpress.XtraEditors.BaseCheckedListBoxControl)(checkedListBoxControl1)).CheckedItems)
-                    i = (global::DevExpress.XtraEditors.Controls.CheckedListBoxItem)(x);
+                foreach (var item in checkedListBoxControl1.CheckedItems)
+                    lastChecked = (global::DevExpress.XtraEditors.Controls.CheckedListBoxItem)(item);
                 // Any cast or null failure here falls through to return null, the same as nothing
                 // ticked.
-                return ((RunAfterProcessDesc)((global::DevExpress.XtraEditors.Controls.ListBoxItem)(i)).Value).Path;
+                return ((RunAfterProcessDesc)lastChecked.Value).Path;
             }
             catch
             {
