@@ -45,14 +45,14 @@ namespace InstHost.Forms
             messageLabel = new Label();
             this.SuspendLayout();
             messageLabel.Dock = DockStyle.Fill;
-            messageLabel.Font = new Font((string)Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(888), 9f, FontStyle.Regular, GraphicsUnit.Point, (byte)204);
+            messageLabel.Font = new Font(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(888), 9f, FontStyle.Regular, GraphicsUnit.Point, (byte)204);
             messageLabel.ForeColor = Color.White;
             messageLabel.Location = new Point(0, 0);
             messageLabel.MaximumSize = new Size(0, 40);
-            messageLabel.Name = (string)Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(19258);
+            messageLabel.Name = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(19258);
             messageLabel.Size = new Size(187, 40);
             messageLabel.TabIndex = 0;
-            messageLabel.Text = (string)Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(940);
+            messageLabel.Text = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(940);
             messageLabel.TextAlign = ContentAlignment.MiddleCenter;
             this.AutoScaleDimensions = new SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;
@@ -64,11 +64,11 @@ namespace InstHost.Forms
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.MinimumSize = new Size(187, 40);
-            this.Name = (string)Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(19274);
+            this.Name = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(19274);
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterScreen;
-            this.Text = (string)Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(19274);
+            this.Text = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(19274);
             this.TopMost = true;
             this.ResumeLayout(false);
         }
