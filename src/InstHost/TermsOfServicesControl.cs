@@ -41,7 +41,7 @@ namespace InstHost
 
 		#region -- Private methods --
 
-		private void checkEditIsAgree_CheckedChanged(object sendler, EventArgs e)
+		private void checkEditIsAgree_CheckedChanged(object sender, EventArgs e)
 		{
 			// Raised on every change of the checkbox in either direction; listeners read IsAgree
 			// for the new state.
