@@ -193,20 +193,20 @@ namespace InstHost
 							string hostFile = Path.GetFileName(Assembly.GetExecutingAssembly().Location);
 							for (int i = 0; i < files.Length; i++)
 							{
-								string s = files[i];
+								string file = files[i];
 
 								// The running host is written as InstHost.exe and its .config as
 								// InstHost.exe.config; another file of that name is skipped, and
 								// every other file keeps its name.
-								if (s.EndsWith("InstHost.exe") && Path.GetFileName(s) != hostFile)
+								if (file.EndsWith("InstHost.exe") && Path.GetFileName(file) != hostFile)
 									continue;
 
-								if (Path.GetFileName(s) == hostFile)
-									File.Copy(s, Path.Combine(newFolderPath, "InstHost.exe"), true);
-								else if (Path.GetFileName(s) == hostFile + ".config")
-									File.Copy(s, Path.Combine(newFolderPath, "InstHost.exe.config"), true);
+								if (Path.GetFileName(file) == hostFile)
+									File.Copy(file, Path.Combine(newFolderPath, "InstHost.exe"), true);
+								else if (Path.GetFileName(file) == hostFile + ".config")
+									File.Copy(file, Path.Combine(newFolderPath, "InstHost.exe.config"), true);
 								else
-									File.Copy(s, Path.Combine(newFolderPath, Path.GetFileName(s)), true);
+									File.Copy(file, Path.Combine(newFolderPath, Path.GetFileName(file)), true);
 							}
 							Logger.Write("Запуск копии InstHost: " + Path.Combine(newFolderPath, "InstHost.exe"));
 							Process.Start(Path.Combine(newFolderPath, "InstHost.exe"));
@@ -318,12 +318,12 @@ namespace InstHost
 				string[] nameParts = args.Name.Split(new[] {",", "_"}, StringSplitOptions.RemoveEmptyEntries);
 				if (nameParts.Length != 0)
 				{
-					byte[] b = Compression.Decompress(EmbeddedResources.GetAssemblyData(nameParts[0]));
+					byte[] assemblyBytes = Compression.Decompress(EmbeddedResources.GetAssemblyData(nameParts[0]));
 					// An empty array means there is no embedded copy, so null is returned and
 					// normal probing continues.
-					if (b.Length != 0)
+					if (assemblyBytes.Length != 0)
 					{
-						return Assembly.Load(b);
+						return Assembly.Load(assemblyBytes);
 					}
 				}
 			}
