@@ -14,12 +14,12 @@ namespace InstInterface
         /// Fixed en-US culture keeps the timestamp format the same whatever the machine's regional
         /// settings are.
         /// </summary>
-        private static CultureInfo enlogci;
+        private static CultureInfo enUsCulture;
         private static string defaultLogPath;
 
         static Logger()
         {
-            enlogci = new CultureInfo("en-US");
+            enUsCulture = new CultureInfo("en-US");
             defaultLogPath = @"c:\log.txt";
             lockObj = new Object();
         }
@@ -58,7 +58,7 @@ namespace InstInterface
                     {
                         // Line layout is timestamp, separator, process id, separator, severity
                         // label, separator, message.
-                        string record = DateTime.Now.ToString(NTgxSMRhq8kn64xuMm.q4TDrPJwev57jicEIq.gKsqRrvoht(6210), enlogci) + 
+                        string record = DateTime.Now.ToString(NTgxSMRhq8kn64xuMm.q4TDrPJwev57jicEIq.gKsqRrvoht(6210), enUsCulture) + 
                             NTgxSMRhq8kn64xuMm.q4TDrPJwev57jicEIq.gKsqRrvoht(6216) + ProcessId.ToString(NTgxSMRhq8kn64xuMm.q4TDrPJwev57jicEIq.gKsqRrvoht(6224)) + NTgxSMRhq8kn64xuMm.q4TDrPJwev57jicEIq.gKsqRrvoht(6216);
                         switch (status)
                         {
