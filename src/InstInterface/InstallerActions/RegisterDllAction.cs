@@ -36,18 +36,18 @@ namespace InstInterface.InstallerActions
         /// </summary>
         public override bool Do()
         {
-            string WinSystemDir;
-            string SystemDir;
+            string sysWow64Dir;
+            string system32Dir;
 
-            WinSystemDir = (Environment.GetEnvironmentVariable("SystemRoot") + "\\SysWOW64\\");
-            SystemDir = Environment.GetEnvironmentVariable("SystemRoot") + "\\System32\\";
+            sysWow64Dir = (Environment.GetEnvironmentVariable("SystemRoot") + "\\SysWOW64\\");
+            system32Dir = Environment.GetEnvironmentVariable("SystemRoot") + "\\System32\\";
 
-            if (!RunRegProcess(WinSystemDir, LibDirectory, LibName))
+            if (!RunRegProcess(sysWow64Dir, LibDirectory, LibName))
                 return false;
 
-            if (Directory.Exists(SystemDir))
+            if (Directory.Exists(system32Dir))
             {
-                if (!RunRegProcess(SystemDir, LibDirectory, LibName))
+                if (!RunRegProcess(system32Dir, LibDirectory, LibName))
                     return false;
             }
 
@@ -55,19 +55,19 @@ namespace InstInterface.InstallerActions
         }
 
         /// <summary>
-        /// Replaces the library in reg_dir and registers it silently; returns false after reporting
+        /// Replaces the library in regDir and registers it silently; returns false after reporting
         /// to Processor on copy, start, timeout or non-zero exit.
         /// </summary>
-        private bool RunRegProcess(string reg_dir, string lib_dir, string lib_name)
+        private bool RunRegProcess(string regDir, string libDir, string libName)
         {
             Process proc;
 
             // Earlier copies are removed first; any delete or listing error, including a missing
-            // reg_dir, is swallowed and left to the copy below to surface.
+            // regDir, is swallowed and left to the copy below to surface.
             try
             {
                 List<string> files = new List<string>();
-                files.AddRange(Directory.GetFiles(reg_dir, lib_name, SearchOption.TopDirectoryOnly));
+                files.AddRange(Directory.GetFiles(regDir, libName, SearchOption.TopDirectoryOnly));
                 foreach (string filename in files)
                 {
                     try
@@ -82,8 +82,8 @@ namespace InstInterface.InstallerActions
             try
             {
                 // Paths are joined by plain concatenation, so LibDirectory must end with a
-                // separator, as reg_dir does when called from Do.
-                File.Copy(lib_dir + lib_name, reg_dir + lib_name, true);
+                // separator, as regDir does when called from Do.
+                File.Copy(libDir + libName, regDir + libName, true);
             }
             catch (Exception ex)
             {
@@ -97,7 +97,7 @@ namespace InstInterface.InstallerActions
             startInfo.FileName = "regsvr32.exe";
 
             startInfo.UseShellExecute = false;
-            startInfo.Arguments = "/s " + "\"" + reg_dir + lib_name + "\"";
+            startInfo.Arguments = "/s " + "\"" + regDir + libName + "\"";
 
             try
             {
@@ -114,15 +114,15 @@ namespace InstInterface.InstallerActions
 
             // Polls once a second, so the wait is about ten seconds and never ends sooner than one
             // second even if regsvr32 exits at once.
-            int timeong = 0;
-            while(timeong < 10) //// 10 secs
+            int secondsWaited = 0;
+            while(secondsWaited < 10) //// 10 secs
             {
                 System.Threading.Thread.Sleep(1000);
 
                 if (proc.HasExited)
                     break;
 
-                timeong++;
+                secondsWaited++;
             }
 
             // A hung regsvr32 is killed so it cannot outlive the installer; a failed kill is
