@@ -99,9 +99,9 @@ namespace InstInterface.InstallerActions
 
                     if (key != null)
                     {
-                        string release = (string)key.GetValue("Version");
+                        string version = (string)key.GetValue("Version");
                         object installed = key.GetValue("Install");
-                        if (release.StartsWith("4.0") && Equals(installed, 1))
+                        if (version.StartsWith("4.0") && Equals(installed, 1))
                         {
                             frameworks.Add("4.0");
                         }
@@ -126,10 +126,10 @@ namespace InstInterface.InstallerActions
             // Reports the start of this step at StartPercent, which a parent CompositeAction has
             // already turned into an absolute value.
             Processor.ReportProgress(Name, StartPercent, true);
-            string tempJavaFile = string.Format("{0}", Path.GetTempPath());
-            if (!Directory.Exists(tempJavaFile))
+            string tempDir = Path.GetTempPath();
+            if (!Directory.Exists(tempDir))
             {
-                Directory.CreateDirectory(tempJavaFile);
+                Directory.CreateDirectory(tempDir);
             }
             try
             {
@@ -143,7 +143,7 @@ namespace InstInterface.InstallerActions
                     // The temp path ends with a separator, so the file name is appended directly.
                     // For example, a temp path ending in "Temp\" plus "setup.exe" gives
                     // "...Temp\setup.exe".
-                    string filePath = string.Format("{0}{1}", tempJavaFile, ResourceName);                        
+                    string filePath = string.Format("{0}{1}", tempDir, ResourceName);                        
                     File.WriteAllBytes(filePath, bytes);
 
                     ProcessStartInfo startInfo = new ProcessStartInfo();
@@ -179,10 +179,10 @@ namespace InstInterface.InstallerActions
             finally
             {
                 // удаляем выгруженный установщик
-                if (File.Exists(tempJavaFile + ResourceName))
+                if (File.Exists(tempDir + ResourceName))
                 {
                     // Runs on success and on failure, after the installer process has exited.
-                    File.Delete(tempJavaFile + ResourceName);
+                    File.Delete(tempDir + ResourceName);
                 }
             }
             Processor.ReportProgress("Настройка параметров окружения", EndPercent, true);
