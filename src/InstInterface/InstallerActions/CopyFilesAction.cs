@@ -17,7 +17,7 @@ namespace InstInterface.InstallerActions
         private int _percent;
         private bool _isComplete;
         private readonly List<FileSystemInfo> _pathList = new List<FileSystemInfo>();
-        private string _fileFolder;
+        private string _sourceDir;
         private List<FileSystemInfo> _relativePathList;
         private List<FileSystemInfo> _relativeMissList;
         private List<FileWithRename> _withRenameList;
@@ -32,8 +32,8 @@ namespace InstInterface.InstallerActions
 
         public string SourceDir
         {
-            get => _fileFolder;
-            set => _fileFolder = value;
+            get => _sourceDir;
+            set => _sourceDir = value;
         }
 
         public List<FileSystemInfo> RelativePathList
@@ -115,7 +115,7 @@ namespace InstInterface.InstallerActions
 
                     // The source and target paths come from the FileSystemInfo's string form,
                     // which is the path it was constructed with.
-                    var source = _fileFolder + @"\" + info;
+                    var source = _sourceDir + @"\" + info;
                     var target = TargetDir + @"\" + info;
 
                     // A missing source is skipped only when a file with the same name is in
@@ -142,7 +142,7 @@ namespace InstInterface.InstallerActions
                     {
                         if (s.FileInfo is FileInfo)
                         {
-                            var source = _fileFolder + @"\" + s.FileInfo;
+                            var source = _sourceDir + @"\" + s.FileInfo;
                             var target = TargetDir + @"\" + s.NewName;
 
                             if (!File.Exists(source))

@@ -91,32 +91,32 @@ namespace InstInterface.InstallerActions
                     for (i = 0; i < allfiles.Length; i++)
                     {
                         string currentFile = allfiles[i];
-                        String fileNWN = Path.GetFileName(currentFile);
+                        String sourceFileName = Path.GetFileName(currentFile);
 
                         // A null or empty white list lets every name through. Names are matched
                         // exactly against the file name only, with List.Contains being
                         // case-sensitive.
-                        if (WhiteList != null && WhiteList.Count > 0 && !WhiteList.Contains(fileNWN))
+                        if (WhiteList != null && WhiteList.Count > 0 && !WhiteList.Contains(sourceFileName))
                             continue;
 
                         // The black list is checked after the white list, so a name on both lists
                         // is skipped.
-                        if (BlackList != null && BlackList.Count > 0 && BlackList.Contains(fileNWN))
+                        if (BlackList != null && BlackList.Count > 0 && BlackList.Contains(sourceFileName))
                             continue;
 
-                        String CopyPlace = Path.Combine(CopyFolderPath, fileNWN);
+                        String targetFilePath = Path.Combine(CopyFolderPath, sourceFileName);
 
                         // An existing target is kept unless Overwrite is set. In that case the
                         // Copy call below replaces it.
-                        if (File.Exists(CopyPlace) && (!overwrite))
+                        if (File.Exists(targetFilePath) && (!overwrite))
                             continue;
 
                         // This skips a file that disappears between the listing and the copy.
                         if (!File.Exists(currentFile))
                             continue;
 
-                        if (!File.Exists(CopyPlace)) copied.Add(CopyPlace);
-                        File.Copy(currentFile, CopyPlace, true);
+                        if (!File.Exists(targetFilePath)) copied.Add(targetFilePath);
+                        File.Copy(currentFile, targetFilePath, true);
                     }
 
                     if (!NotCopySubDirectories)
@@ -134,8 +134,7 @@ namespace InstInterface.InstallerActions
 
                             for (i = 0; i < innerDirs.Length; i++)
                             {
-                                string idirf = innerDirs[i];
-                                subdirs.Enqueue(idirf);
+                                subdirs.Enqueue(innerDirs[i]);
                             }
 
                             string relativePath;
@@ -157,24 +156,24 @@ namespace InstInterface.InstallerActions
                             for (i = 0; i < allfiles.Length; i++)
                             {
                                 string currentFile = allfiles[i];
-                                String fileNWN = Path.GetFileName(currentFile);
+                                String sourceFileName = Path.GetFileName(currentFile);
 
-                                if (WhiteList != null && WhiteList.Count > 0 && !WhiteList.Contains(fileNWN))
+                                if (WhiteList != null && WhiteList.Count > 0 && !WhiteList.Contains(sourceFileName))
                                     continue;
 
-                                if (BlackList != null && BlackList.Count > 0 && BlackList.Contains(fileNWN))
+                                if (BlackList != null && BlackList.Count > 0 && BlackList.Contains(sourceFileName))
                                     continue;
 
-                                String CopyPlace = Path.Combine(destFolder, fileNWN);
+                                String targetFilePath = Path.Combine(destFolder, sourceFileName);
 
-                                if (File.Exists(CopyPlace) && (!overwrite))
+                                if (File.Exists(targetFilePath) && (!overwrite))
                                     continue;
 
                                 if (!File.Exists(currentFile))
                                     continue;
 
-                                if (!File.Exists(CopyPlace)) copied.Add(CopyPlace);
-                                File.Copy(currentFile, CopyPlace, true);
+                                if (!File.Exists(targetFilePath)) copied.Add(targetFilePath);
+                                File.Copy(currentFile, targetFilePath, true);
                             }
                         }
                     }
