@@ -90,35 +90,35 @@ namespace InstInterface.InstallerActions
                 string confSearch = import.ConfigSearch;
 
                 // Найдём ори
-                List<FileSystemInfo> sfile = SourceFiles.FindAll(delegate(FileSystemInfo fsi) { return fsi.FullName.Contains(confSearch); });
-                if (sfile.Count == 0)
+                List<FileSystemInfo> sourceMatches = SourceFiles.FindAll(delegate(FileSystemInfo fsi) { return fsi.FullName.Contains(confSearch); });
+                if (sourceMatches.Count == 0)
                 {
                     Logger.Write(string.Format("Unable to find xml source file entry '{0}', skip!", confSearch),
                                  Logger.MessageStatus.Warning);
                     continue;
                 }
-                else if (sfile.Count >= 2)
+                else if (sourceMatches.Count >= 2)
                     throw new ArgumentException(string.Format("Found more then one occurrence for '{0}' in source file list",
                                                               confSearch));
                 else
                 {
-                    FileSystemInfo sFileInfo = sfile[0];
+                    FileSystemInfo sFileInfo = sourceMatches[0];
                     // Target lookup uses the same substring rule as the source; no match skips
                     // this import with a warning, and two or more matches throw and end the whole
                     // Do, leaving earlier imports already written.
-                    var tfile = TargetFiles.FindAll(delegate(FileSystemInfo fsi) { return fsi.FullName.Contains(confSearch); });
-                    if (tfile.Count == 0)
+                    var targetMatches = TargetFiles.FindAll(delegate(FileSystemInfo fsi) { return fsi.FullName.Contains(confSearch); });
+                    if (targetMatches.Count == 0)
                     {
                         Logger.Write(string.Format("Unable to find xml target file entry '{0}', skip!", confSearch),
                                      Logger.MessageStatus.Warning);
                         continue;
                     }
-                    else if (tfile.Count >= 2)
+                    else if (targetMatches.Count >= 2)
                         throw new ArgumentException(string.Format("Found more then one occurrence for '{0}' in target file list",
                                                                   confSearch));
                     else
                     {
-                        FileSystemInfo tFileInfo = tfile[0];
+                        FileSystemInfo tFileInfo = targetMatches[0];
 
                         // An empty parameter list means the whole target file is overwritten by
                         // the source; a copy failure is only logged and the loop moves on.
@@ -137,23 +137,23 @@ namespace InstInterface.InstallerActions
                         }
 
                         // Сначала загрузим файлы
-                        XmlDocument xsFile = new XmlDocument();
-                        XmlDocument xtFile = new XmlDocument();
+                        XmlDocument sourceXml = new XmlDocument();
+                        XmlDocument targetXml = new XmlDocument();
                         // With no resolver, external DTDs and entities are not fetched while
                         // loading either file.
-                        xsFile.XmlResolver = null;
-                        xtFile.XmlResolver = null;
+                        sourceXml.XmlResolver = null;
+                        targetXml.XmlResolver = null;
                         try
                         {
                             // Each file is read with its own detected encoding, UTF-8 or ANSI, so
                             // the two files need not share one.
                             using (var sr = new StreamReader(sFileInfo.FullName, Utils.DetectEncodingUtf8OrAnsi(sFileInfo.FullName)))
                             {
-                                xsFile.Load(sr);
+                                sourceXml.Load(sr);
                             }
                             using (var tr = new StreamReader(tFileInfo.FullName, Utils.DetectEncodingUtf8OrAnsi(tFileInfo.FullName)))
                             {
-                                xtFile.Load(tr);
+                                targetXml.Load(tr);
                             }
 
                         }
@@ -172,9 +172,9 @@ namespace InstInterface.InstallerActions
                                 // Only the first node matching the XPath is used in each file; a
                                 // missing node or attribute gives a null reference that the catch
                                 // logs, and that parameter is skipped while the rest still apply.
-                                XmlNode srcNode = (XmlNode)xsFile.SelectSingleNode(param.NodeSearch);
+                                XmlNode srcNode = sourceXml.SelectSingleNode(param.NodeSearch);
 
-                                XmlNode targetNode = xtFile.SelectSingleNode(param.NodeSearch);
+                                XmlNode targetNode = targetXml.SelectSingleNode(param.NodeSearch);
 
                                 // With an attribute name only that attribute's value is
                                 // transferred; without one the node's inner text is replaced,
@@ -211,7 +211,7 @@ namespace InstInterface.InstallerActions
                         // The target is saved even when every parameter failed, and Save writes
                         // with the document's own declaration rather than the encoding detected on
                         // load.
-                        xtFile.Save(tFileInfo.FullName);
+                        targetXml.Save(tFileInfo.FullName);
                     }
                 }
             }
