@@ -205,7 +205,7 @@ namespace InstInterface.Requirements
         /// </summary>
         public override void Define()
         {
-            string tempFoler = null;
+            string tempFolder = null;
             if (NoAddSoftware)
             {
                 this.isAvailable = true;
@@ -216,27 +216,27 @@ namespace InstInterface.Requirements
             }
             // Shared scratch folder for extracted installers. The finally block deletes it
             // recursively, together with anything else in it.
-            tempFoler = string.Format(@"{0}\InstEng_softwares", Path.GetTempPath());
-            if (!Directory.Exists(tempFoler))
+            tempFolder = string.Format(@"{0}\InstEng_softwares", Path.GetTempPath());
+            if (!Directory.Exists(tempFolder))
             {
-                Directory.CreateDirectory(tempFoler);
+                Directory.CreateDirectory(tempFolder);
             }
             try
             {
                 // Compared against the exact labels from GetAllDotNetVersions. A label that never
                 // appears there makes the installer run every time.
-                if (GetAllDotNetVersions().Contains(VersionDotNet) == false)
+                if (!GetAllDotNetVersions().Contains(VersionDotNet))
                 {
                     
                     byte[] resource = ResourcesProvider.GetResource(ResourceName);
 
                     // The resource name is also used as the file name, so it has to be valid as a
                     // file name, including the extension needed to run it.
-                    string exoFileName = string.Format(@"{0}\{1}", tempFoler, ResourceName);
-                    File.WriteAllBytes(exoFileName, resource);
+                    string installerFile = string.Format(@"{0}\{1}", tempFolder, ResourceName);
+                    File.WriteAllBytes(installerFile, resource);
 
                     ProcessStartInfo info = new ProcessStartInfo();
-                    info.FileName = exoFileName;
+                    info.FileName = installerFile;
                     info.Arguments = Parameters;
 
                     Process proc = new Process
@@ -299,12 +299,12 @@ namespace InstInterface.Requirements
                 // extracted installer never remains on disk.
                 try
                 {	//Remove in temp folder
-                    if (Directory.Exists(tempFoler))
-                        Directory.Delete(tempFoler, true);
+                    if (Directory.Exists(tempFolder))
+                        Directory.Delete(tempFolder, true);
                 }
                 catch (Exception ex)
                 {
-                    Logger.Write("Cann't remove files from" + tempFoler + ", " + ex, Logger.MessageStatus.Error);
+                    Logger.Write("Cann't remove files from" + tempFolder + ", " + ex, Logger.MessageStatus.Error);
                 }
             }
         }

@@ -42,13 +42,13 @@ namespace InstInterface.Requirements
             {OSNamesEnum.Windows7OrWindows2008R2, "Windows 7/Windows 2008R2"}
         };
 
-        private OSNamesEnum _version1;
+        private OSNamesEnum _osName;
         private int _servicePack;
 
         public OSNamesEnum Version
         {
-            get { return _version1; }
-            set { _version1 = value; }
+            get { return _osName; }
+            set { _osName = value; }
         }
 
         public int ServicePack
@@ -76,9 +76,9 @@ namespace InstInterface.Requirements
             {
                 // Builds a Version whose fourth component is ServicePack, and compares it with
                 // Environment.OSVersion.Version component by component.
-                string[] dwords = _version[Version].Split('.');
-                System.Version tempOSVersion = new System.Version(int.Parse(dwords[0]), int.Parse(dwords[1]), 0, this.ServicePack);
-                isAvailable = Environment.OSVersion.Version.CompareTo(tempOSVersion) >= 0;
+                string[] versionParts = _version[Version].Split('.');
+                System.Version minOSVersion = new System.Version(int.Parse(versionParts[0]), int.Parse(versionParts[1]), 0, this.ServicePack);
+                isAvailable = Environment.OSVersion.Version.CompareTo(minOSVersion) >= 0;
                 Logger.Write("GetIsAvalable: " + Name + ", " + isAvailable);
             }
             catch (Exception ex)
