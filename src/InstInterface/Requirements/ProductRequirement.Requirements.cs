@@ -134,16 +134,16 @@ namespace InstInterface.Requirements
 
 
             [DllImport("kernel32", EntryPoint = "GetProcAddress")]
-            private static extern IntPtr GetProcAddress(IntPtr intPtr, string str);
+            private static extern IntPtr GetProcAddress(IntPtr hModule, string procName);
 
             [DllImport("Kernel32.dll", EntryPoint = "GetCurrentProcess")]
-            private static extern IntPtr _GetCurrentProcess_();
+            private static extern IntPtr GetCurrentProcess();
 
             [DllImport("Kernel32.dll", EntryPoint = "GetModuleHandle")]
-            private static extern IntPtr GetModuleHandle_(string str);
+            private static extern IntPtr GetModuleHandle(string moduleName);
 
             [DllImport("Kernel32.dll", EntryPoint = "IsWow64Process")]
-            private static extern bool _IsWow64Process(IntPtr hProcess, out bool bWow64);
+            private static extern bool IsWow64Process(IntPtr hProcess, out bool bWow64);
             public static bool Is64BitOS()
             {
                 IntPtr moduleHandle;
@@ -152,7 +152,7 @@ namespace InstInterface.Requirements
                 {
                     return true;
                 }
-                moduleHandle = GetModuleHandle_("kernel32.dll");
+                moduleHandle = GetModuleHandle("kernel32.dll");
                 if (moduleHandle == IntPtr.Zero)
                 {
                     return false;
@@ -163,10 +163,10 @@ namespace InstInterface.Requirements
                 {
                     return false;
                 }
-                bool flag;
+                bool isWow64;
                 // A 32-bit process reports 64-bit only when it runs under WOW64; a failed call
                 // counts as not 64-bit.
-                if (!(_IsWow64Process(_GetCurrentProcess_(), out flag) && flag))
+                if (!(IsWow64Process(GetCurrentProcess(), out isWow64) && isWow64))
                 {
                     return false;
                 }
@@ -198,7 +198,7 @@ namespace InstInterface.Requirements
             {
                 // Available only when no running process matches the name, ignoring case; a name
                 // without ".exe" is needed, since ProcessName omits the extension.
-                this.isAvailable = DotNet4Replacement.Linq.All(Process.GetProcesses(), f => (string.IsNullOrEmpty(f.ProcessName) || !string.Equals(f.ProcessName, ProcessName, StringComparison.InvariantCultureIgnoreCase)));
+                this.isAvailable = DotNet4Replacement.Linq.All(Process.GetProcesses(), process => (string.IsNullOrEmpty(process.ProcessName) || !string.Equals(process.ProcessName, ProcessName, StringComparison.InvariantCultureIgnoreCase)));
                 Logger.Write(this.Name + ": " + this.isAvailable);
             }
             catch (Exception ex)
