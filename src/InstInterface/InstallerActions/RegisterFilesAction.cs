@@ -49,14 +49,14 @@ namespace InstInterface.InstallerActions
 					// With no list, nothing is written and no Files subkey is created.
 					if (this.FileList != null)
 					{
-						RegistryKey registryKey2 = registryKey.CreateSubKey("Files");
-						using (registryKey2)
+						RegistryKey filesKey = registryKey.CreateSubKey("Files");
+						using (filesKey)
 						{
 							foreach (FileSystemInfo fileSystemInfo in this.FileList)
 							{
 								// Each entry is a value named by the full path, with data "Folder"
 								// or "File"; a repeated path overwrites the same value.
-								registryKey2.SetValue(fileSystemInfo.FullName, (fileSystemInfo is DirectoryInfo) ? "Folder" : "File");
+								filesKey.SetValue(fileSystemInfo.FullName, (fileSystemInfo is DirectoryInfo) ? "Folder" : "File");
 							}
 						}
 					}

@@ -64,12 +64,12 @@ namespace InstInterface.InstallerActions
                         key.DeleteSubKeyTree( productKey, false );
                     }
                 }
-                using( RegistryKey key2 = Registry.CurrentUser.OpenSubKey( @"Software\Microsoft\Windows\CurrentVersion\Uninstall", true ) )
+                using( RegistryKey uninstallRootKey = Registry.CurrentUser.OpenSubKey( @"Software\Microsoft\Windows\CurrentVersion\Uninstall", true ) )
                 {
-                    this.m_RestoreRegData.Add( RegistryUtilities.DumpKey( key2 ) );
+                    this.m_RestoreRegData.Add( RegistryUtilities.DumpKey( uninstallRootKey ) );
                     // DeleteSubKey throws if the uninstall key has subkeys; like any failure here
                     // it is logged, not returned.
-                    key2.DeleteSubKey( uninstallKey );
+                    uninstallRootKey.DeleteSubKey( uninstallKey );
 				}
 			}
 			catch( Exception ex )
@@ -91,8 +91,8 @@ namespace InstInterface.InstallerActions
 			// One failed restore stops the remaining dumps from being restored.
 			try
 			{
-				foreach( RegistryUtilities.RegKeyDump rkd in m_RestoreRegData )
-					RegistryUtilities.RestoreKey( rkd );
+				foreach( RegistryUtilities.RegKeyDump keyDump in m_RestoreRegData )
+					RegistryUtilities.RestoreKey( keyDump );
 			}
 			catch( Exception ex )
 			{
