@@ -461,17 +461,17 @@ namespace InstInterface
                 try
                 {
                     Thread postActions = new Thread(PostActions);
-                    int l = 0;
+                    int secondsWaited = 0;
                     postActions.Start();
                     // The loop polls once a second until the post-processing thread has ended,
                     // whether it is running or blocked in a wait.
                     while (postActions.IsAlive)
                     {
                         Thread.Sleep(1000); //ждем минуту
-                        l++;
+                        secondsWaited++;
                         // About 61 seconds pass before the abort, since the counter is checked
                         // after each one-second sleep.
-                        if (l > 60)
+                        if (secondsWaited > 60)
                         {
                             postActions.Abort();
                             InstructionProcessor.ReportProgress("Пост-обработка прервана по истечении времени ожидания", 100, true);

@@ -46,7 +46,7 @@ namespace InstInterface
 
             // Takes the file list from the create action when it is built, before the create
             // action runs.
-            RegisterFilesAction action2 = new RegisterFilesAction()
+            RegisterFilesAction registerFilesAction = new RegisterFilesAction()
             {
                 Processor = processor,
                 Product = instruction,
@@ -60,10 +60,10 @@ namespace InstInterface
                 return;
             }
 
-            if (!action2.Do())
+            if (!registerFilesAction.Do())
             {
                 // Rollback runs in reverse order, undoing registration before creation.
-                action2.Undo();
+                registerFilesAction.Undo();
                 action.Undo();
             }
         }
