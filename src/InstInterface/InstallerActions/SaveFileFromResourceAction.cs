@@ -55,13 +55,13 @@ namespace InstInterface.InstallerActions
                     {
                         // This builds the tail of the key path from Locale, Name and Version. It
                         // is appended under HKCU\Software\<Manufacturer> below.
-                        System.String result = string.Format("Software\\{0}\\{1}\\{2}\\FilesToRemoveAfterUninstall", ((ProductDescription)((IProductInstallInstruction)this.Product).ProductDescription).Locale, ((IProductInstallInstruction)this.Product).ProductDescription.Name, ((ProductDescription)((IProductInstallInstruction)this.Product).ProductDescription).Version);
+                        string productKeyPath = string.Format("Software\\{0}\\{1}\\{2}\\FilesToRemoveAfterUninstall", this.Product.ProductDescription.Locale, this.Product.ProductDescription.Name, this.Product.ProductDescription.Version);
 
                        if (Processor != null)
                             Processor.ReportProgress("Register installation file", EndPercent, true);
 
                         // Регистрируем в реестре для снятия файла при откате
-                        using (RegistryKey filelist = Registry.CurrentUser.CreateSubKey(@"Software\" + ((ProductDescription)((IProductInstallInstruction)this.Product).ProductDescription).Manufacturer + @"\" + result))
+                        using (RegistryKey filelist = Registry.CurrentUser.CreateSubKey(@"Software\" + this.Product.ProductDescription.Manufacturer + @"\" + productKeyPath))
                         using (RegistryKey fileKey = filelist.CreateSubKey("Files"))
                         {
                             // The full file path is the value name and the data is empty.
@@ -107,8 +107,8 @@ namespace InstInterface.InstallerActions
                 
                 try
                 {
-                    string result = string.Format("Software\\{0}\\{1}\\{2}\\FilesToRemoveAfterUninstall", Product.ProductDescription.Locale, ((ProductDescription)Product.ProductDescription).Name, ((ProductDescription)((IProductInstallInstruction)this.Product).ProductDescription).Version);
-                    using (RegistryKey filelist = Registry.CurrentUser.OpenSubKey(@"Software\" + ((ProductDescription)((IProductInstallInstruction)this.Product).ProductDescription).Manufacturer + @"\" + result + @"\Files", true))
+                    string productKeyPath = string.Format("Software\\{0}\\{1}\\{2}\\FilesToRemoveAfterUninstall", Product.ProductDescription.Locale, Product.ProductDescription.Name, this.Product.ProductDescription.Version);
+                    using (RegistryKey filelist = Registry.CurrentUser.OpenSubKey(@"Software\" + this.Product.ProductDescription.Manufacturer + @"\" + productKeyPath + @"\Files", true))
                     {
                         // Passing false makes a missing value a no-op instead of an error.
                         filelist.DeleteValue(FilePath, false);
@@ -121,7 +121,7 @@ namespace InstInterface.InstallerActions
                     Logger.Write("Error in " + Name + ": " + e, Logger.MessageStatus.Error);
                 }
 
-                ((IProductInstallInstructionProcessor)this.Processor).ReportProgress("Don't unpacking resource!", StartPercent, true);
+                this.Processor.ReportProgress("Don't unpacking resource!", StartPercent, true);
             }
             catch(Exception e) { Logger.Write("Error in " + Name + ": " + e, Logger.MessageStatus.Error); }
         }
