@@ -47,7 +47,7 @@ namespace InstInterface.InstallerActions
             string backupedFileDirectoryPath;
 
             Processor.ReportProgress(BackupFilesActionStringResource.Backup_Name,
-                                     (int) StartPercent, true);
+                                     StartPercent, true);
 
             try
             {
@@ -142,14 +142,14 @@ namespace InstInterface.InstallerActions
                 return false;
             }
 
-            Processor.ReportProgress(BackupFilesActionStringResource.Backup_ReportProgress_End, (int) EndPercent, true);
+            Processor.ReportProgress(BackupFilesActionStringResource.Backup_ReportProgress_End, EndPercent, true);
             return true;
         }
 
         public override void Undo()
         {
             // Progress runs backward, from EndPercent down to StartPercent, during undo.
-            Processor.ReportProgress(BackupFilesActionStringResource.Backup_ReportProgress_StartUndo, (int)EndPercent, true);
+            Processor.ReportProgress(BackupFilesActionStringResource.Backup_ReportProgress_StartUndo, EndPercent, true);
 
             try
             {
@@ -185,7 +185,7 @@ namespace InstInterface.InstallerActions
                 return;
             }
 
-            Processor.ReportProgress(BackupFilesActionStringResource.Backup_ReportProgress_EndUndo, (int)StartPercent, true);
+            Processor.ReportProgress(BackupFilesActionStringResource.Backup_ReportProgress_EndUndo, StartPercent, true);
         }
 
         #endregion Методы

@@ -54,7 +54,7 @@ namespace InstInterface.InstallerActions
 					{
 						continue;
 					}
-					ProductDescription description = ((IProductInstallInstruction)Product).ProductDescription;
+					ProductDescription description = Product.ProductDescription;
 					// The folder path is the Programs special folder plus manufacturer and product
 					// name from the product description, so every product of one maker shares the
 					// manufacturer folder.
@@ -68,7 +68,7 @@ namespace InstInterface.InstallerActions
 					}
 					IWshRuntimeLibrary.WshShellClass menuShell = new IWshRuntimeLibrary.WshShellClass();
 					string menuLink = programsFolder + GetString(4972) + shortcut.Name + GetString(13094);
-					IWshRuntimeLibrary.IWshShortcut menuShortcut = (IWshRuntimeLibrary.IWshShortcut)((IWshRuntimeLibrary.IWshShell)menuShell).CreateShortcut(menuLink);
+					IWshRuntimeLibrary.IWshShortcut menuShortcut = (IWshRuntimeLibrary.IWshShortcut)menuShell.CreateShortcut(menuLink);
 					menuShortcut.TargetPath = shortcut.TargetPath;
 					menuShortcut.WindowStyle = 1;
 					menuShortcut.IconLocation = shortcut.IconLocation;

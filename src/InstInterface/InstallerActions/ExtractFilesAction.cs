@@ -210,7 +210,7 @@ namespace InstInterface.InstallerActions
                         // total comes from the first pass and this line runs only for file
                         // entries, so total is at least 1 here. For example, StartPercent 10,
                         // EndPercent 50, 3 of 8 files done gives 10 + 3/8 * 40 = 25.
-                        percent = (int)(StartPercent + (double)extractionNum / (double)total * (EndPercent - StartPercent));
+                        percent = (int)(StartPercent + (double)extractionNum / total * (EndPercent - StartPercent));
                         if (Processor != null) Processor.ReportProgress("Extract >> " + Path.GetFileName(filePath), percent, false);
 
                         // check and create directory for file
@@ -348,7 +348,7 @@ namespace InstInterface.InstallerActions
             {
                 f = FromStream
                     ? ResourcesProvider.GetStream(ArchiveResource)
-                    : new MemoryStream(((byte[])(ResourcesProvider.GetResource(ArchiveResource))));
+                    : new MemoryStream(ResourcesProvider.GetResource(ArchiveResource));
             }
             catch (Exception ex)
             {
@@ -428,7 +428,7 @@ namespace InstInterface.InstallerActions
                 // Progress falls from EndPercent to StartPercent as files are deleted. For
                 // example, StartPercent 0, EndPercent 60 and 4 files give 60, 40, 20, 0.
                 percent = files.Count > 1
-                    ? (int)(StartPercent + (double)((EndPercent - StartPercent) * ((files.Count - 1) - i)) / (double)(files.Count - 1))
+                    ? (int)(StartPercent + (double)((EndPercent - StartPercent) * ((files.Count - 1) - i)) / (files.Count - 1))
                     : StartPercent;
                 if (Processor != null) Processor.ReportProgress("Deleting >> " + Path.GetFileName(files[i].FullName), percent, false);
             }

@@ -62,7 +62,7 @@ namespace InstInterface.InstallerActions
 
 			try
 			{
-				byte[] resource = (byte[])ResourcesProvider.GetResource(ResourceName);
+				byte[] resource = ResourcesProvider.GetResource(ResourceName);
 
 				string workPath = string.Format(Properties.Resources.PathPattern, directory, ResourceName);
 				File.WriteAllBytes(workPath, resource);

@@ -153,7 +153,7 @@ namespace InstInterface.InstallerActions
                     Product.ProductDescription.Version);
 
                 var key = ProductProfile.ManufacturerRoot +
-                          $@"\{((ProductDescription) Product.ProductDescription).Manufacturer}";
+                          $@"\{Product.ProductDescription.Manufacturer}";
                 using (RegistryKey parentReg = Registry.CurrentUser.OpenSubKey(key, true))
                 {
                     // DeleteSubKeyTree throws if the product record is missing. The uninstall
