@@ -138,17 +138,17 @@ namespace InstInterface.InstallerActions
                 }               
 
                 if (WithRenameList != null)
-                    foreach (FileWithRename s in WithRenameList)
+                    foreach (FileWithRename renamedFile in WithRenameList)
                     {
-                        if (s.FileInfo is FileInfo)
+                        if (renamedFile.FileInfo is FileInfo)
                         {
-                            var source = _sourceDir + @"\" + s.FileInfo;
-                            var target = TargetDir + @"\" + s.NewName;
+                            var source = _sourceDir + @"\" + renamedFile.FileInfo;
+                            var target = TargetDir + @"\" + renamedFile.NewName;
 
                             if (!File.Exists(source))
                             {
                                 //已被重命名过
-                                if (RelativeMissList.Find(delegate(FileSystemInfo f) { return f.Name == s.FileInfo.Name; }) != null)
+                                if (RelativeMissList.Find(delegate(FileSystemInfo f) { return f.Name == renamedFile.FileInfo.Name; }) != null)
                                     continue;
                             }
 
@@ -157,7 +157,7 @@ namespace InstInterface.InstallerActions
                             // Renamed copies run after the main pass, so they all report
                             // EndPercent.
                             _percent = EndPercent;
-                            Processor.ReportProgress("正在拷贝..." + s.FileInfo.Name.Replace("/", @"\").Replace(@"\\", @"\"), _percent, false);
+                            Processor.ReportProgress("正在拷贝..." + renamedFile.FileInfo.Name.Replace("/", @"\").Replace(@"\\", @"\"), _percent, false);
                             _pathList.Add(new FileInfo(target));
                         }
                     }
@@ -249,14 +249,14 @@ namespace InstInterface.InstallerActions
 
             // Files are deleted before folders, so each folder is already empty when its turn
             // comes.
-            List<FileInfo> t = new List<FileInfo>(DotNet4Replacement.Linq.Cast<FileInfo>(PathList.FindAll(delegate(FileSystemInfo p) { return p is FileInfo; })));
-            List<DirectoryInfo> f = new List<DirectoryInfo>(DotNet4Replacement.Linq.Cast<DirectoryInfo>(PathList.FindAll(delegate(FileSystemInfo p) { return p is DirectoryInfo; })));
-            for (int i = 0; i < t.Count; i++)
+            List<FileInfo> files = new List<FileInfo>(DotNet4Replacement.Linq.Cast<FileInfo>(PathList.FindAll(delegate(FileSystemInfo p) { return p is FileInfo; })));
+            List<DirectoryInfo> folders = new List<DirectoryInfo>(DotNet4Replacement.Linq.Cast<DirectoryInfo>(PathList.FindAll(delegate(FileSystemInfo p) { return p is DirectoryInfo; })));
+            for (int i = 0; i < files.Count; i++)
             {
                 //Delete All File
                 try
                 {
-                    File.Delete(t[i].FullName);
+                    File.Delete(files[i].FullName);
                 }
                 catch (Exception e)
                 {
@@ -264,28 +264,28 @@ namespace InstInterface.InstallerActions
                 }
                 // Counts down from EndPercent to StartPercent as files are deleted. With Start 10,
                 // End 50 and 5 files, i=0 gives 50 and i=4 gives 10. A single file is a special
-                // case because t.Count - 1 would be zero.
-                _percent = t.Count > 1
-                    ? (int)(StartPercent + (double)(EndPercent - StartPercent) * (t.Count - 1 - i) / (t.Count - 1))
+                // case because files.Count - 1 would be zero.
+                _percent = files.Count > 1
+                    ? (int)(StartPercent + (double)(EndPercent - StartPercent) * (files.Count - 1 - i) / (files.Count - 1))
                     : StartPercent;
-                Processor.ReportProgress("正在删除" + Path.GetFileName(t[i].Name) + "……", _percent, false);
+                Processor.ReportProgress("正在删除" + Path.GetFileName(files[i].Name) + "……", _percent, false);
             }
 
             // Sorts folders deepest first by counting path segments, e.g. C:\A\B (3) before C:\A
             // (2). Directory.Delete is not recursive and fails on a non-empty folder, so children
             // must go before their parents.
-            f.Sort(delegate(DirectoryInfo p1, DirectoryInfo p2)
+            folders.Sort(delegate(DirectoryInfo p1, DirectoryInfo p2)
             {
                 return ((p2.FullName.Split(new[] { @"\", "/" }, StringSplitOptions.RemoveEmptyEntries)).Length)
                        - (p1.FullName.Split(new[] { @"\", "/" }, StringSplitOptions.RemoveEmptyEntries)).Length;
             });
 
-            for (int j = 0; j < f.Count; j++)
+            for (int j = 0; j < folders.Count; j++)
             {
                 try
                 {
                     //Delete One Folder Empty
-                    Directory.Delete(f[j].FullName);
+                    Directory.Delete(folders[j].FullName);
                 }
                 catch (Exception e)
                 {
