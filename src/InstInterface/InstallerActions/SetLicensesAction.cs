@@ -83,9 +83,9 @@ namespace InstInterface.InstallerActions
         {
             List<string> files = new List<string>();
             //
-            foreach (ILicense l in Licenses)
+            foreach (ILicense license in Licenses)
             {
-                if (l == null)
+                if (license == null)
                 {
                     Logger.WriteE("Trying to write null to license");
                     continue;
@@ -95,10 +95,10 @@ namespace InstInterface.InstallerActions
                 if (String.IsNullOrEmpty(CustomSaveDir))
                 {
                     string instDir = Processor == null ? CustomInstallDir : Processor.InstallPath;
-                    ProductDescription pd = Product == null ? CustomProduct : Product.ProductDescription;
+                    ProductDescription description = Product == null ? CustomProduct : Product.ProductDescription;
                     // Processor and Product, when set, take priority over CustomInstallDir and
                     // CustomProduct; the chosen product description must not be null.
-                    savePath = String.Format("{0}\\{4}\\{1}\\{2}_{3}.rtf", instDir, pd.Locale, pd.Name, pd.Version, LocalExtractDirectory);
+                    savePath = String.Format("{0}\\{4}\\{1}\\{2}_{3}.rtf", instDir, description.Locale, description.Name, description.Version, LocalExtractDirectory);
                 }
                 else
                     savePath = CustomSaveDir;
@@ -106,7 +106,7 @@ namespace InstInterface.InstallerActions
                 files.Add(savePath);
                 // The licence folder is made here; SaveFileAction writes only into an existing one.
                 Directory.CreateDirectory(Path.GetDirectoryName(savePath));
-                _CompositeAction.Actions.Add(new SaveFileAction() { SavePath = savePath, FileContent = l.Content });
+                _CompositeAction.Actions.Add(new SaveFileAction() { SavePath = savePath, FileContent = license.Content });
                 // The archive is unpacked into its own folder.
                 _CompositeAction.Actions.Add(new ExtractFilesAction() { TargetDir = Path.GetDirectoryName(savePath), ArchivePath = savePath, NeedRegister = true, FilesOnly = true });
                 _CompositeAction.Actions.Add(new CustomAction() { CustomName = "DeleteLicenseArchive", DoFunc = (() =>
