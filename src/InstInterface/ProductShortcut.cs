@@ -37,7 +37,7 @@ namespace InstInterface
         /// </summary>
         public static void CreateShortcuts(IProductInstallInstruction instruction, IProductInstallInstructionProcessor processor, List<ProductShortcut> shortcuts)
         {
-            InstInterface.InstallerActions.CreateShortcutsAction action = new InstInterface.InstallerActions.CreateShortcutsAction()
+            CreateShortcutsAction createShortcutsAction = new CreateShortcutsAction()
             {
                 Processor = processor,
                 Product = instruction,
@@ -50,13 +50,13 @@ namespace InstInterface
             {
                 Processor = processor,
                 Product = instruction,
-                FileList = action.FileList
+                FileList = createShortcutsAction.FileList
             };
 
             // When creation fails only the create action is undone; registration never runs.
-            if (!action.Do())
+            if (!createShortcutsAction.Do())
             {
-                action.Undo();
+                createShortcutsAction.Undo();
                 return;
             }
 
@@ -64,7 +64,7 @@ namespace InstInterface
             {
                 // Rollback runs in reverse order, undoing registration before creation.
                 registerFilesAction.Undo();
-                action.Undo();
+                createShortcutsAction.Undo();
             }
         }
 

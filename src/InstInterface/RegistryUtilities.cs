@@ -103,9 +103,7 @@ namespace InstInterface
         /// </summary>
         public static RegKeyDump DumpKey(RegistryKey sourceKey)
         {
-            RegKeyDump result = null;
-
-            result = new RegKeyDump();
+            RegKeyDump result = new RegKeyDump();
             result.Name = sourceKey.Name;
 
             string[] valueNames = sourceKey.GetValueNames();
