@@ -44,7 +44,7 @@ namespace InstInterface.InstallerActions
                 NeedRegister = true,
                 TargetDir = uninstallDir,
             };
-            var uninsSettingsPath = uninstallDir + @"\Uninstall.config";
+            var uninsSettingsPath = uninstallDir + @"\" + AppSettings.FileName;
             var settingsAction = new CustomAction
             {
                 CustomName = "生成卸载设置",

@@ -64,7 +64,7 @@ namespace InstInterface.InstallerActions
                         key.DeleteSubKeyTree( productKey, false );
                     }
                 }
-                using( RegistryKey uninstallRootKey = Registry.CurrentUser.OpenSubKey( @"Software\Microsoft\Windows\CurrentVersion\Uninstall", true ) )
+                using( RegistryKey uninstallRootKey = Registry.CurrentUser.OpenSubKey( ProductProfile.UninstallerParentRoot, true ) )
                 {
                     this.m_RestoreRegData.Add( RegistryUtilities.DumpKey( uninstallRootKey ) );
                     // DeleteSubKey throws if the uninstall key has subkeys; like any failure here
