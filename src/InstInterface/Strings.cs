@@ -42,7 +42,7 @@ namespace InstInterface.InstResources
     public static class Strings
     {
         public const string RemovingFileMessage = "Удаление ";
-        public const string ShortcutsAndMenusCompleteMessage = "Файлы удалены";
+        public const string FilesRemovedMessage = "Файлы удалены";
     }
 }
 
@@ -61,38 +61,8 @@ namespace InstInterface.Properties
         public const string InstallerReturnedWrongCode = "Программа установки вернула код ошибки";
         public const string InstallationError = "Ошибка установки: ";
         public const string CantDeleteDirectory = "Не удалось удалить папку ";
-        public const string ProgramInstallationStarted = "Установка программы завершена";
+        public const string ProgramInstallationFinished = "Установка программы завершена";
         public const string WorkDirectoryPattern = @"{0}InstallProgram";
         public const string PathPattern = @"{0}\{1}";
-    }
-}
-
-namespace InstInterface.ExceptionHandling
-{
-    /// <summary>
-    /// Placeholder that keeps the namespace BackupFilesAction imports.
-    /// </summary>
-    internal static class NamespacePlaceholder
-    {
-    }
-}
-
-namespace InstInterface.ServerInteracter
-{
-    /// <summary>
-    /// Placeholder that keeps the namespace CopyFilesAction imports.
-    /// </summary>
-    internal static class NamespacePlaceholder
-    {
-    }
-}
-
-namespace InstInterface.InstallerUIElements
-{
-    /// <summary>
-    /// Placeholder that keeps the namespace RemoveFilesAction imports.
-    /// </summary>
-    internal static class NamespacePlaceholder
-    {
     }
 }

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Collections.Generic;
-using InstInterface.ExceptionHandling;
 using System;
 
 namespace InstInterface.InstallerActions

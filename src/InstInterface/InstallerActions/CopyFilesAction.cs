@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using InstInterface.ServerInteracter;
 using Microsoft.Win32;
 
 namespace InstInterface.InstallerActions

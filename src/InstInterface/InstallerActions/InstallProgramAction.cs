@@ -113,7 +113,7 @@ namespace InstInterface.InstallerActions
 				}
 			}
 
-			Processor.ReportProgress(Properties.Resources.ProgramInstallationStarted, EndPercent, true);
+			Processor.ReportProgress(Properties.Resources.ProgramInstallationFinished, EndPercent, true);
 			return true;
 		}
 

@@ -7,7 +7,6 @@ using System.Management;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 using Microsoft.Win32;
-using InstInterface.InstallerUIElements;
 using ICSharpCode.SharpZipLib.Zip;
 using InstInterface;
 
@@ -89,7 +88,7 @@ namespace InstInterface.InstallerActions
 				}
 			}
 
-			Processor.ReportProgress( Strings.ShortcutsAndMenusCompleteMessage, EndPercent, true );
+			Processor.ReportProgress( Strings.FilesRemovedMessage, EndPercent, true );
 
 			return true;
 		}
