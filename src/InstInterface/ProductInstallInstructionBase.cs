@@ -218,7 +218,7 @@ namespace InstInterface
             get
             {
                 ProductDescription description = ProductDescription;
-                // Format is InstallPath\Mirenex\Locale\Name\Version; InstructionProcessor must be
+                // Format is InstallPath\Exdat\Locale\Name\Version; InstructionProcessor must be
                 // set before this is read.
                 return string.Format(@"{0}\Exdat\{1}\{2}\{3}",
                                      InstructionProcessor.InstallPath, description.Locale,
