@@ -23,7 +23,7 @@ namespace SupportLib
 		internal const string locale_cn = "cn";
 
 		internal const string ContentType_ForPostRequest = "application/x-www-form-urlencoded";
-		internal const string css_post = "POST";
+		internal const string postMethod = "POST";
 		internal const string bodyNode = "string";
 		internal const string serverErrorPrefix = "<response";
 		internal const string ok_ = "OK";
@@ -36,43 +36,43 @@ namespace SupportLib
 		internal const string IsUserExists_exception = "IsUserExists failed: {0}\n{1}";
 
 		internal const string RegisterDemoUser_arg = "{0}RegisterDemoUser";
-		internal const string args0_args1_args2_templ = "email={0}&locale={1}&hash={2}";
+		internal const string RegisterDemoUser_templ = "email={0}&locale={1}&hash={2}";
 		internal const string RegisterDemoUser_default = "<response>:ErrorRequest";
 		internal const string StrCannotConnectWithServer = "Unable to connect to the remote server";
 		internal const string CannotConnectWithServer_result = "<response>:CannotConnectWithServer";
 
 		internal const string GetSaleForUser_name = "GetSaleForUser";
 		internal const string GetSaleForUser_arg = "{0}GetSaleForUser";
-		internal const string args_args_args_args_args_args_templ = "login={0}&password={1}&productTypeId={2}&locale={3}&version={4}&supportLibVersion={5}&encrData={6}";
+		internal const string GetSaleForUser_templ = "login={0}&password={1}&productTypeId={2}&locale={3}&version={4}&supportLibVersion={5}&encrData={6}";
 		internal const string GetSaleForUser_default = "<response>:ErrorRequest";
 		internal const string GetSaleForUser_exception = "GetSaleForUser failed: {0}\n{1}";
 
 		internal const string AddHardware_name = "AddHardware";
 		internal const string AddHardware_arg = "{0}AddHardware";
-		internal const string login_templ = "login={0}&password={1}&saleId={2}&hardwareFile={3}&computerName={4}&encrData={5}";
+		internal const string AddHardware_templ = "login={0}&password={1}&saleId={2}&hardwareFile={3}&computerName={4}&encrData={5}";
 		internal const string AddHardware_default = "<response>:ErrorRequest";
 		internal const string AddHardware_exception = "AddHardware failed: {0}\n{1}";
 
 		internal const string GetHardwareId_name = "GetHardwareId";
 		internal const string GetHardwareId_arg = "{0}GetHardwareId";
-		internal const string GetHardwareId_args = "login={0}&password={1}&saleId={2}&hardwareFile={3}&encrData={4}";
+		internal const string GetHardwareId_templ = "login={0}&password={1}&saleId={2}&hardwareFile={3}&encrData={4}";
 		internal const string GetHardwareId_default = "<response>:ErrorRequest";
 		internal const string GetHardwareId_exception = "GetHardwareId failed: {0}\n{1}";
 
 		internal const string RemoveHardware_name = "RemoveHardware";
 		internal const string RemoveHardware_Arg = "{0}RemoveHardware";
-		internal const string url_templ = "login={0}&password={1}&saleId={2}&hardwareId={3}&encrData={4}";
+		internal const string RemoveHardware_templ = "login={0}&password={1}&saleId={2}&hardwareId={3}&encrData={4}";
 		internal const string RemoveHardware_default = "<response>:ErrorRequest";
 		internal const string RemoveHardware_exception = "RemoveHardware failed: {0}\n{1}";
 
 		internal const string SetHardwareActivateStatus_name = "SetHardwareActivateStatus";
-		internal const string SetHardwareActivateStatus_args = "{0}SetHardwareActivateStatus";
+		internal const string SetHardwareActivateStatus_arg = "{0}SetHardwareActivateStatus";
 		internal const string login_password_saleId_hardwareId_status_encrData = "login={0}&password={1}&saleId={2}&hardwareId={3}&status={4}&encrData={5}";
 		internal const string SetHardwareActivateStatus_default = "<response>:ErrorRequest";
 		internal const string SetHardwareActivateStatus_exception = "SetHardwareActivateStatus failed: {0}\n{1}";
 
 		internal const string DownloadLiscenseFiles_name = "DownloadLiscenseFiles";
-		internal const string loginWS_name = "{0}DownloadLiscenseFiles";
+		internal const string DownloadLiscenseFiles_arg = "{0}DownloadLiscenseFiles";
 		internal const string login_password_saleId_hardwareId_encrVersion = "login={0}&password={1}&saleId={2}&hardwareId={3}&encrVersion={4}";
 		internal const string DownloadLiscenseFiles_default = "<response>:ErrorRequest";
 		internal const string DownloadLiscenseFiles_exception = "DownloadLiscenseFiles failed: {0}\n{1}";
@@ -84,8 +84,8 @@ namespace SupportLib
 		internal const string AddDemoSale_exception = "AddDemoSale failed: {0}\n{1}";
 
 		internal const string GetProxifierLicenseKey_name = "GetProxifierLicenseKey";
-		internal const string liccenseWS_name = "{0}GetProxifierLicenseKey";
-		internal const string login_password_langid = "login={0}&password={1}&encrSaleId={2}";
+		internal const string GetProxifierLicenseKey_arg = "{0}GetProxifierLicenseKey";
+		internal const string login_password_encrSaleId = "login={0}&password={1}&encrSaleId={2}";
 		internal const string GetProxifierLicenseKey_default = "";
 		internal const string GetProxifierLicenseKey_exception = "GetProxifierLicenseKey failed: {0}\n{1}";
 
@@ -106,6 +106,6 @@ namespace SupportLib
 		internal const string cantConnectionToSite = "Cannot connect to {0}: {1}";
 
 		internal const string MustReplaceSlash = @"\";
-		internal const string RegistryPath32 = @"{0}\{1}";
+		internal const string ChildPathTemplate = @"{0}\{1}";
 	}
 }

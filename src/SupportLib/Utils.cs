@@ -255,7 +255,7 @@ namespace SupportLib
                                             desc2.Version = (string)sKey.GetValue("Version");
                                             desc2.Locale = (string)sKey.GetValue("Locale");
                                             desc2.Manufacturer = manufacturer;
-                                            desc2.RegistryPath = string.Format(Resources.RegistryPath32, otherKeyname, item);
+                                            desc2.RegistryPath = string.Format(Resources.ChildPathTemplate, otherKeyname, item);
                                             desc2.InstallDir = (string)sKey.GetValue("Product Installation Path");
 
                                             //lets add all stuff to check version of deprecated it registration row
@@ -294,7 +294,7 @@ namespace SupportLib
                                 desc2.Locale = (string)pKey2.GetValue("Locale");
                                 desc2.Manufacturer = "1.0.0.0";
                                 desc2.RegistryPath = otherKeyname2;
-                                desc2.InstallDir = string.Format(Resources.RegistryPath32, pKey2.GetValue(@"Product Installation Path"), name);
+                                desc2.InstallDir = string.Format(Resources.ChildPathTemplate, pKey2.GetValue(@"Product Installation Path"), name);
                                 // Entries found in the oldest layout are marked so callers can
                                 // tell them apart.
                                 desc2.OldInstallStyle = true;

@@ -268,7 +268,7 @@ namespace SupportLib
 
             request.ContentType = Resources.ContentType_ForPostRequest;
             request.ContentLength = data.Length;
-            request.Method = Resources.css_post;
+            request.Method = Resources.postMethod;
             request.Timeout = 90 * 1000;
 
             needSaveToCache = false;
@@ -334,7 +334,7 @@ namespace SupportLib
 
             try
             {
-                string postStr = string.Format(Resources.args0_args1_args2_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(locale), HttpUtility.UrlEncode(hash));
+                string postStr = string.Format(Resources.RegisterDemoUser_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(locale), HttpUtility.UrlEncode(hash));
 
                 responseFromServer = GetServerResponse(string.Format(Resources.RegisterDemoUser_arg, AvailableUrl), postStr, out needToSave);
 
@@ -375,7 +375,7 @@ namespace SupportLib
                 bool needToSave;
                 // An encrypted empty string is sent with the request, which the server uses to
                 // produce a reply that this session's rs can decrypt.
-                string postStr = string.Format(Resources.args_args_args_args_args_args_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(productTypeID), HttpUtility.UrlEncode(locale), HttpUtility.UrlEncode(version), HttpUtility.UrlEncode(supportLibVersion), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
+                string postStr = string.Format(Resources.GetSaleForUser_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(productTypeID), HttpUtility.UrlEncode(locale), HttpUtility.UrlEncode(version), HttpUtility.UrlEncode(supportLibVersion), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
 
                 str = GetServerResponse(string.Format(Resources.GetSaleForUser_arg, AvailableUrl), postStr, out needToSave);
 
@@ -430,7 +430,7 @@ namespace SupportLib
             {
                 // Same pattern as GetSaleForUser: the encrypted empty string sent with the request
                 // keys the reply to this session.
-                var str = string.Format(Resources.login_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleId), HttpUtility.UrlEncode(base64HardwareIdFile), HttpUtility.UrlEncode(computerName), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
+                var str = string.Format(Resources.AddHardware_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleId), HttpUtility.UrlEncode(base64HardwareIdFile), HttpUtility.UrlEncode(computerName), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
 
                 responseFromServer = GetServerResponse(string.Format(Resources.AddHardware_arg, AvailableUrl), str, out needToSave);
 
@@ -480,7 +480,7 @@ namespace SupportLib
 
             try
             {
-                var str = string.Format(Resources.GetHardwareId_args, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleId), HttpUtility.UrlEncode(base64HardwareIdFile), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
+                var str = string.Format(Resources.GetHardwareId_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleId), HttpUtility.UrlEncode(base64HardwareIdFile), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
 
                 responseFromServer = GetServerResponse(string.Format(Resources.GetHardwareId_arg, AvailableUrl), str, out needToSave);
                 
@@ -530,7 +530,7 @@ namespace SupportLib
             try
             {
                 bool needToSave;
-                string postStr = string.Format(Resources.url_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleId), HttpUtility.UrlEncode(hardwareId), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
+                string postStr = string.Format(Resources.RemoveHardware_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleId), HttpUtility.UrlEncode(hardwareId), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
 
                 str = GetServerResponse(string.Format(Resources.RemoveHardware_Arg, AvailableUrl), postStr, out needToSave);
 
@@ -580,7 +580,7 @@ namespace SupportLib
                 bool needToSave;
                 string postStr = string.Format(Resources.login_password_saleId_hardwareId_status_encrData, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleId), HttpUtility.UrlEncode(hardwareId), HttpUtility.UrlEncode(status.ToString()), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
 
-                str = GetServerResponse(string.Format(Resources.SetHardwareActivateStatus_args, AvailableUrl), postStr, out needToSave);
+                str = GetServerResponse(string.Format(Resources.SetHardwareActivateStatus_arg, AvailableUrl), postStr, out needToSave);
 
                 if (!needToSave)
                 {
@@ -631,7 +631,7 @@ namespace SupportLib
                 // "version:", not as a plain form value.
                 string postStr = string.Format(Resources.login_password_saleId_hardwareId_encrVersion, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleid), HttpUtility.UrlEncode(hardwareId), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData("version:" + productVersion))));
 
-                serverResponse = GetServerResponse(string.Format(Resources.loginWS_name, AvailableUrl), postStr, out needToSave);
+                serverResponse = GetServerResponse(string.Format(Resources.DownloadLiscenseFiles_arg, AvailableUrl), postStr, out needToSave);
 
                 if (!needToSave)
                 {
@@ -733,9 +733,9 @@ namespace SupportLib
                 bool needToSave;
                 // The sale id is sent only in encrypted form; sale must not be null or the catch
                 // returns the default key result.
-                string postStr = string.Format(Resources.login_password_langid, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(sale.Id))));
+                string postStr = string.Format(Resources.login_password_encrSaleId, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(sale.Id))));
 
-                str = GetServerResponse(string.Format(Resources.liccenseWS_name, AvailableUrl), postStr, out needToSave);
+                str = GetServerResponse(string.Format(Resources.GetProxifierLicenseKey_arg, AvailableUrl), postStr, out needToSave);
 
                 if (!needToSave)
                 {
