@@ -254,12 +254,12 @@ namespace SupportLib
         }
 
         /// <summary>
-        /// needSaveToCache is true only when the server answered with an HTTP error status; the raw
+        /// isErrorResponse is true only when the server answered with an HTTP error status; the raw
         /// error body is then returned to the caller unparsed. A failure with no response (timeout,
         /// DNS) leaves we.Response null, so the NullReferenceException reaches the caller's catch
         /// instead.
         /// </summary>
-        private string GetServerResponse(string url, string postString, out bool needSaveToCache)
+        private string GetServerResponse(string url, string postString, out bool isErrorResponse)
         {
             var request = (HttpWebRequest)WebRequest.Create(url);
             // ASCII encoding is enough because every value in the body is URL-encoded before
@@ -271,7 +271,7 @@ namespace SupportLib
             request.Method = Resources.postMethod;
             request.Timeout = 90 * 1000;
 
-            needSaveToCache = false;
+            isErrorResponse = false;
             // Writing the body can throw before the try below; those exceptions go straight to the
             // calling method.
             using (Stream stream = request.GetRequestStream()) stream.Write(data, 0, data.Length);
@@ -283,14 +283,14 @@ namespace SupportLib
             }
             catch(WebException we)
             {
-                needSaveToCache = true;
+                isErrorResponse = true;
                 return new StreamReader(we.Response.GetResponseStream()).ReadToEnd();
             }
         }
 
         public string IsUserExists(string login, string password)
         {
-            bool needToSave;
+            bool isErrorResponse;
             string responseFromServer;
             string result;
             XmlElement xmlElement;
@@ -299,9 +299,9 @@ namespace SupportLib
             {
                 string postStr = string.Format(Resources.IsUserExists_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password));
 
-                responseFromServer = GetServerResponse(string.Format(Resources.IsUserExists_arg, AvailableUrl), postStr, out needToSave);
+                responseFromServer = GetServerResponse(string.Format(Resources.IsUserExists_arg, AvailableUrl), postStr, out isErrorResponse);
 
-                if (!needToSave)
+                if (!isErrorResponse)
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(responseFromServer);
@@ -327,7 +327,7 @@ namespace SupportLib
 
         public string RegisterDemoUser(string login, string locale, string hash)
         {
-            bool needToSave;
+            bool isErrorResponse;
             string responseFromServer;
             string result;
             XmlElement xmlElement;
@@ -336,9 +336,9 @@ namespace SupportLib
             {
                 string postStr = string.Format(Resources.RegisterDemoUser_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(locale), HttpUtility.UrlEncode(hash));
 
-                responseFromServer = GetServerResponse(string.Format(Resources.RegisterDemoUser_arg, AvailableUrl), postStr, out needToSave);
+                responseFromServer = GetServerResponse(string.Format(Resources.RegisterDemoUser_arg, AvailableUrl), postStr, out isErrorResponse);
 
-                if (!needToSave)
+                if (!isErrorResponse)
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(responseFromServer);
@@ -372,14 +372,14 @@ namespace SupportLib
 
             try
             {
-                bool needToSave;
+                bool isErrorResponse;
                 // An encrypted empty string is sent with the request, which the server uses to
                 // produce a reply that this session's rs can decrypt.
                 string postStr = string.Format(Resources.GetSaleForUser_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(productTypeID), HttpUtility.UrlEncode(locale), HttpUtility.UrlEncode(version), HttpUtility.UrlEncode(supportLibVersion), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
 
-                str = GetServerResponse(string.Format(Resources.GetSaleForUser_arg, AvailableUrl), postStr, out needToSave);
+                str = GetServerResponse(string.Format(Resources.GetSaleForUser_arg, AvailableUrl), postStr, out isErrorResponse);
 
-                if (!needToSave)
+                if (!isErrorResponse)
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(str);
@@ -421,7 +421,7 @@ namespace SupportLib
 
         public string AddHardware(string login, string password, string saleId, string base64HardwareIdFile, string computerName)
         {
-            bool needToSave;
+            bool isErrorResponse;
             string responseFromServer;
             string result;
             XmlElement xmlElement;
@@ -432,9 +432,9 @@ namespace SupportLib
                 // keys the reply to this session.
                 var str = string.Format(Resources.AddHardware_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleId), HttpUtility.UrlEncode(base64HardwareIdFile), HttpUtility.UrlEncode(computerName), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
 
-                responseFromServer = GetServerResponse(string.Format(Resources.AddHardware_arg, AvailableUrl), str, out needToSave);
+                responseFromServer = GetServerResponse(string.Format(Resources.AddHardware_arg, AvailableUrl), str, out isErrorResponse);
 
-                if (!needToSave)
+                if (!isErrorResponse)
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(responseFromServer);
@@ -472,7 +472,7 @@ namespace SupportLib
         /// </summary>
         public string GetHardwareId(string login, string password, string saleId, string base64HardwareIdFile, string authSeed)
         {
-            bool needToSave;
+            bool isErrorResponse;
             string responseFromServer;
             string result;
             XmlElement xmlElement;
@@ -482,9 +482,9 @@ namespace SupportLib
             {
                 var str = string.Format(Resources.GetHardwareId_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleId), HttpUtility.UrlEncode(base64HardwareIdFile), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
 
-                responseFromServer = GetServerResponse(string.Format(Resources.GetHardwareId_arg, AvailableUrl), str, out needToSave);
+                responseFromServer = GetServerResponse(string.Format(Resources.GetHardwareId_arg, AvailableUrl), str, out isErrorResponse);
                 
-                if (!needToSave)
+                if (!isErrorResponse)
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(responseFromServer);
@@ -529,12 +529,12 @@ namespace SupportLib
 
             try
             {
-                bool needToSave;
+                bool isErrorResponse;
                 string postStr = string.Format(Resources.RemoveHardware_templ, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleId), HttpUtility.UrlEncode(hardwareId), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
 
-                str = GetServerResponse(string.Format(Resources.RemoveHardware_Arg, AvailableUrl), postStr, out needToSave);
+                str = GetServerResponse(string.Format(Resources.RemoveHardware_Arg, AvailableUrl), postStr, out isErrorResponse);
 
-                if (!needToSave)
+                if (!isErrorResponse)
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(str);
@@ -577,12 +577,12 @@ namespace SupportLib
 
             try
             {
-                bool needToSave;
+                bool isErrorResponse;
                 string postStr = string.Format(Resources.login_password_saleId_hardwareId_status_encrData, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleId), HttpUtility.UrlEncode(hardwareId), HttpUtility.UrlEncode(status.ToString()), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(""))));
 
-                str = GetServerResponse(string.Format(Resources.SetHardwareActivateStatus_arg, AvailableUrl), postStr, out needToSave);
+                str = GetServerResponse(string.Format(Resources.SetHardwareActivateStatus_arg, AvailableUrl), postStr, out isErrorResponse);
 
-                if (!needToSave)
+                if (!isErrorResponse)
                 {
                     XmlDocument xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(str);
@@ -626,14 +626,14 @@ namespace SupportLib
 
             try
             {
-                bool needToSave;
+                bool isErrorResponse;
                 // The product version travels only inside the encrypted field, prefixed with
                 // "version:", not as a plain form value.
                 string postStr = string.Format(Resources.login_password_saleId_hardwareId_encrVersion, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(saleid), HttpUtility.UrlEncode(hardwareId), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData("version:" + productVersion))));
 
-                serverResponse = GetServerResponse(string.Format(Resources.DownloadLiscenseFiles_arg, AvailableUrl), postStr, out needToSave);
+                serverResponse = GetServerResponse(string.Format(Resources.DownloadLiscenseFiles_arg, AvailableUrl), postStr, out isErrorResponse);
 
-                if (!needToSave)
+                if (!isErrorResponse)
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(serverResponse);
@@ -678,13 +678,13 @@ namespace SupportLib
 
             try
             {
-                bool needToSave;
+                bool isErrorResponse;
                 // Here the product type id itself is the encrypted field, not an empty string.
                 string postStr = string.Format(Resources.login_password_locale_productTypeId, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(locale), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(productTypeId))));
 
-                responseFromServer = GetServerResponse(string.Format(Resources.AddDemoSale_arg, AvailableUrl), postStr, out needToSave);
+                responseFromServer = GetServerResponse(string.Format(Resources.AddDemoSale_arg, AvailableUrl), postStr, out isErrorResponse);
 
-                if (!needToSave)
+                if (!isErrorResponse)
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(responseFromServer);
@@ -730,14 +730,14 @@ namespace SupportLib
 
             try
             {
-                bool needToSave;
+                bool isErrorResponse;
                 // The sale id is sent only in encrypted form; sale must not be null or the catch
                 // returns the default key result.
                 string postStr = string.Format(Resources.login_password_encrSaleId, HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password), HttpUtility.UrlEncode(Convert.ToBase64String(rs.EncryptData(sale.Id))));
 
-                str = GetServerResponse(string.Format(Resources.GetProxifierLicenseKey_arg, AvailableUrl), postStr, out needToSave);
+                str = GetServerResponse(string.Format(Resources.GetProxifierLicenseKey_arg, AvailableUrl), postStr, out isErrorResponse);
 
-                if (!needToSave)
+                if (!isErrorResponse)
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(str);
