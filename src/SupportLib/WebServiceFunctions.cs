@@ -55,7 +55,7 @@ namespace SupportLib
                 // A fresh key pair is generated on every Init and only its first '|'-separated
                 // part is kept; every request method calls rs, so none of them can be used until
                 // Init has reached this line.
-                var privateKey = new RsaUniPacker((string)null).GenKeysPair().Split('|')[0];
+                var privateKey = new RsaUniPacker(null).GenKeysPair().Split('|')[0];
                 // Replies are decrypted with this same rs instance, so a response from a server
                 // that did not get this session's encrypted field is expected to fail decryption
                 // or the signature check.
@@ -210,8 +210,7 @@ namespace SupportLib
                     // the catch also handles.
                     if (response.StatusCode != HttpStatusCode.OK)
                     {
-                        var statusCode = response.StatusCode;
-                        throw new Exception(statusCode.ToString());
+                        throw new Exception(response.StatusCode.ToString());
                     }
 
                     return FastPingServer;
@@ -238,8 +237,7 @@ namespace SupportLib
                     response.Close();
                     if (response.StatusCode != HttpStatusCode.OK)
                     {
-                        var statusCode = response.StatusCode;
-                        throw new Exception(statusCode.ToString());
+                        throw new Exception(response.StatusCode.ToString());
                     }
 
                     return url;
@@ -307,7 +305,7 @@ namespace SupportLib
                     xmlDocument.LoadXml(responseFromServer);
                     // Only the document's root element, read by name, is examined; a reply with a
                     // different root falls back to the default result.
-                    xmlElement = (XmlElement)xmlDocument[Resources.bodyNode];
+                    xmlElement = xmlDocument[Resources.bodyNode];
 
                     // Missing body node is treated like success with the ok result. Note that the
                     // catch below also reports ok on any failure.
@@ -342,7 +340,7 @@ namespace SupportLib
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(responseFromServer);
-                    xmlElement = (XmlElement)xmlDocument[Resources.bodyNode];
+                    xmlElement = xmlDocument[Resources.bodyNode];
 
                     result = xmlElement != null ? xmlElement.InnerText : Resources.RegisterDemoUser_default;
                 }
@@ -383,7 +381,7 @@ namespace SupportLib
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(str);
-                    xmlElement = (XmlElement)xmlDocument[Resources.bodyNode];
+                    xmlElement = xmlDocument[Resources.bodyNode];
 
                     if (xmlElement != null)
                     {
@@ -445,7 +443,7 @@ namespace SupportLib
                             result = xmlElement.InnerText;
                         else
                         {
-                            var packResult = rs.DecryptData((Convert.FromBase64String(xmlElement.InnerText)));
+                            var packResult = rs.DecryptData(Convert.FromBase64String(xmlElement.InnerText));
                             if (!packResult.IsErrorDecryption && packResult.IsSigned)
                                 result = packResult.DecriptionResult;
                             else
@@ -488,7 +486,7 @@ namespace SupportLib
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(responseFromServer);
-                    xmlElement = (XmlElement)xmlDocument[Resources.bodyNode];
+                    xmlElement = xmlDocument[Resources.bodyNode];
 
                     if (xmlElement != null)
                     {
@@ -538,7 +536,7 @@ namespace SupportLib
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(str);
-                    xmlElement = (XmlElement)xmlDocument[Resources.bodyNode];
+                    xmlElement = xmlDocument[Resources.bodyNode];
 
                     if (xmlElement != null)
                     {
@@ -586,7 +584,7 @@ namespace SupportLib
                 {
                     XmlDocument xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(str);
-                    xmlElement = (XmlElement)xmlDocument[Resources.bodyNode];
+                    xmlElement = xmlDocument[Resources.bodyNode];
 
                     if (xmlElement != null)
                     {
@@ -638,7 +636,7 @@ namespace SupportLib
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(serverResponse);
 
-                    xmlElement = (XmlElement)xmlDocument[Resources.bodyNode];
+                    xmlElement = xmlDocument[Resources.bodyNode];
 
                     if (xmlElement != null)
                     {
@@ -688,7 +686,7 @@ namespace SupportLib
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(responseFromServer);
-                    xmlElement = (XmlElement)xmlDocument[Resources.bodyNode];
+                    xmlElement = xmlDocument[Resources.bodyNode];
 
                     if (xmlElement != null)
                     {
@@ -741,7 +739,7 @@ namespace SupportLib
                 {
                     var xmlDocument = new XmlDocument { XmlResolver = null };
                     xmlDocument.LoadXml(str);
-                    xmlElement = (XmlElement)xmlDocument[Resources.bodyNode];
+                    xmlElement = xmlDocument[Resources.bodyNode];
 
                     if (xmlElement != null)
                     {
