@@ -139,7 +139,7 @@ namespace InstUniPacker {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private byte[] EncryptData(object unkObj) {
+        private byte[] EncryptData(object source) {
             var result = new List<byte>();
             // main public key, padded to a fixed block of 512 bytes
             var mainKey = new List<byte>(Encoding.ASCII.GetBytes(main.ToXmlString(false)));
@@ -173,27 +173,27 @@ namespace InstUniPacker {
                 others.Remove(curr);
             }
 
-            var encr = symKey.CreateEncryptor(symKey.Key, symKey.IV);
+            var encryptor = symKey.CreateEncryptor(symKey.Key, symKey.IV);
             byte[] encrBuf;
 
-            using (var xx = new MemoryStream()) using (var cs = new CryptoStream(xx, encr, CryptoStreamMode.Write)) {
+            using (var memoryStream = new MemoryStream()) using (var cs = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write)) {
                 // pass source into encryption stream
-                if (unkObj is string) {
-                    var str = new StreamWriter(cs);
-                    str.Write((string) unkObj);
-                    str.Close();
+                if (source is string) {
+                    var writer = new StreamWriter(cs);
+                    writer.Write((string) source);
+                    writer.Close();
                 }
                 else {
-                    var bin = new BinaryWriter(cs);
-                    bin.Write((byte[]) unkObj);
-                    bin.Close();
+                    var binaryWriter = new BinaryWriter(cs);
+                    binaryWriter.Write((byte[]) source);
+                    binaryWriter.Close();
                 }
                 // and close it
                 cs.Close();
-                xx.Close();
+                memoryStream.Close();
                 symKey.Clear();
 
-                encrBuf = xx.ToArray();
+                encrBuf = memoryStream.ToArray();
             }
 
             result.AddRange(SignData(encrBuf));
@@ -253,28 +253,28 @@ namespace InstUniPacker {
 
                 buf256.Clear();
                 if (IsBufferEqualsChecksum(testDecr)) {
-                    var buf2561 = new List<byte>(Linq.Take(source, 256));
+                    var ivBlock = new List<byte>(Linq.Take(source, 256));
                     source.RemoveRange(0, 256);
-                    symKey.IV = Linq.ToArray(Linq.Take(main.Decrypt(buf2561.ToArray(), true), 16));
-                    buf2561.Clear();
+                    symKey.IV = Linq.ToArray(Linq.Take(main.Decrypt(ivBlock.ToArray(), true), 16));
+                    ivBlock.Clear();
 
-                    var buf2562 = new List<byte>(Linq.Take(source, 256));
+                    var keyBlock = new List<byte>(Linq.Take(source, 256));
                     source.RemoveRange(0, 256);
-                    symKey.Key = Linq.ToArray(Linq.Take(main.Decrypt(buf2562.ToArray(), true), 32));
-                    buf2562.Clear();
+                    symKey.Key = Linq.ToArray(Linq.Take(main.Decrypt(keyBlock.ToArray(), true), 32));
+                    keyBlock.Clear();
                     
-                    var cnt1 = BitConverter.ToInt32(Linq.ToArray(Linq.Take(source, 4)), 0);
+                    var otherKeyCount = BitConverter.ToInt32(Linq.ToArray(Linq.Take(source, 4)), 0);
                     source.RemoveRange(0, 4);
-                    source.RemoveRange(0, cnt1 * 3 *256);
+                    source.RemoveRange(0, otherKeyCount * 3 *256);
 
                     keyParsed = true;
                 }
                 else {
                     source.RemoveRange(0, 512);
 
-                    var bufCrAntTampCrArrLen = BitConverter.ToInt32(Linq.ToArray(Linq.Take(source, 4)), 0);
+                    var otherKeyCount = BitConverter.ToInt32(Linq.ToArray(Linq.Take(source, 4)), 0);
                     source.RemoveRange(0, 4);
-                    for (var i = 0; i < bufCrAntTampCrArrLen; i++)
+                    for (var i = 0; i < otherKeyCount; i++)
                     {
                         if (keyParsed) {
                             source.RemoveRange(0, 768);
@@ -289,15 +289,15 @@ namespace InstUniPacker {
                         catch {}
                         buf256.Clear();
                         if (IsBufferEqualsChecksum(testDecr)) {
-                            var buf2561 = new List<byte>(Linq.Take(source, 256));
+                            var ivBlock = new List<byte>(Linq.Take(source, 256));
                             source.RemoveRange(0, 256);
-                            symKey.IV = Linq.ToArray(Linq.Take(main.Decrypt(buf2561.ToArray(), true), 16));
-                            buf2561.Clear();
+                            symKey.IV = Linq.ToArray(Linq.Take(main.Decrypt(ivBlock.ToArray(), true), 16));
+                            ivBlock.Clear();
 
-                            var buf2562 = new List<byte>(Linq.Take(source, 256));
+                            var keyBlock = new List<byte>(Linq.Take(source, 256));
                             source.RemoveRange(0, 256);
-                            symKey.Key = Linq.ToArray(Linq.Take(main.Decrypt(buf2562.ToArray(), true), 32));
-                            buf2562.Clear();
+                            symKey.Key = Linq.ToArray(Linq.Take(main.Decrypt(keyBlock.ToArray(), true), 32));
+                            keyBlock.Clear();
                             keyParsed = true;
                         }
                         else
@@ -317,18 +317,18 @@ namespace InstUniPacker {
 
                 result.IsSigned = VerifyData(curr, source.ToArray(), signBuf.ToArray());
 
-                var decr = symKey.CreateDecryptor(symKey.Key, symKey.IV);
+                var decryptor = symKey.CreateDecryptor(symKey.Key, symKey.IV);
 
-                using (var xx = new MemoryStream(source.ToArray())) using (var cs = new CryptoStream(xx, decr, CryptoStreamMode.Read))
+                using (var memoryStream = new MemoryStream(source.ToArray())) using (var cs = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                 {
                     if (asByteArray) {
                         var br = new BinaryReader(cs);
                         var srcData = new List<byte>();
                         int count = 32768;
                         while (count == 32768) {
-                            var bufs = new byte[32768];
-                            count = br.Read(bufs, 0, 32768);
-                            srcData.AddRange(Linq.Take(bufs, count));
+                            var chunk = new byte[32768];
+                            count = br.Read(chunk, 0, 32768);
+                            srcData.AddRange(Linq.Take(chunk, count));
                         }
 
                         result.DecriptionResult = GetStringFromBytes(srcData.ToArray());
@@ -356,8 +356,7 @@ namespace InstUniPacker {
         {
             var chars = new char[(bytes.Length + 1) / 2];
             Buffer.BlockCopy(bytes, 0, chars, 0, bytes.Length);
-            var str = new String(chars);
-            return str;
+            return new String(chars);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsBufferEqualsChecksum(IEnumerable<byte> buffer) {
@@ -376,7 +375,7 @@ namespace InstUniPacker {
         public byte[] SignData(byte[] dataToSign)
         {
            try { return main.SignData(dataToSign, new SHA1CryptoServiceProvider()); }
-           catch { return new byte[2048 / 8]; }
+           catch { return new byte[KEY_SIZE_INT / 8]; }
 
         }
 
