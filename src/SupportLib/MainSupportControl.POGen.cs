@@ -31,12 +31,12 @@ namespace SupportLib
 
         private void SubscribeEvents()
         {
-            _authorizationControl.ClickAuthorize = _checkLicense_ClickCheckLicense;
+            _authorizationControl.ClickAuthorize = _authorizationControl_ClickAuthorize;
             _demoAuthorizationControl.ClickAuthorize = _demoAuthorizationControl_ClickAuthorize;
             _userOperations.GetUserDone = _userOperations_GetUserDone;
             _userOperations.AddDemoSaleDone = _userOperations_AddDemoSaleDone;
             _loggedInControl.ClickGetLicense = _loggedInControl_ClickGetLicense;
-            _userOperations.CreateHardwareFileDone = GetLicenseFileXmlDone;
+            _userOperations.CreateHardwareFileDone = _userOperations_CreateHardwareFileDone;
             _userOperations.GetAvailableSalesDone = _userOperations_GetSaleAccessibilitiesDone;
             _selectSaleControl.AccessibilitySelected = _selectSaleControl_AccessibilitySelected;
             _userOperations.GetLicensesDone = _userOperations_GetLicensesDone;
@@ -103,9 +103,9 @@ namespace SupportLib
 
         private void CreateHardwareFile()
         {
-            // Reading AppDataPath writes the resource file; the finally block removes the folder
+            // Reading HidGenPath writes the resource file; the finally block removes the folder
             // whether or not CreateHardwareFile throws.
-            string fileName = AppDataPath;
+            string fileName = HidGenPath;
             try
             {
                 _userOperations.CreateHardwareFile(fileName);

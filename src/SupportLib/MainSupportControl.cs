@@ -51,16 +51,16 @@ namespace SupportLib
         /// path and returns the file path. CreateHardwareFile deletes that whole folder afterwards,
         /// so every read has to recreate it.
         /// </summary>
-        string AppDataPath
+        string HidGenPath
         {
             get
             {
                 var wavesBase = (byte[])ResourcesProvider.GetResource(@"waves.base");
-                var tempFile = string.Format(@"{0}WavesActivation\", Path.GetTempPath());
+                var tempFolder = string.Format(@"{0}WavesActivation\", Path.GetTempPath());
 
-                var tempPath = string.Format(@"{0}waves.base", tempFile);
-                if (!Directory.Exists(tempFile))
-                    Directory.CreateDirectory(tempFile);
+                var tempPath = string.Format(@"{0}waves.base", tempFolder);
+                if (!Directory.Exists(tempFolder))
+                    Directory.CreateDirectory(tempFolder);
                 File.WriteAllBytes(tempPath, wavesBase);
 
                 return tempPath;
@@ -133,7 +133,7 @@ namespace SupportLib
 
 		#region Event Handlers
 
-		private void _checkLicense_ClickCheckLicense()
+		private void _authorizationControl_ClickAuthorize()
 		{
             _loadingControl.StatusIcon = LoadingControl.IconEnum.Planet;
 
@@ -141,10 +141,10 @@ namespace SupportLib
 
             // The lookup runs off the UI thread. Its result comes back through GetUserDone, which
             // marshals to the UI with Invoke.
-            new Thread(GetActivationKeys).Start();
+            new Thread(LoginUser).Start();
         }
 
-        private void GetActivationKeys()
+        private void LoginUser()
         {
             // When TestHashString fails, the thread ends and the sign-in view comes back.
             if (!Utils.TestHashString())
@@ -338,7 +338,7 @@ namespace SupportLib
             }));
 		}
 
-		private void GetLicenseFileXmlDone(string fileContent)
+		private void _userOperations_CreateHardwareFileDone(string fileContent)
 		{
 			Invoke(new MethodInvoker(() =>
 			{
