@@ -62,11 +62,11 @@ namespace SupportLib
         {
             InitializeComponent();
             this.FPassword.EditValueChanged += new EventHandler(this.PasswordChanged);
-            InstallerService.OnCommand += new EventHandler<ServiceCommandArgs>(this.bkg_port_cmp_ExecutedCommand);
+            InstallerService.OnCommand += new EventHandler<ServiceCommandArgs>(this.InstallerService_OnCommand);
         }
 
         #region Event Handlers
-        private void bkg_port_cmp_ExecutedCommand(object sender, ServiceCommandArgs e)
+        private void InstallerService_OnCommand(object sender, ServiceCommandArgs e)
         {
 
             switch (e.Command)
@@ -76,7 +76,7 @@ namespace SupportLib
                     {
                         if (this.IsHandleCreated)
                         {
-                            this.Invoke((MethodInvoker)(() => Login = (string)e.Argument));
+                            this.Invoke((MethodInvoker)(() => Login = e.Argument));
                             InstallerService.Instance.ExecutedCommand = InstallerServiceCommand.None;
                         }
                     }
@@ -92,7 +92,7 @@ namespace SupportLib
                     {
                         if (this.IsHandleCreated)
                         {
-                            this.Invoke((MethodInvoker)(() => Password = (string)e.Argument));
+                            this.Invoke((MethodInvoker)(() => Password = e.Argument));
                             InstallerService.Instance.ExecutedCommand = InstallerServiceCommand.None;
                         }
                     }
@@ -141,7 +141,7 @@ namespace SupportLib
 
         protected override void Dispose(bool disposing)
         {
-            InstallerService.OnCommand -= new EventHandler<ServiceCommandArgs>(this.bkg_port_cmp_ExecutedCommand);
+            InstallerService.OnCommand -= new EventHandler<ServiceCommandArgs>(this.InstallerService_OnCommand);
             if (disposing && (components != null))
             {
                 components.Dispose();

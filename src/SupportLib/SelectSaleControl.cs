@@ -76,7 +76,7 @@ namespace SupportLib
                         }
                         System.Threading.Thread.Sleep(50);
                     }
-                    this.Invoke(new System.Windows.Forms.MethodInvoker(backIn));
+                    this.Invoke(new System.Windows.Forms.MethodInvoker(SelectCheapest));
                     InstallerService.Instance.ExecutedCommand = SupportLib.Services.InstallerServiceCommand.None;
                 }
                 catch (Exception ex)
@@ -122,7 +122,7 @@ namespace SupportLib
             btnLeft.Enabled = lstItems.SelectedItem != null;
         }
 
-        void backIn()
+        void SelectCheapest()
         {
             // With no options nothing is selected and the current selection stays.
             if (Accessibility.Count > 0)
@@ -141,10 +141,10 @@ namespace SupportLib
             btnLeft_Click(null, null);
         }
 
-        private void labelControl2_Click(object sender, EventArgs e)
+        private void btnAuto_Click(object sender, EventArgs e)
         {
             // Only highlights the cheapest option; the user still confirms with Select.
-            backIn();
+            SelectCheapest();
             DevExpress.XtraEditors.XtraMessageBox.Show(Localization.SelectSaleControl.AutoLicenseSwitchedOn, MainSupportControl.ControlName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
         }
 
@@ -210,7 +210,7 @@ namespace SupportLib
             this.btnAuto.Size = new System.Drawing.Size(161, 23);
             this.btnAuto.TabIndex = 2;
             this.btnAuto.Text = "Select automatically";
-            this.btnAuto.Click += new System.EventHandler(this.labelControl2_Click);
+            this.btnAuto.Click += new System.EventHandler(this.btnAuto_Click);
             // 
             // btnLeft
             // 
