@@ -57,7 +57,7 @@ namespace SupportLib.Services {
     }
 
     public void Init() {
-      var t = new Thread(Thread);
+      var t = new Thread(ListenPipe);
       // The thread may stay blocked waiting for a client or data after Close; it keeps no process alive.
       t.IsBackground = true;
       t.Start();
@@ -71,8 +71,8 @@ namespace SupportLib.Services {
       ExecutedCommand = command;
       Close();
     }
-    static void Thread() {
-      var i = 0U;
+    static void ListenPipe() {
+      var bytesRead = 0U;
       string line = null;
       var pipe = INVALID_HANDLE_VALUE;
       try {
@@ -90,9 +90,9 @@ namespace SupportLib.Services {
               DisconnectNamedPipe(pipe);
               continue;
             }
-          i = 0U;
-          while (ReadFile(pipe, buffer, (uint)buffer.Length, ref i, IntPtr.Zero)) {
-            line = Encoding.Default.GetString(buffer, 0, (int)i);
+          bytesRead = 0U;
+          while (ReadFile(pipe, buffer, (uint)buffer.Length, ref bytesRead, IntPtr.Zero)) {
+            line = Encoding.Default.GetString(buffer, 0, (int)bytesRead);
             var parts = line.Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
             if(parts.Length == 0) {
               Logger.WriteW(string.Format("Empty pipe command: {0}", line));
@@ -125,10 +125,10 @@ namespace SupportLib.Services {
     }
 
     static void WriteDataToPipe(IntPtr pipe, string s) {
-      var i = 0U;
+      var bytesWritten = 0U;
       byte[] dataToWrite = Encoding.Default.GetBytes(s.ToCharArray());
 
-      if (!WriteFile(pipe, dataToWrite, (uint)dataToWrite.Length, ref i, IntPtr.Zero)) {
+      if (!WriteFile(pipe, dataToWrite, (uint)dataToWrite.Length, ref bytesWritten, IntPtr.Zero)) {
         var error = GetLastError();
         if (error != ERROR_IO_PENDING)
           Logger.WriteW(string.Format("WriteFile err: {0}", error));
@@ -150,14 +150,14 @@ namespace SupportLib.Services {
     }
     public void ExecuteCommand(string command, string argument = null) {
       try {
-        InstallerServiceCommand _command;
-        if (!TryParseCommand(command, true, out _command)) {
+        InstallerServiceCommand parsedCommand;
+        if (!TryParseCommand(command, true, out parsedCommand)) {
           Logger.WriteE(string.Format("Unknown command: {0}", command));
           return;
         }
-        ExecutedCommand = _command;
+        ExecutedCommand = parsedCommand;
         new Thread(() => {
-            var e = new ServiceCommandArgs(_command, argument);
+            var e = new ServiceCommandArgs(parsedCommand, argument);
             RaiseOnCommand(e);
           }).Start();
       } catch (Exception ex) {
