@@ -36,7 +36,7 @@ namespace SupportLib
             // Every non-empty reply is reported before it is mapped, including replies that map to
             // a known code.
             if (s != "")
-                ((UserAreaFunctions)UserAreaFunctions.Instance).ReportBug(s);
+                UserAreaFunctions.Instance.ReportBug(s);
             switch (s)
             {
                 // An empty reply means the server sent no error.
@@ -259,15 +259,14 @@ namespace SupportLib
                                             desc2.InstallDir = (string)sKey.GetValue("Product Installation Path");
 
                                             //lets add all stuff to check version of deprecated it registration row
-                                            ProductDescription desc1 = desc2;
                                             // Only registrations older than the requested version,
                                             // with the same locale and name ignoring case, are
                                             // listed as other installs.
-                                            if (pattern > new Version(desc1.Version))
+                                            if (pattern > new Version(desc2.Version))
                                             {
-                                                if (locale.ToLower() == desc1.Locale.ToLower())
-                                                    if (name.ToLower() == desc1.Name.ToLower())
-                                                        otherDescriptions.Add(desc1);
+                                                if (locale.ToLower() == desc2.Locale.ToLower())
+                                                    if (name.ToLower() == desc2.Name.ToLower())
+                                                        otherDescriptions.Add(desc2);
                                             }
                                         }
                                     }
@@ -299,12 +298,11 @@ namespace SupportLib
                                 // tell them apart.
                                 desc2.OldInstallStyle = true;
                                 //lets add all stuff to check version of deprecated it registration row
-                                ProductDescription desc1 = desc2;
-                                if (pattern > new Version(desc1.Version))
+                                if (pattern > new Version(desc2.Version))
                                 {
-                                    if (locale.ToLower() == desc1.Locale.ToLower())
-                                        if (name.ToLower() == desc1.Name.ToLower())
-                                            otherDescriptions.Add(desc1);
+                                    if (locale.ToLower() == desc2.Locale.ToLower())
+                                        if (name.ToLower() == desc2.Name.ToLower())
+                                            otherDescriptions.Add(desc2);
                                 }
                             }
                         }
