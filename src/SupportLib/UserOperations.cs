@@ -111,10 +111,10 @@ namespace SupportLib
 				for (int i = 0; i < 300; i++)
 				{
 					Thread.Sleep(1000);
-					List<string> _files = new List<string>(Directory.GetFiles(hidFilesFolder, GetString(24152)));
-					if (_files.Count > 0)
+					List<string> foundFiles = new List<string>(Directory.GetFiles(hidFilesFolder, GetString(24152)));
+					if (foundFiles.Count > 0)
 					{
-						hidFilePath = _files[0]; break;
+						hidFilePath = foundFiles[0]; break;
 					}
 				}
 				// An empty path means the loop ran out of time; throwing sends control to the
@@ -216,9 +216,7 @@ namespace SupportLib
 
 		public void GetProxifierLicenseKey(User user, SaleDescription sale)
 		{
-			string licenseKey = null;
-
-			licenseKey = userAreaFunctions.GetProxifierLicenseKey(user.Login, user.PasswordHash, sale);
+			string licenseKey = userAreaFunctions.GetProxifierLicenseKey(user.Login, user.PasswordHash, sale);
 
 			if (GetProxifierLicenseKeyDone != null)
 				GetProxifierLicenseKeyDone(licenseKey);
