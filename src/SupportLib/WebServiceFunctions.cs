@@ -24,7 +24,7 @@ namespace SupportLib
         public WebServiceFunctions()
         {
             // Order matters: Init's ping step removes the second entry whenever the first answers,
-            // and PingServers treats the third entry as reachable only through the
+            // and OrderServersByLocale treats the third entry as reachable only through the
             // locale-preferred slot.
             serverAdresses = new List<string> { Resources.uri_name1, Resources.uri_name2, Resources.uri_name3 };
         }
@@ -41,7 +41,7 @@ namespace SupportLib
                 if (Localization != LocalizationType.None)
                 {
                     GetFastPingServer();
-                    var serversUrls = PingServers(Localization, serverAdresses);
+                    var serversUrls = OrderServersByLocale(Localization, serverAdresses);
                     AvailableUrl = FindAvailableUrl(serversUrls);
                 }
                 else
@@ -161,7 +161,7 @@ namespace SupportLib
         /// URL except the third. For Ru the queue is name1, name2; for En it is name2, name1. The
         /// third server is tried only for Cn.
         /// </summary>
-        private static Queue<string> PingServers(LocalizationType localization, List<string> urls)
+        private static Queue<string> OrderServersByLocale(LocalizationType localization, List<string> urls)
         {
             var listOfUrLs = new Queue<string>();
             switch (localization)
