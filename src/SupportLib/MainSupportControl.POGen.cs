@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Web;
-using InstGlobal;
 using InstResources;
 using InstInterface;
 using System.Windows.Forms;

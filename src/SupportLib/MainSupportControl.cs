@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Web;
-using InstGlobal;
 using InstResources;
 using InstInterface;
 using System.Threading;

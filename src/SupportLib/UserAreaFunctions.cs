@@ -5,9 +5,7 @@ using System.Reflection;
 using System.Text;
 using System.Xml;
 using SupportLib;
-using Instructions.Global;
 using System.Globalization;
-using ProductInformation;
 
 namespace SupportLib
 {
