@@ -38,8 +38,8 @@ namespace InstHost
         return;
       }
 
-      Next5_productsStatusList.ProgressPercent = progressState;
-      Next5_productsStatusList.OperationText = operationName;
+      filesOperationsControl.ProgressPercent = progressState;
+      filesOperationsControl.OperationText = operationName;
 
       if (writeToLog)
         Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12710) + progressState + Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12760) + operationName);
@@ -61,7 +61,7 @@ namespace InstHost
       if (isSuccess)
       {
         Logger.WriteDebug(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12896));
-        Next5_productsStatusList.ProgressPercent = 100;
+        filesOperationsControl.ProgressPercent = 100;
         // The install-in-progress flag is cleared on both outcomes. After this, ConfirmAbort goes
         // to the final page instead of only setting IsAbortedByUser.
         _isWorking = false;
@@ -69,7 +69,7 @@ namespace InstHost
         // Если формат установки - нестандартный, то правим визард по нему
         if (_currentProduct.Format != string.Empty)
         {
-          Next5_productsStatusList.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13010);
+          filesOperationsControl.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13010);
           // A product with a non-empty Format goes into a different list than a standard one. Both
           // lists are excluded in GetNextProductPage, so the product is not picked again
           // either way.
@@ -78,7 +78,7 @@ namespace InstHost
         }
         else
         {
-          Next5_productsStatusList.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12968);
+          filesOperationsControl.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(12968);
 
           // Отобразили установку данного продукта
           (AppSettings.Instance.Uninstall ? _productsRemoved : _productsInstalled).Add(_currentProduct);
@@ -94,12 +94,12 @@ namespace InstHost
         _isWorking = false;
         Logger.Write(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13050), Logger.MessageStatus.Warning);
 
-        Next5_productsStatusList.ProgressPercent = 0;
+        filesOperationsControl.ProgressPercent = 0;
 
         if (_currentProduct.Format == string.Empty)
-          Next5_productsStatusList.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(4092);
+          filesOperationsControl.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(4092);
         else
-          Next5_productsStatusList.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13126);
+          filesOperationsControl.OperationText = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13126);
 
         WizControl.SelectedPage = completionWizardPage1;
       }
@@ -136,10 +136,10 @@ namespace InstHost
 
       if (_currentProduct.ProductShortcuts.Count > 0)
       {
-        Next12_shortcuts.InstalledProduct = _currentProduct;
-        Next12_shortcuts.HostSettings(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13268) + _currentProduct.Title);
-        Next12_shortcuts.RefreshShortcuts();
-        return wizardPage2;
+        shortcutsControl.InstalledProduct = _currentProduct;
+        shortcutsControl.HostSettings(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13268) + _currentProduct.Title);
+        shortcutsControl.RefreshShortcuts();
+        return createShortcutsPage;
       }
 
       return GetNextProductPage();
@@ -154,8 +154,8 @@ namespace InstHost
 
       if (_currentProduct.RunAfter != null)
       {
-        Next4_progressMessage.InstalledProduct = _currentProduct;
-        Next4_progressMessage.RefreshItems();
+        runAfterControl.InstalledProduct = _currentProduct;
+        runAfterControl.RefreshItems();
         return runAfterPage;
       }
 
@@ -181,8 +181,8 @@ namespace InstHost
 
       // When nothing is left, the link labels and the report are built just before the final page is
       // returned (a page set in place of the proposed one is not announced to the changing handler again).
-      Next9_commandControl.CreateLinkLabelsForIgroSite();
-      Next9_commandControl.RefreshResult();
+      finalReportControl.CreateLinkLabelsForIgroSite();
+      finalReportControl.RefreshResult();
       return completionWizardPage1;
     }
 
@@ -281,13 +281,13 @@ namespace InstHost
     /// </summary>
     private string GetRunAfterProcessPath()
     {
-      return Next4_progressMessage.RunAfterProcessPath();
+      return runAfterControl.RunAfterProcessPath();
     }
 
     private BaseWizardPage GetTestInstalledSoftwarePage()
     {
       Logger.Write(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13706));
-      Next11_tester.Enabled = true;
+      testInstalledSoftwareControl.Enabled = true;
       return testInstalledSoftwarePage;
     }
 
@@ -299,7 +299,7 @@ namespace InstHost
 
     private void StartInstalledProductTest(object sender, System.EventArgs e)
     {
-      Next11_tester.Enabled = false;
+      testInstalledSoftwareControl.Enabled = false;
       Logger.Write(Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(13824));
 
       // The progress animation runs on its own thread. It polls _testingState, which the test thread

@@ -168,7 +168,7 @@ if (progress > 100)
 {
 progress = 100;
 }
-Next11_tester.Progress = progress;
+testInstalledSoftwareControl.Progress = progress;
 }
 [MethodImpl(MethodImplOptions.NoInlining)]
 private void SetCheckState(string state, bool done = false, string errorText = "")
@@ -180,7 +180,7 @@ if (base.InvokeRequired)
 Invoke(new MethodInvoker(() => SetCheckState(state, done, errorText)));
 return;
 }
-Next11_tester.OperationText = state;
+testInstalledSoftwareControl.OperationText = state;
 InstInterface.Logger.Write("Состояние проверки: " + state);
 if (!done)
 {

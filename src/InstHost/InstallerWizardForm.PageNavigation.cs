@@ -31,7 +31,7 @@ namespace InstHost
             if (e.Page == completionWizardPage1)
             {
                 Logger.Write(WUaftGTUlt46sJERFj.dCqW0GhO6j(11456));
-                Next9_commandControl.RefreshResult();
+                finalReportControl.RefreshResult();
             }
             // When this flag is set, no page redirection happens at all, including the uninstall
             // handling further down.
@@ -40,23 +40,23 @@ namespace InstHost
             {
                 if (e.Page == selProductsWizardPage)
                 {
-                    Next2_productList.ProductSelectChanged = new DotNet4Replacement.Action(UpdateProductsPageAllowNext);
-                    Next2_productList.RefreshList();
+                    productListControl.ProductSelectChanged = new DotNet4Replacement.Action(UpdateProductsPageAllowNext);
+                    productListControl.RefreshList();
                 }
-                if (e.Page == wizardPage1)
+                if (e.Page == termsOfServicesPage)
                 {
                     // ProductsSelected[0] requires at least one selected product, and an empty
                     // selection throws here. Only the first product decides whether the reinstall
                     // question is asked.
-                    if ((Next2_productList.ProductsSelected[0].Status == ProductInstructionStatusEnum.Installed
-                            && Next2_productList.ProductsSelected[0].UpdatedProduct == null
-                            && Next2_productList.OnlyOldInstallerStyleUpdate)
-                        || Next2_productList.ProductsSelected[0].ImportOldSettings)
+                    if ((productListControl.ProductsSelected[0].Status == ProductInstructionStatusEnum.Installed
+                            && productListControl.ProductsSelected[0].UpdatedProduct == null
+                            && productListControl.OnlyOldInstallerStyleUpdate)
+                        || productListControl.ProductsSelected[0].ImportOldSettings)
                     {
-                        if (XtraMessageBox.Show(string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(11524), Next2_productList.OldInstallerStyleUpdateVersion), WUaftGTUlt46sJERFj.dCqW0GhO6j(11624), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
-                            Next2_productList.ProductsSelected[0].UpdatedProduct = Next2_productList.OldInstallerProduct;
+                        if (XtraMessageBox.Show(string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(11524), productListControl.OldInstallerStyleUpdateVersion), WUaftGTUlt46sJERFj.dCqW0GhO6j(11624), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
+                            productListControl.ProductsSelected[0].UpdatedProduct = productListControl.OldInstallerProduct;
                     }
-                    e.Page.AllowNext = Next3_bottomHorzFlex.IsAgree;
+                    e.Page.AllowNext = termsOfServicesControl.IsAgree;
                     if (Program.TestSystem)
                         InstallerService.Instance.ExecutedCommand = SupportLib.Services.InstallerServiceCommand.None;
                 }
@@ -64,27 +64,27 @@ namespace InstHost
                 // page, and with neither, the first product's page directly. The cached selection
                 // is refreshed before that jump, because the folder-page branch below will not
                 // run.
-                if (e.PrevPage == wizardPage1 && e.Direction == Direction.Forward)
+                if (e.PrevPage == termsOfServicesPage && e.Direction == Direction.Forward)
                 {
                     if (HasRequirements())
                         e.Page = requirementsPage;
                     else if (HasMatchingProducts())
-                        e.Page = Next1_countryChooser1;
+                        e.Page = choosePathPage;
                     else
                     {
                         _productsSelected.Clear();
-                        _productsSelected.AddRange(Next2_productList.ProductsSelected);
+                        _productsSelected.AddRange(productListControl.ProductsSelected);
                         e.Page = SelectFirstProduct();
                     }
                 }
                 // _productsSelected holds the selection last shown on the requirements page. The page is
                 // rebuilt and its buttons disabled only when the flag is set or the selection has
                 // changed since then.
-                if (e.Page == requirementsPage && e.PrevPage == wizardPage1
-                    && (_isStarting || !InstInterface.Utils.Compare<IProductInstallInstruction>(_productsSelected, Next2_productList.ProductsSelected)))
+                if (e.Page == requirementsPage && e.PrevPage == termsOfServicesPage
+                    && (_isStarting || !InstInterface.Utils.Compare<IProductInstallInstruction>(_productsSelected, productListControl.ProductsSelected)))
                 {
                     _productsSelected.Clear();
-                    _productsSelected.AddRange(Next2_productList.ProductsSelected);
+                    _productsSelected.AddRange(productListControl.ProductsSelected);
                     requirementsPage.AllowBack = false;
                     requirementsPage.AllowNext = false;
                     requirementsControl.Soft = _productsSelected;
@@ -97,24 +97,24 @@ namespace InstHost
                 if (e.PrevPage == requirementsPage)
                 {
                     if (e.Direction != Direction.Forward)
-                        e.Page = wizardPage1;
+                        e.Page = termsOfServicesPage;
                     else if (HasMatchingProducts())
-                        e.Page = Next1_countryChooser1;
+                        e.Page = choosePathPage;
                     else
                         e.Page = SelectFirstProduct();
                 }
-                if (e.Page == Next1_countryChooser1 && e.PrevPage == wizardPage1)
+                if (e.Page == choosePathPage && e.PrevPage == termsOfServicesPage)
                 {
                     _productsSelected.Clear();
-                    _productsSelected.AddRange(Next2_productList.ProductsSelected);
+                    _productsSelected.AddRange(productListControl.ProductsSelected);
                 }
                 // Going back from the folder page skips the requirements page and returns straight
                 // to the selection page.
-                if (e.PrevPage == Next1_countryChooser1 && e.Direction == Direction.Backward)
-                    e.Page = wizardPage1;
-                if (e.PrevPage == Next1_countryChooser1 && e.Direction == Direction.Forward)
+                if (e.PrevPage == choosePathPage && e.Direction == Direction.Backward)
+                    e.Page = termsOfServicesPage;
+                if (e.PrevPage == choosePathPage && e.Direction == Direction.Forward)
                 {
-                    string path = Next1_productChooser1.ChosenPath;
+                    string path = choosePathControl.ChosenPath;
                     Exception error = null;
                     Regex regex = new Regex(WUaftGTUlt46sJERFj.dCqW0GhO6j(11734));
                     bool isWritable = false;
@@ -130,7 +130,7 @@ namespace InstHost
                             // ProductSize. For example, 524288000 free bytes is 500, and a
                             // ProductSize of 500 is still rejected, because equal counts as too
                             // small.
-                            if (ChoosePathControl.VolumeOf(driveLetter).AvailableFreeSpace / 1048576L <= Next2_productList.ProductsSelected[0].ProductDescription.ProductSize)
+                            if (ChoosePathControl.VolumeOf(driveLetter).AvailableFreeSpace / 1048576L <= productListControl.ProductsSelected[0].ProductDescription.ProductSize)
                             {
                                 XtraMessageBox.Show(string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(11852), driveLetter), WUaftGTUlt46sJERFj.dCqW0GhO6j(11996), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                                 e.Cancel = true;
@@ -171,7 +171,7 @@ namespace InstHost
                     }
                     if (isWritable)
                     {
-                        Logger.Write(string.Concat(WUaftGTUlt46sJERFj.dCqW0GhO6j(12150), Next1_productChooser1.ChosenPath));
+                        Logger.Write(string.Concat(WUaftGTUlt46sJERFj.dCqW0GhO6j(12150), choosePathControl.ChosenPath));
                         ChosenPath = path;
                         e.Page = SelectFirstProduct();
                     }
@@ -185,13 +185,13 @@ namespace InstHost
                 // product's list.
                 if (e.PrevPage == supportPage && e.Direction == Direction.Forward)
                 {
-                    _currentProduct.Licenses.Add((ILicense)GetSupportProductLicense(Next10_SupportControl));
+                    _currentProduct.Licenses.Add((ILicense)GetSupportProductLicense(supportControl));
                     e.Page = StartInstallProcess();
                 }
-                if (e.PrevPage == wizardPage2 && e.Direction == Direction.Forward)
+                if (e.PrevPage == createShortcutsPage && e.Direction == Direction.Forward)
                 {
                     Logger.Write(WUaftGTUlt46sJERFj.dCqW0GhO6j(12200));
-                    CreateSelectedShortcuts(Next12_shortcuts);
+                    CreateSelectedShortcuts(shortcutsControl);
                     e.Page = (string)GetInstructionCustomParam(_currentProduct, WUaftGTUlt46sJERFj.dCqW0GhO6j(12260)) == WUaftGTUlt46sJERFj.dCqW0GhO6j(12284) ? GetTestInstalledSoftwarePage() : GetRunAfterPage();
                     if (Program.TestSystem)
                         InstallerService.Instance.ExecutedCommand = SupportLib.Services.InstallerServiceCommand.None;
@@ -207,10 +207,10 @@ namespace InstHost
             // re-caches the current selection.
             if (e.Page == selProductsWizardPage)
             {
-                Next2_productList.ProductSelectChanged = new DotNet4Replacement.Action(RefreshProductsPageAllowNext);
-                Next2_productList.RefreshList();
+                productListControl.ProductSelectChanged = new DotNet4Replacement.Action(RefreshProductsPageAllowNext);
+                productListControl.RefreshList();
                 _productsSelected.Clear();
-                _productsSelected.AddRange(Next2_productList.ProductsSelected);
+                _productsSelected.AddRange(productListControl.ProductsSelected);
             }
             if (e.PrevPage == selProductsWizardPage && e.Direction == Direction.Forward)
                 e.Page = ShowUninstallDetails();
@@ -233,7 +233,7 @@ namespace InstHost
         private bool HasRequirements()
         {
             System.Collections.Generic.List<InstInterface.Requirements.ProductRequirement> requirements = new System.Collections.Generic.List<InstInterface.Requirements.ProductRequirement>();
-            foreach (InstInterface.IProductInstallInstruction instruction in Next2_productList.ProductsSelected)
+            foreach (InstInterface.IProductInstallInstruction instruction in productListControl.ProductsSelected)
             {
                 requirements.AddRange(instruction.GetRequirements());
             }
@@ -243,7 +243,7 @@ namespace InstHost
         private bool HasMatchingProducts()
         {
             // True when at least one selected product has the Install status.
-            return Next2_productList.ProductsSelected.FindAll(x => x.Status == ProductInstructionStatusEnum.Install).Count > 0;
+            return productListControl.ProductsSelected.FindAll(x => x.Status == ProductInstructionStatusEnum.Install).Count > 0;
         }
 
         private WizardPage ShowUninstallDetails()
@@ -260,7 +260,7 @@ namespace InstHost
         /// </summary>
         private WizardPage SelectFirstProduct()
         {
-            _currentProduct = Next2_productList.ProductsSelected[0];
+            _currentProduct = productListControl.ProductsSelected[0];
             SetDeleteFromProgramFiles(_currentProduct, GetUninstallProgramFiles(uninstalDetailsControl));
             SetDeleteFromAppData(_currentProduct, GetUninstallAppData(uninstalDetailsControl));
             return GetProductPage();
@@ -291,11 +291,11 @@ namespace InstHost
                 Logger.Write(WUaftGTUlt46sJERFj.dCqW0GhO6j(12530));
             // The same comparison is logged above and then passed on as the flag, so the log
             // matches what the page receives.
-            InitSupportControl(Next10_SupportControl, _currentProduct, (string)GetInstructionCustomParam(_currentProduct, WUaftGTUlt46sJERFj.dCqW0GhO6j(12492)) == WUaftGTUlt46sJERFj.dCqW0GhO6j(12284));
+            InitSupportControl(supportControl, _currentProduct, (string)GetInstructionCustomParam(_currentProduct, WUaftGTUlt46sJERFj.dCqW0GhO6j(12492)) == WUaftGTUlt46sJERFj.dCqW0GhO6j(12284));
             supportPage.AllowBack = false;
             supportPage.AllowNext = false;
-            SetSupportHeaderText(Next10_SupportControl, string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(12580), _currentProduct.ProductDescription));
-            SetLicenseReceivedHandler(Next10_SupportControl, new DotNet4Replacement.Action(OnLicenseReceived));
+            SetSupportHeaderText(supportControl, string.Format(WUaftGTUlt46sJERFj.dCqW0GhO6j(12580), _currentProduct.ProductDescription));
+            SetLicenseReceivedHandler(supportControl, new DotNet4Replacement.Action(OnLicenseReceived));
             // The worker thread is started without waiting and keeps running while the support
             // page is displayed.
             if (Program.TestSystem)

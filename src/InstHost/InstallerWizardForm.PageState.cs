@@ -18,7 +18,7 @@ namespace InstHost
       // SelectedPage can be null when no page is active, so the guard avoids a
       // NullReferenceException.
       if (WizControl.SelectedPage != null)
-        WizControl.SelectedPage.AllowNext = Next3_bottomHorzFlex.IsAgree;
+        WizControl.SelectedPage.AllowNext = termsOfServicesControl.IsAgree;
     }
 
     private void RefreshCurrentPage()
@@ -28,7 +28,7 @@ namespace InstHost
 
     private void UpdateProductsPageAllowNext()
     {
-      selProductsWizardPage.AllowNext = Next2_productList.ProductsSelected.Count > 0;
+      selProductsWizardPage.AllowNext = productListControl.ProductsSelected.Count > 0;
     }
 
     private void ApplyRequirementsCheck()
@@ -42,20 +42,20 @@ namespace InstHost
 
       // Leaving the requirements page forward, the page-changing handler picks the folder page or
       // the first product's page, so the product is made current (and its install started) once.
-      SetSelectedPage(WizControl, Next1_countryChooser1);
+      SetSelectedPage(WizControl, choosePathPage);
       Logger.Write(GetString(18212) + (!requirementsControl.ContainsMissing ? GetString(18340) : GetString(18330)),
         requirementsControl.ContainsMissing ? Logger.MessageStatus.Warning : Logger.MessageStatus.Good);
     }
 
     private void RefreshProductsPageAllowNext()
     {
-      selProductsWizardPage.AllowNext = GetInstructionsCount(Next2_productList.ProductsSelected) > 0;
+      selProductsWizardPage.AllowNext = GetInstructionsCount(productListControl.ProductsSelected) > 0;
     }
 
     private void OnLicenseReceived()
     {
       supportPage.AllowBack = true;
-      supportPage.AllowNext = GetSupportProductLicense(Next10_SupportControl) != null;
+      supportPage.AllowNext = GetSupportProductLicense(supportControl) != null;
       if (Program.TestSystem)
       {
         InstallerService.Instance.ExecutedCommand = InstallerServiceCommand.None;
@@ -67,7 +67,7 @@ namespace InstHost
     {
       // Polls every 200 ms with no timeout, blocking the calling thread until Initialized becomes
       // true.
-      while (Next10_SupportControl.Initialized == false)
+      while (supportControl.Initialized == false)
       {
         Thread.Sleep(200);
       }

@@ -202,13 +202,13 @@ namespace InstHost
             if (AppSettings.Instance.Uninstall)
             {
                 selProductsWizardPage.Text = ArtmoneyMainStrings.Uninstaller;
-                Next0_welcomeLogoText.Text = ArtmoneyMainStrings.UninstallDescription;
+                welcomeLogoText.Text = ArtmoneyMainStrings.UninstallDescription;
                 completionWizardPage1.Text = ArtmoneyMainStrings.UninstallerComplete;
             }
             else
             {
                 selProductsWizardPage.Text = ArtmoneyMainStrings.Installer;
-                Next0_welcomeLogoText.Text = ArtmoneyMainStrings.InstallDescription;
+                welcomeLogoText.Text = ArtmoneyMainStrings.InstallDescription;
                 completionWizardPage1.Text = ArtmoneyMainStrings.InstallerComplete;
             }
             

@@ -67,7 +67,7 @@ namespace InstHost
         {
             // Recomputed on every read from the list control's current selection, so it reflects
             // choices made after the form was built.
-            get { return Next2_productList.ProductsSelected.FindAll(x => x.NeedCheckLicense); }
+            get { return productListControl.ProductsSelected.FindAll(x => x.NeedCheckLicense); }
         }
 
 
@@ -94,36 +94,36 @@ namespace InstHost
         private System.ComponentModel.IContainer components;
         private MyWizardControl WizControl;
         private DevExpress.XtraWizard.CompletionWizardPage completionWizardPage1;
-        private DevExpress.XtraWizard.WizardPage wizardPage1;
+        private DevExpress.XtraWizard.WizardPage termsOfServicesPage;
         private DevExpress.XtraWizard.WelcomeWizardPage welcomePage1;
-        private DevExpress.XtraEditors.PanelControl Next0_panelControlLogo;
-        private DevExpress.XtraWizard.WizardPage wizardPage2;
+        private DevExpress.XtraEditors.PanelControl panelControlLogo;
+        private DevExpress.XtraWizard.WizardPage createShortcutsPage;
         private DevExpress.XtraWizard.WizardPage requirementsPage;
         private DevExpress.XtraWizard.WizardPage supportPage;
         private DevExpress.XtraWizard.WizardPage productsDownloadPage;
         private DevExpress.XtraWizard.WizardPage selProductsWizardPage;
-        private DevExpress.XtraWizard.WizardPage Next1_countryChooser1;
-        private ProductListControl Next2_productList;
+        private DevExpress.XtraWizard.WizardPage choosePathPage;
+        private ProductListControl productListControl;
         private RequirementsControl requirementsControl;
-        private FilesOperationsControl Next5_productsStatusList;
-        private FinalReportControl Next9_commandControl;
-        private System.Windows.Forms.TableLayoutPanel Main_tableLayoutPanel;
-        private DevExpress.XtraEditors.LabelControl Main_productMessage;
-        private DevExpress.XtraEditors.LabelControl Next0_welcomeLogoText;
-        private ShortcutsControl Next12_shortcuts;
-        private SupportLib.MainSupportControl Next10_SupportControl;
-        private ChoosePathControl Next1_productChooser1;
+        private FilesOperationsControl filesOperationsControl;
+        private FinalReportControl finalReportControl;
+        private System.Windows.Forms.TableLayoutPanel welcomeTableLayoutPanel;
+        private DevExpress.XtraEditors.LabelControl productMessage;
+        private DevExpress.XtraEditors.LabelControl welcomeLogoText;
+        private ShortcutsControl shortcutsControl;
+        private SupportLib.MainSupportControl supportControl;
+        private ChoosePathControl choosePathControl;
         private DevExpress.LookAndFeel.DefaultLookAndFeel defaultLookAndFeel1;
         private DevExpress.XtraWizard.WizardPage runAfterPage;
-        private RunAfterControl Next4_progressMessage;
+        private RunAfterControl runAfterControl;
         private DevExpress.XtraWizard.WizardPage selectSkinPage;
         private SelectSkinControl selectSkinControl;
         private DevExpress.XtraWizard.WizardPage testInstalledSoftwarePage;
-        private TestInstalledSoftwareControl Next11_tester;
+        private TestInstalledSoftwareControl testInstalledSoftwareControl;
         private DevExpress.XtraWizard.WizardPage uninstallBuiltItemsPage;
         private UninstalDetailsControl uninstalDetailsControl;
         private DevExpress.XtraWizard.WizardPage termsOfLicencesPage1;
-        private TermsOfServicesControl Next3_bottomHorzFlex;
+        private TermsOfServicesControl termsOfServicesControl;
 
         #endregion
 
@@ -161,34 +161,34 @@ namespace InstHost
             productsDownloadPage.AllowBack = false;
             productsDownloadPage.AllowNext = false;
 
-            wizardPage2.AllowBack = false;
+            createShortcutsPage.AllowBack = false;
 
             testInstalledSoftwarePage.AllowBack = false;
             testInstalledSoftwarePage.AllowNext = false;
 
-            Next11_tester.TestButtonClicked += new EventHandler(OnTestButtonClicked);
-            Next11_tester.SkipButtonClicked += new EventHandler(OnSkipButtonClicked);
-            Next3_bottomHorzFlex.IsAgreeChanged += new EventHandler(termsOfServecesControl_IsAgreeChanged);
+            testInstalledSoftwareControl.TestButtonClicked += new EventHandler(OnTestButtonClicked);
+            testInstalledSoftwareControl.SkipButtonClicked += new EventHandler(OnSkipButtonClicked);
+            termsOfServicesControl.IsAgreeChanged += new EventHandler(termsOfServecesControl_IsAgreeChanged);
 
             // Once finished, the user can only close; going back or cancelling after completion is
             // blocked.
             completionWizardPage1.AllowBack = false;
             completionWizardPage1.AllowCancel = false;
 
-            Next2_productList.OtherProducts = _otherProducts;
+            productListControl.OtherProducts = _otherProducts;
             // _productInstruction is still null at this point; OnLoad assigns the loaded
             // instruction again once plug-ins have been read.
-            Next2_productList.ProductLoaded = _productInstruction;
+            productListControl.ProductLoaded = _productInstruction;
 
             // Same as above: this list holds a null entry until OnLoad replaces it with the loaded
             // instruction.
-            Next9_commandControl.ProductsLoaded = new List<IProductInstallInstruction>() { _productInstruction };
+            finalReportControl.ProductsLoaded = new List<IProductInstallInstruction>() { _productInstruction };
             // The report control shares these list instances, so products added to them later show
             // up in the final report without reassigning.
-            Next9_commandControl.ProductsSelected = _productsSelected;
-            Next9_commandControl.ProductsInstalled = _productsInstalled;
-            Next9_commandControl.ProductsUpdated = _productsUpdated;
-            Next9_commandControl.ProductsRemoved = _productsRemoved;
+            finalReportControl.ProductsSelected = _productsSelected;
+            finalReportControl.ProductsInstalled = _productsInstalled;
+            finalReportControl.ProductsUpdated = _productsUpdated;
+            finalReportControl.ProductsRemoved = _productsRemoved;
 
             Logger.Write("InstallerWizardForm created");
         }
@@ -293,9 +293,9 @@ namespace InstHost
                 SetIntroductionText(welcomePage1, _productInstruction.ProductDescription.ToString());
 
             SelectCase();
-            Next2_productList.ProductLoaded = _productInstruction;
+            productListControl.ProductLoaded = _productInstruction;
 
-            Next9_commandControl.ProductsLoaded = new List<IProductInstallInstruction>() { _productInstruction };
+            finalReportControl.ProductsLoaded = new List<IProductInstallInstruction>() { _productInstruction };
         }
 
         #endregion

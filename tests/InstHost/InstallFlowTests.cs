@@ -32,8 +32,8 @@ namespace Tests.Host
 		{
 			ui.ToAgreedTerms();
 			ui.Next();
-			ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("Next1_countryChooser1"));
-			ui.Get<ChoosePathControl>("Next1_productChooser1").ChosenPath = Folder;
+			ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("choosePathPage"));
+			ui.Get<ChoosePathControl>("choosePathControl").ChosenPath = Folder;
 			if (start)
 				ui.Next();
 		}
@@ -61,7 +61,7 @@ namespace Tests.Host
 				using (var ui = new Wizard())
 				{
 					InstallInto(ui);
-					ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("wizardPage2"));
+					ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("createShortcutsPage"));
 					Assert.True(File.Exists(Path.Combine(ProductDir, "Progs", "GallaNoMCS.exe")));
 					Assert.True(File.Exists(Path.Combine(UninstallDir, "UninstProduct.exe")));
 					Assert.True(AppSettings.Instance.Uninstall == false && File.ReadAllText(Path.Combine(UninstallDir, "Uninstall.config")).Contains("<Uninstall>true</Uninstall>"));
@@ -74,7 +74,7 @@ namespace Tests.Host
 						Assert.EndsWith(@"UninstProduct.exe"" -U", (string)key.GetValue("UninstallString"));
 
 					// Diagnostic's shortcut is unticked.
-					CheckedListBoxControl shortcuts = (CheckedListBoxControl)typeof(ShortcutsControl).GetField("listShortcuts", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.Get<ShortcutsControl>("Next12_shortcuts"));
+					CheckedListBoxControl shortcuts = (CheckedListBoxControl)typeof(ShortcutsControl).GetField("listShortcuts", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.Get<ShortcutsControl>("shortcutsControl"));
 					shortcuts.Items[2].CheckState = CheckState.Unchecked;
 					ui.Next();
 					Assert.True(File.Exists(desktopLink));
@@ -84,7 +84,7 @@ namespace Tests.Host
 					Assert.Same(ui.Get<WizardPage>("runAfterPage"), ui.Page);
 					ui.Next();
 					Assert.Same(ui.Get<CompletionWizardPage>("completionWizardPage1"), ui.Page);
-					ListBox report = (ListBox)typeof(FinalReportControl).GetField("imageListBoxControl1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.Get<FinalReportControl>("Next9_commandControl"));
+					ListBox report = (ListBox)typeof(FinalReportControl).GetField("imageListBoxControl1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.Get<FinalReportControl>("finalReportControl"));
 					Assert.Equal("GallaNo MCS: RU v:2.8.1.0: Installed.", Assert.Single(report.Items.Cast<object>()).ToString());
 					// The started program inherits this standard error.
 					using (var err = new FileStream(errFile, FileMode.Create))
@@ -118,7 +118,7 @@ namespace Tests.Host
 				using (var ui = new Wizard(true))
 				{
 					InstallInto(ui);
-					ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("wizardPage2"));
+					ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("createShortcutsPage"));
 					Assert.Equal("ProductInstructions.3011", ui.Get<IProductInstallInstruction>("_currentProduct").GetType().Assembly.GetName().Name);
 					Assert.True(File.Exists(Path.Combine(ProductDir, "Progs", "GallaNoMCS.exe")));
 				}
@@ -161,7 +161,7 @@ namespace Tests.Host
 					// The older copy is the one entry offered; its folder is kept, so no folder page.
 					ui.ToAgreedTerms();
 					ui.Next();
-					ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("wizardPage2"));
+					ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("createShortcutsPage"));
 					Assert.Equal(ProductInstructionStatusEnum.Update, ui.Get<IProductInstallInstruction>("_currentProduct").Status);
 				}
 				Assert.True(File.Exists(Path.Combine(ProductDir, "Progs", "GallaNoMCS.exe")));
@@ -187,7 +187,7 @@ namespace Tests.Host
 				using (var ui = new Wizard())
 				{
 					InstallInto(ui);
-					ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("wizardPage2"));
+					ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("createShortcutsPage"));
 				}
 				// Another program beside the uninstaller, which the copy runs once it closes.
 				File.WriteAllText(Path.Combine(UninstallDir, "Finish.exe"), "finish");
@@ -230,7 +230,7 @@ namespace Tests.Host
 					ui.Next();
 					CompletionWizardPage completion = ui.Get<CompletionWizardPage>("completionWizardPage1");
 					ui.WaitFor(() => ui.Page == completion);
-					ListBox report = (ListBox)typeof(FinalReportControl).GetField("imageListBoxControl1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.Get<FinalReportControl>("Next9_commandControl"));
+					ListBox report = (ListBox)typeof(FinalReportControl).GetField("imageListBoxControl1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.Get<FinalReportControl>("finalReportControl"));
 					Assert.Equal("GallaNo MCS: RU v:2.8.1.0: Uninstalled.", Assert.Single(report.Items.Cast<object>()).ToString());
 				}
 				Assert.False(Directory.Exists(ProductDir));
@@ -300,7 +300,7 @@ namespace Tests.Host
 					ui.Form.InstallPath = Folder;
 					typeof(InstallerWizardForm).GetField("_currentProduct", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ui.Form, ui.Get<IProductInstallInstruction>("_productInstruction"));
 					Func<BaseWizardPage> testPage = () => (BaseWizardPage)typeof(InstallerWizardForm).GetMethod("GetTestInstalledSoftwarePage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ui.Form, null);
-					TestInstalledSoftwareControl tester = ui.Get<TestInstalledSoftwareControl>("Next11_tester");
+					TestInstalledSoftwareControl tester = ui.Get<TestInstalledSoftwareControl>("testInstalledSoftwareControl");
 					WizardPage runAfter = ui.Get<WizardPage>("runAfterPage");
 
 					Func<string, SimpleButton> button = name => (SimpleButton)typeof(TestInstalledSoftwareControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tester);

@@ -92,23 +92,23 @@ namespace Tests.Host
 				Assert.Equal("OK", Send(socket, "ChooseAllProducts"));
 				Assert.Equal("Busy", Send(socket, "Close"));
 				Pump(() => InstallerService.Instance.ExecutedCommand == InstallerServiceCommand.None);
-				Assert.Equal(ProductInstructionStatusEnum.Install, Assert.Single(Get<ProductListControl>(form, "Next2_productList").ProductsSelected).Status);
+				Assert.Equal(ProductInstructionStatusEnum.Install, Assert.Single(Get<ProductListControl>(form, "productListControl").ProductsSelected).Status);
 				Assert.Equal("OK", Send(socket, "Close"));
 
 				// Terms, then the requirements page, whose check moves on to the folder page by itself.
 				Assert.Equal("OK", Send(socket, "GotoPage"));
-				Pump(() => wizard.SelectedPage == Get<WizardPage>(form, "wizardPage1"));
+				Pump(() => wizard.SelectedPage == Get<WizardPage>(form, "termsOfServicesPage"));
 				Assert.Equal("OK", Send(socket, "GotoPage"));
-				Pump(() => wizard.SelectedPage == Get<WizardPage>(form, "Next1_countryChooser1"));
+				Pump(() => wizard.SelectedPage == Get<WizardPage>(form, "choosePathPage"));
 				Assert.Equal("OK", Send(socket, "InsertPath|/tmp/TestModeFolder"));
 				Pump(() => InstallerService.Instance.ExecutedCommand == InstallerServiceCommand.None);
-				Assert.Equal("/tmp/TestModeFolder", Get<ChoosePathControl>(form, "Next1_productChooser1").ChosenPath);
+				Assert.Equal("/tmp/TestModeFolder", Get<ChoosePathControl>(form, "choosePathControl").ChosenPath);
 				Assert.Equal("OK", Send(socket, "Close"));
 
 				Assert.Equal("OK", Send(socket, "Reboot|now"));
 				Assert.Equal(InstallerServiceCommand.None, InstallerService.Instance.ExecutedCommand);
 				Assert.Equal("OK", Send(socket, "Close"));
-				Assert.Same(Get<WizardPage>(form, "Next1_countryChooser1"), wizard.SelectedPage);
+				Assert.Same(Get<WizardPage>(form, "choosePathPage"), wizard.SelectedPage);
 
 				// Before the last page Finish asks to abort; Yes leads there, and a second Finish closes the form.
 				using (Answer(DialogResult.Yes, shown))

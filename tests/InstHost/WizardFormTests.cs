@@ -90,7 +90,7 @@ namespace Tests.Host
 			/// </summary>
 			public void Agree(bool agree)
 			{
-				TermsOfServicesControl terms = Get<TermsOfServicesControl>("Next3_bottomHorzFlex");
+				TermsOfServicesControl terms = Get<TermsOfServicesControl>("termsOfServicesControl");
 				((CheckEdit)typeof(TermsOfServicesControl).GetField("checkEditIsAgree", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(terms)).Checked = agree;
 				Application.DoEvents();
 			}
@@ -143,7 +143,7 @@ namespace Tests.Host
 			{
 				ui.Next();
 				Assert.Same(ui.Get<WizardPage>("selProductsWizardPage"), ui.Page);
-				ProductListControl list = ui.Get<ProductListControl>("Next2_productList");
+				ProductListControl list = ui.Get<ProductListControl>("productListControl");
 				IProductInstallInstruction chosen = Assert.Single(list.ProductsSelected);
 				Assert.Equal(ProductInstructionStatusEnum.Install, chosen.Status);
 				Assert.Null(chosen.UpdatedProduct);
@@ -168,7 +168,7 @@ namespace Tests.Host
 				using (var ui = new Wizard())
 				{
 					ui.Next();
-					IProductInstallInstruction chosen = Assert.Single(ui.Get<ProductListControl>("Next2_productList").ProductsSelected);
+					IProductInstallInstruction chosen = Assert.Single(ui.Get<ProductListControl>("productListControl").ProductsSelected);
 					Assert.Equal(ProductInstructionStatusEnum.Update, chosen.Status);
 					Assert.Equal("2.7.0.0", chosen.UpdatedProduct.Version);
 					Assert.True(ui.Page.AllowNext);
@@ -178,7 +178,7 @@ namespace Tests.Host
 						ui.Control.SelectedPage = ui.Get<WelcomeWizardPage>("welcomePage1");
 						ui.Next();
 					}
-					Assert.Equal("2.7.0.0", ui.Get<ProductListControl>("Next2_productList").OldInstallerStyleUpdateVersion);
+					Assert.Equal("2.7.0.0", ui.Get<ProductListControl>("productListControl").OldInstallerStyleUpdateVersion);
 				}
 			}
 			finally
@@ -224,7 +224,7 @@ namespace Tests.Host
 		{
 			Control[] controls;
 			using (var ui = new Wizard())
-				controls = new Control[] { ui.Form, ui.Get<ProductListControl>("Next2_productList"), ui.Get<ChoosePathControl>("Next1_productChooser1"), ui.Get<TestInstalledSoftwareControl>("Next11_tester"), ui.Get<RunAfterControl>("Next4_progressMessage") };
+				controls = new Control[] { ui.Form, ui.Get<ProductListControl>("productListControl"), ui.Get<ChoosePathControl>("choosePathControl"), ui.Get<TestInstalledSoftwareControl>("testInstalledSoftwareControl"), ui.Get<RunAfterControl>("runAfterControl") };
 			foreach (Control control in controls)
 				Assert.DoesNotContain(control, Tests.SupportLib.StandIn.CommandTargets());
 		}
@@ -236,7 +236,7 @@ namespace Tests.Host
 			{
 				ui.Next();
 				ui.Next();
-				Assert.Same(ui.Get<WizardPage>("wizardPage1"), ui.Page);
+				Assert.Same(ui.Get<WizardPage>("termsOfServicesPage"), ui.Page);
 				Assert.False(ui.NextButton.Enabled);
 				ui.Agree(true);
 				Assert.True(ui.NextButton.Enabled);
@@ -253,7 +253,7 @@ namespace Tests.Host
 				ui.ToAgreedTerms();
 				ui.Next();
 				RequirementsControl requirements = ui.Get<RequirementsControl>("requirementsControl");
-				ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("Next1_countryChooser1"));
+				ui.WaitFor(() => ui.Page == ui.Get<WizardPage>("choosePathPage"));
 				IProductInstallInstruction product = ui.Get<IProductInstallInstruction>("_productInstruction");
 				Assert.Equal(product.GetRequirements().Count, requirements.Requirements.Count);
 				Assert.All(requirements.Requirements, r => Assert.True(r.IsAvailable, r.Name));
@@ -322,9 +322,9 @@ namespace Tests.Host
 			{
 				ui.ToAgreedTerms();
 				ui.Next();
-				WizardPage choosePath = ui.Get<WizardPage>("Next1_countryChooser1");
+				WizardPage choosePath = ui.Get<WizardPage>("choosePathPage");
 				ui.WaitFor(() => ui.Page == choosePath);
-				ChoosePathControl chooser = ui.Get<ChoosePathControl>("Next1_productChooser1");
+				ChoosePathControl chooser = ui.Get<ChoosePathControl>("choosePathControl");
 				foreach (string refused in new[] { "", "/proc/no/such/folder" })
 				{
 					chooser.ChosenPath = refused;
