@@ -229,44 +229,44 @@ namespace SupportLib
                         // If there is no current registration, the result is always false. The
                         // older layouts are searched only to collect earlier versions.
                         result = false;
-                        string otherKeyname =
+                        string productKeyName =
                             string.Format(@"Software\{0}\Software\{1}\{2}",
                                           manufacturer,
                                           locale,
                                           name);
                         // This is the oldest layout, with the manufacturer and the name joined
                         // without a separator.
-                        string otherKeyname2 = string.Format(@"Software\{0}{1}", manufacturer, name);
-                        var pKey1 = Registry.CurrentUser.OpenSubKey(otherKeyname);
+                        string oldestLayoutKeyName = string.Format(@"Software\{0}{1}", manufacturer, name);
+                        var productVersionsKey = Registry.CurrentUser.OpenSubKey(productKeyName);
                         try
                         {
-                            if (pKey1 != null)
+                            if (productVersionsKey != null)
                             {
-                                foreach (string item in pKey1.GetSubKeyNames())
+                                foreach (string item in productVersionsKey.GetSubKeyNames())
                                 {
-                                    using (var sKey = pKey1.OpenSubKey(item))
+                                    using (var sKey = productVersionsKey.OpenSubKey(item))
                                     {
                                         if (sKey != null)
                                         {
-                                            var desc2 = new ProductDescription();
-                                            desc2.Name = name;
-                                            desc2.TypeID = (string)sKey.GetValue("Product Guid");
-                                            desc2.BuildDate = DateTime.FromBinary(long.Parse((string)sKey.GetValue("Build date")));
-                                            desc2.Version = (string)sKey.GetValue("Version");
-                                            desc2.Locale = (string)sKey.GetValue("Locale");
-                                            desc2.Manufacturer = manufacturer;
-                                            desc2.RegistryPath = string.Format(Resources.ChildPathTemplate, otherKeyname, item);
-                                            desc2.InstallDir = (string)sKey.GetValue("Product Installation Path");
+                                            var foundDescription = new ProductDescription();
+                                            foundDescription.Name = name;
+                                            foundDescription.TypeID = (string)sKey.GetValue("Product Guid");
+                                            foundDescription.BuildDate = DateTime.FromBinary(long.Parse((string)sKey.GetValue("Build date")));
+                                            foundDescription.Version = (string)sKey.GetValue("Version");
+                                            foundDescription.Locale = (string)sKey.GetValue("Locale");
+                                            foundDescription.Manufacturer = manufacturer;
+                                            foundDescription.RegistryPath = string.Format(Resources.ChildPathTemplate, productKeyName, item);
+                                            foundDescription.InstallDir = (string)sKey.GetValue("Product Installation Path");
 
                                             //lets add all stuff to check version of deprecated it registration row
                                             // Only registrations older than the requested version,
                                             // with the same locale and name ignoring case, are
                                             // listed as other installs.
-                                            if (pattern > new Version(desc2.Version))
+                                            if (pattern > new Version(foundDescription.Version))
                                             {
-                                                if (locale.ToLower() == desc2.Locale.ToLower())
-                                                    if (name.ToLower() == desc2.Name.ToLower())
-                                                        otherDescriptions.Add(desc2);
+                                                if (locale.ToLower() == foundDescription.Locale.ToLower())
+                                                    if (name.ToLower() == foundDescription.Name.ToLower())
+                                                        otherDescriptions.Add(foundDescription);
                                             }
                                         }
                                     }
@@ -276,40 +276,40 @@ namespace SupportLib
                         }
                         finally
                         {
-                            if (pKey1 != null)
-                                pKey1.Dispose();
+                            if (productVersionsKey != null)
+                                productVersionsKey.Dispose();
                         }
 
-                        var pKey2 = Registry.CurrentUser.OpenSubKey(otherKeyname2);
+                        var oldestLayoutKey = Registry.CurrentUser.OpenSubKey(oldestLayoutKeyName);
                         try
                         {
-                            if (pKey2 != null)
+                            if (oldestLayoutKey != null)
                             {
-                                var desc2 = new ProductDescription();
-                                desc2.Name = name;
-                                desc2.TypeID = (string)pKey2.GetValue("Product Guid");
-                                desc2.BuildDate = DateTime.FromBinary(long.Parse((string)pKey2.GetValue("Build date")));
-                                desc2.Version = (string)pKey2.GetValue("Version");
-                                desc2.Locale = (string)pKey2.GetValue("Locale");
-                                desc2.Manufacturer = "1.0.0.0";
-                                desc2.RegistryPath = otherKeyname2;
-                                desc2.InstallDir = string.Format(Resources.ChildPathTemplate, pKey2.GetValue(@"Product Installation Path"), name);
+                                var foundDescription = new ProductDescription();
+                                foundDescription.Name = name;
+                                foundDescription.TypeID = (string)oldestLayoutKey.GetValue("Product Guid");
+                                foundDescription.BuildDate = DateTime.FromBinary(long.Parse((string)oldestLayoutKey.GetValue("Build date")));
+                                foundDescription.Version = (string)oldestLayoutKey.GetValue("Version");
+                                foundDescription.Locale = (string)oldestLayoutKey.GetValue("Locale");
+                                foundDescription.Manufacturer = "1.0.0.0";
+                                foundDescription.RegistryPath = oldestLayoutKeyName;
+                                foundDescription.InstallDir = string.Format(Resources.ChildPathTemplate, oldestLayoutKey.GetValue(@"Product Installation Path"), name);
                                 // Entries found in the oldest layout are marked so callers can
                                 // tell them apart.
-                                desc2.OldInstallStyle = true;
+                                foundDescription.OldInstallStyle = true;
                                 //lets add all stuff to check version of deprecated it registration row
-                                if (pattern > new Version(desc2.Version))
+                                if (pattern > new Version(foundDescription.Version))
                                 {
-                                    if (locale.ToLower() == desc2.Locale.ToLower())
-                                        if (name.ToLower() == desc2.Name.ToLower())
-                                            otherDescriptions.Add(desc2);
+                                    if (locale.ToLower() == foundDescription.Locale.ToLower())
+                                        if (name.ToLower() == foundDescription.Name.ToLower())
+                                            otherDescriptions.Add(foundDescription);
                                 }
                             }
                         }
                         finally
                         {
-                            if (pKey2 != null)
-                                pKey2.Dispose();
+                            if (oldestLayoutKey != null)
+                                oldestLayoutKey.Dispose();
                         }
                     }
                     return result;
