@@ -64,13 +64,7 @@ namespace InstInterface.InstallerActions
 			}
 			catch (Exception ex)
 			{
-				Logger.Write(string.Concat(new object[]
-				{
-					"Error in ",
-					this.Name,
-					": ",
-					ex
-				}), Logger.MessageStatus.Error);
+				Logger.Write("Error in " + this.Name + ": " + ex, Logger.MessageStatus.Error);
 				base.Processor.InstallProcessError("In register files action, error -- " + ex.Message);
 				return false;
 			}
@@ -97,13 +91,7 @@ namespace InstInterface.InstallerActions
 			catch (Exception ex)
 			{
 				// Undo only logs failures and reports nothing to the install process.
-				Logger.Write(string.Concat(new object[]
-				{
-					"Error in ",
-					this.Name,
-					": ",
-					ex
-				}), Logger.MessageStatus.Error);
+				Logger.Write("Error in " + this.Name + ": " + ex, Logger.MessageStatus.Error);
 			}
 			// This runs whether or not the removal succeeded.
 			base.Processor.ReportProgress("", base.StartPercent, true);
