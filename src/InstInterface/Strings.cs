@@ -26,7 +26,7 @@ namespace InstInterface.InstallerActions
         public const string Backup_Message = "Действие ";
         public const string Backup_ErrorMessage = "Ошибка резервного копирования: ";
         public const string Backup_MessageBackupFileNotExist = "{0}: папка {1} не существует";
-        public const string Backup_MessageBackupFilecannotCreateds = "{0}: не удалось создать резервную копию: {1}";
+        public const string Backup_MessageBackupFileCannotCreate = "{0}: не удалось создать резервную копию: {1}";
         public const string Backup_ReportProgress_Process = "Резервное копирование ";
         public const string Backup_ReportProgress_End = "Резервное копирование завершено";
         public const string Backup_ReportProgress_StartUndo = "Восстановление файлов из резервной копии...";

@@ -9,7 +9,7 @@ namespace InstResources
         public const string CP_AllFilesCopied = "Все файлы скопированы";
         public const string CP_RemovingFiles = "Удаление скопированных файлов...";
         public const string CP_CopyingFolder = "Копирование папки {0} в {1}";
-        public const string E_was_ist_err = "Ошибка в действии '{0}': {1}";
+        public const string E_ActionFailed = "Ошибка в действии '{0}': {1}";
     }
 
     /// <summary>

@@ -105,7 +105,7 @@ namespace InstInterface.InstallerActions
                             File.Copy(sourcePath, backupPath, true); // сам бэкап
                         } catch (System.Exception ex)
                         {
-                            Logger.WriteW(String.Format(BackupFilesActionStringResource.Backup_MessageBackupFilecannotCreateds, this.Name, ex));
+                            Logger.WriteW(String.Format(BackupFilesActionStringResource.Backup_MessageBackupFileCannotCreate, this.Name, ex));
                             // A file that cannot be copied is skipped without entering the
                             // history, so Undo never tries to restore it.
                             continue;

@@ -44,9 +44,9 @@ namespace InstInterface.InstallerActions
                 // The log gets the whole exception, while the installer error report gets only its
                 // message.
                 Logger.Write(
-                    String.Format(Messages.E_was_ist_err, this.Name, e), Logger.MessageStatus.Error);
+                    String.Format(Messages.E_ActionFailed, this.Name, e), Logger.MessageStatus.Error);
                 if (this.Processor != null)
-                    this.Processor.InstallProcessError(String.Format(Messages.E_was_ist_err, this.Name,
+                    this.Processor.InstallProcessError(String.Format(Messages.E_ActionFailed, this.Name,
                         e.Message));
                 return false;
             }

@@ -194,9 +194,9 @@ namespace InstInterface.InstallerActions
             catch (Exception e)
             {
                 Logger.Write(
-                    String.Format(Messages.E_was_ist_err, this.Name, e), Logger.MessageStatus.Error);
+                    String.Format(Messages.E_ActionFailed, this.Name, e), Logger.MessageStatus.Error);
                 if (this.Processor != null)
-                    this.Processor.InstallProcessError(String.Format(Messages.E_was_ist_err, this.Name,
+                    this.Processor.InstallProcessError(String.Format(Messages.E_ActionFailed, this.Name,
                         e.Message));
                 return false;
             }
@@ -215,7 +215,7 @@ namespace InstInterface.InstallerActions
                     }
                     catch (Exception e)
                     {
-                        Logger.Write(String.Format(Messages.E_was_ist_err, this.Name, e), Logger.MessageStatus.Error);
+                        Logger.Write(String.Format(Messages.E_ActionFailed, this.Name, e), Logger.MessageStatus.Error);
                     }
                 }
                 // The target folder is removed only when it holds no files and no subfolders.
@@ -230,7 +230,7 @@ namespace InstInterface.InstallerActions
             }
             catch (Exception e)
             {
-                Logger.Write(String.Format(Messages.E_was_ist_err, this.Name, e), Logger.MessageStatus.Error);
+                Logger.Write(String.Format(Messages.E_ActionFailed, this.Name, e), Logger.MessageStatus.Error);
             }
             this.Processor.ReportProgress(Messages.CP_RemovingFiles, StartPercent, true);
         }
