@@ -45,7 +45,7 @@ namespace InstInterface
         /// <summary>
         /// Количество процентов
         /// </summary>
-        protected int percens;
+        protected int percents;
 
         /// <summary>
         /// Кастомные параметры
@@ -510,11 +510,11 @@ namespace InstInterface
                     Logger.Write(string.Format(@"InstInterface.Begin rollback of: {0}", actions[index].Name));
                     actions[index].Undo();
                 }
-                catch (Exception r)
+                catch (Exception ex)
                 {
                     // One failing Undo is logged and does not stop the remaining earlier actions
                     // from being rolled back.
-                    Logger.Write(@"InstInterface.Processed exception: " + r, Logger.MessageStatus.Warning);
+                    Logger.Write(@"InstInterface.Processed exception: " + ex, Logger.MessageStatus.Warning);
                 }
             }
             InstructionProcessor.ReportProgress("Установка отменена", 0, true);

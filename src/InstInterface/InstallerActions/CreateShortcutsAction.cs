@@ -119,9 +119,9 @@ namespace InstInterface.InstallerActions
 				{
 					System.IO.Directory.Delete(directoryInfo.FullName);
 				}
-				catch (System.Exception ex2)
+				catch (System.Exception ex)
 				{
-					Logger.Write(GetString(10274) + Name + GetString(7072) + ex2, Logger.MessageStatus.Error);
+					Logger.Write(GetString(10274) + Name + GetString(7072) + ex, Logger.MessageStatus.Error);
 				}
 			}
 		}
