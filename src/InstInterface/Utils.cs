@@ -128,13 +128,13 @@ namespace InstInterface
                         Directory.CreateDirectory(pathTarget);
                     }
 
-                    string[] all = Directory.GetFileSystemEntries(pathSource);
-                    for (int i = 0; i <= all.Length - 1; i++)
+                    string[] entries = Directory.GetFileSystemEntries(pathSource);
+                    for (int i = 0; i <= entries.Length - 1; i++)
                     {
-                        string full = all[i];
+                        string entryPath = entries[i];
                         // Each child inherits the same filters; the target path is built from the
                         // child's name.
-                        Copy(full, pathTarget + @"\" + Path.GetFileName(full), hasExtensions, notEndWith);
+                        Copy(entryPath, pathTarget + @"\" + Path.GetFileName(entryPath), hasExtensions, notEndWith);
                     }
                 }
                 else

@@ -206,12 +206,12 @@ namespace InstInterface.InstallerActions
         {
             try
             {
-                foreach (string o in copied)
+                foreach (string copiedFile in copied)
                 {
                     // A file that cannot be deleted is logged, and the rest are still removed.
                     try
                     {
-                        if (File.Exists(o)) File.Delete(o);
+                        if (File.Exists(copiedFile)) File.Delete(copiedFile);
                     }
                     catch (Exception e)
                     {
