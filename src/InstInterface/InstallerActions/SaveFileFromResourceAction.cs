@@ -41,9 +41,9 @@ namespace InstInterface.InstallerActions
         {       
             try
             {
-                // The resource must come back as a byte array. Anything else throws
-                // InvalidCastException, which the outer catch turns into a false result.
-                byte[] file = (byte[])global::InstResources.ResourcesProvider.GetResource(ResourceName);
+                // A missing resource, or one that is not a byte array, comes back as null, and
+                // WriteAllBytes then throws, which the outer catch turns into a false result.
+                byte[] file = global::InstResources.ResourcesProvider.GetResource(ResourceName);
 
                 // WriteAllBytes creates the file or overwrites an existing one, so running the
                 // action twice leaves one copy.
