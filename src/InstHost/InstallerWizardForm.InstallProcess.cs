@@ -189,7 +189,7 @@ namespace InstHost
     /// <summary>
     /// Здесь только налаживается контекст для вызова ф-ции закрытия формы
     /// </summary>
-    private void wizardControl1_CancelClick(object sender, CancelEventArgs e)
+    private void WizardCancelClick(object sender, CancelEventArgs e)
     {
       Close();
     }
@@ -263,14 +263,14 @@ namespace InstHost
       {
         components.Dispose();
       }
-      // The page opening runs after base.Dispose, so it happens once the form itself is released.
+      // The run-after start runs after base.Dispose, so it happens once the form itself is released.
       // It runs only if GetRunAfterProcessPath returns non-null.
       base.Dispose(disposing);
 
-      OpenIgroClick();
+      StartRunAfterProcess();
     }
 
-    private void OpenIgroClick()
+    private void StartRunAfterProcess()
     {
       if (GetRunAfterProcessPath() != null)
         Process.Start(GetRunAfterProcessPath().Replace('\\', System.IO.Path.DirectorySeparatorChar));

@@ -68,7 +68,7 @@ namespace InstHost
                 {
                     if (HasRequirements())
                         e.Page = requirementsPage;
-                    else if (HasMatchingProducts())
+                    else if (HasProductsToInstall())
                         e.Page = choosePathPage;
                     else
                     {
@@ -98,7 +98,7 @@ namespace InstHost
                 {
                     if (e.Direction != Direction.Forward)
                         e.Page = termsOfServicesPage;
-                    else if (HasMatchingProducts())
+                    else if (HasProductsToInstall())
                         e.Page = choosePathPage;
                     else
                         e.Page = SelectFirstProduct();
@@ -240,7 +240,7 @@ namespace InstHost
             return requirements.Count > 0;
         }
 
-        private bool HasMatchingProducts()
+        private bool HasProductsToInstall()
         {
             // True when at least one selected product has the Install status.
             return productListControl.ProductsSelected.FindAll(x => x.Status == ProductInstructionStatusEnum.Install).Count > 0;

@@ -13,7 +13,7 @@ namespace InstHost
   {
     #region Private routines
 
-    private void termsOfServecesControl_IsAgreeChanged(object sender, EventArgs e)
+    private void termsOfServicesControl_IsAgreeChanged(object sender, EventArgs e)
     {
       // SelectedPage can be null when no page is active, so the guard avoids a
       // NullReferenceException.

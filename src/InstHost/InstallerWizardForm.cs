@@ -151,7 +151,7 @@ namespace InstHost
             Closing += new CancelEventHandler(InstallerWizardForm_FormClosing);
             WizControl.SelectedPageChanging += new WizardPageChangingEventHandler(WizardPageChanging);
             WizControl.FinishClick += new CancelEventHandler(WizardFinishClick);
-            WizControl.CancelClick += new CancelEventHandler(wizardControl1_CancelClick);
+            WizControl.CancelClick += new CancelEventHandler(WizardCancelClick);
             // Subscribes to a static event, so the service can drive this form from outside until
             // Dispose unsubscribes; the handler runs on the thread that raised it.
             InstallerService.OnCommand += new EventHandler<ServiceCommandArgs>(OnServiceCommand);
@@ -168,7 +168,7 @@ namespace InstHost
 
             testInstalledSoftwareControl.TestButtonClicked += new EventHandler(OnTestButtonClicked);
             testInstalledSoftwareControl.SkipButtonClicked += new EventHandler(OnSkipButtonClicked);
-            termsOfServicesControl.IsAgreeChanged += new EventHandler(termsOfServecesControl_IsAgreeChanged);
+            termsOfServicesControl.IsAgreeChanged += new EventHandler(termsOfServicesControl_IsAgreeChanged);
 
             // Once finished, the user can only close; going back or cancelling after completion is
             // blocked.
