@@ -13,14 +13,14 @@ namespace InstHost
 {
     public partial class InstallerWizardForm : XtraForm, IProductInstallInstructionProcessor
     {
-        private void Search(Assembly asm, string nameSpace,
+        private void Search(Assembly instructionsAssembly, string nameSpace,
                             string interfaceName)
         {
-            ProductDescription prod;
-            List<ProductDescription> upd;
+            ProductDescription registeredCopy;
+            List<ProductDescription> otherVersions;
             bool isInstalled;
 
-            foreach (Type t in asm.GetTypes())
+            foreach (Type t in instructionsAssembly.GetTypes())
             {
                 // Only types declared directly in nameSpace that implement the interface by its
                 // full name qualify; subclasses placed in other namespaces are ignored.
@@ -41,33 +41,33 @@ namespace InstHost
                 Logger.Write(string.Format("Found product installer - {0} ({1}) {2}", 
                     i.ProductDescription.Name, i.ProductDescription.Locale, i.ProductDescription.BuildDate.ToShortDateString()));
 
-                // prod and upd are filled as out values even when the product is not registered;
-                // upd is read after every branch.
+                // registeredCopy and otherVersions are filled as out values even when the product is
+                // not registered; otherVersions is read after every branch.
                 isInstalled = SupportLib.Utils.CheckProductRegistration(i.ProductDescription.Manufacturer, 
-                    i.ProductDescription.Locale, i.ProductDescription.Name, i.ProductDescription.Version, out prod,
-                                                             out upd);
+                    i.ProductDescription.Locale, i.ProductDescription.Name, i.ProductDescription.Version, out registeredCopy,
+                                                             out otherVersions);
 
                 if (DSGlobals.Options.DeveloperMode)
                 {
                     if (isInstalled)
                     {
                         Logger.Write(string.Format("Found complex product installer - {0} ({1}) {2}", 
-                            prod.Name, prod.Locale, prod.BuildDate.ToShortDateString()));
+                            registeredCopy.Name, registeredCopy.Locale, registeredCopy.BuildDate.ToShortDateString()));
 
                         // Uninstall is chosen only when the versions are equal and the
                         // packaged build date is strictly later than the registered one. An equal
                         // or older date falls through to Disabled.
-                        if (CompareVersions(i.ProductDescription.Version, prod.Version) == 0 &&
-                            i.ProductDescription.BuildDate > prod.BuildDate)
+                        if (CompareVersions(i.ProductDescription.Version, registeredCopy.Version) == 0 &&
+                            i.ProductDescription.BuildDate > registeredCopy.BuildDate)
                         {
                             // The install directory is the part of the registered path before the
                             // first "\<locale>" segment. For example, "C:\Apps\Prod\ru\bin" with
                             // locale "ru" gives "C:\Apps\Prod". If the path has no such segment,
                             // the whole path is kept.
-                            var installDir = prod.InstallDir.Split(new[]
+                            var installDir = registeredCopy.InstallDir.Split(new[]
                                                                        {
                                                                            "\\" +
-                                                                           prod.
+                                                                           registeredCopy.
                                                                                Locale
                                                                        },
                                                                    StringSplitOptions
@@ -98,13 +98,13 @@ namespace InstHost
                 else if (isInstalled)
                 {
                     Logger.Write(string.Format("Found complex product installer - {0} ({1}) {2}", 
-                        prod.Name, prod.Locale, prod.BuildDate.ToShortDateString()));
+                        registeredCopy.Name, registeredCopy.Locale, registeredCopy.BuildDate.ToShortDateString()));
                     ChangeInstructionStatus(i,
                                             ProductInstructionStatusEnum.
                                                 Disabled);
                     Logger.Write("Skip cause I'm latest version. " + i.ProductDescription.Name);
                 }
-                else if (upd.Count > 0)
+                else if (otherVersions.Count > 0)
                 {
                     ChangeInstructionStatus(i,
                                             ProductInstructionStatusEnum.
@@ -121,7 +121,7 @@ namespace InstHost
 
                 // Related products reported by the registration check are gathered for every
                 // processed installer, whatever status it was given.
-                _otherProducts.AddRange(upd);
+                _otherProducts.AddRange(otherVersions);
                 // Storing this instance makes the check above skip all remaining types.
                 _productInstruction = i;
             }
