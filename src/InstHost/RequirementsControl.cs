@@ -366,7 +366,7 @@ namespace InstHost
 
         #region Grid
 
-        private void gridView1_RowCellClick(object sender, RowCellClickEventArgs e)
+        private void gridViewRequirements_RowCellClick(object sender, RowCellClickEventArgs e)
         {
             try
             {
@@ -390,7 +390,7 @@ namespace InstHost
             }
         }
 
-        private void gridView1_CustomDrawCell(object sender, RowCellCustomDrawEventArgs e)
+        private void gridViewRequirements_CustomDrawCell(object sender, RowCellCustomDrawEventArgs e)
         {
             try
             {
@@ -457,7 +457,7 @@ namespace InstHost
             }
         }
 
-        private void gridView1_CustomRowCellEdit(object sender, CustomRowCellEditEventArgs e)
+        private void gridViewRequirements_CustomRowCellEdit(object sender, CustomRowCellEditEventArgs e)
         {
             if (e.Column.FieldName != "Text")
                 return;
@@ -557,9 +557,9 @@ namespace InstHost
             this.gridViewRequirements.OptionsView.ShowPreviewLines = false;
             this.gridViewRequirements.OptionsView.ShowVertLines = false;
             this.gridViewRequirements.ShowButtonMode = DevExpress.XtraGrid.Views.Base.ShowButtonModeEnum.Default;
-            this.gridViewRequirements.RowCellClick += new DevExpress.XtraGrid.Views.Grid.RowCellClickEventHandler(this.gridView1_RowCellClick);
-            this.gridViewRequirements.CustomDrawCell += new DevExpress.XtraGrid.Views.Base.RowCellCustomDrawEventHandler(this.gridView1_CustomDrawCell);
-            this.gridViewRequirements.CustomRowCellEdit += new DevExpress.XtraGrid.Views.Grid.CustomRowCellEditEventHandler(this.gridView1_CustomRowCellEdit);
+            this.gridViewRequirements.RowCellClick += new DevExpress.XtraGrid.Views.Grid.RowCellClickEventHandler(this.gridViewRequirements_RowCellClick);
+            this.gridViewRequirements.CustomDrawCell += new DevExpress.XtraGrid.Views.Base.RowCellCustomDrawEventHandler(this.gridViewRequirements_CustomDrawCell);
+            this.gridViewRequirements.CustomRowCellEdit += new DevExpress.XtraGrid.Views.Grid.CustomRowCellEditEventHandler(this.gridViewRequirements_CustomRowCellEdit);
             // 
             // colImage
             // 
