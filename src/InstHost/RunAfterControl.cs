@@ -58,9 +58,9 @@ namespace InstHost
             checkedListBoxControl1.Items.Clear();
             // InstalledProduct must be set before this call; a null run-after description leaves
             // the list empty.
-            RunAfterProcessDesc rad = InstalledProduct.GetRunAfterProcess();
-            if (rad != null)
-                checkedListBoxControl1.Items.Add(rad, rad.Name, rad.Checked ? CheckState.Checked : CheckState.Unchecked, true);
+            RunAfterProcessDesc runAfterProcess = InstalledProduct.GetRunAfterProcess();
+            if (runAfterProcess != null)
+                checkedListBoxControl1.Items.Add(runAfterProcess, runAfterProcess.Name, runAfterProcess.Checked ? CheckState.Checked : CheckState.Unchecked, true);
         }
 
         public string RunAfterProcessPath()
