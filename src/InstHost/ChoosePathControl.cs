@@ -33,7 +33,7 @@ namespace InstHost
 				return;
 			try
 			{
-				Invoke((MethodInvoker)(() => ChosenPath = (string)e.Argument));
+				Invoke((MethodInvoker)(() => ChosenPath = e.Argument));
 				InstallerService.Instance.ExecutedCommand = InstallerServiceCommand.None;
 			}
 			catch (Exception ex)

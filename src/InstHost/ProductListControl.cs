@@ -375,7 +375,7 @@ namespace InstHost
 				// The second line starts right below the measured height of the first line, so
 				// both fit within the 28-pixel item height only while the fonts stay small.
 				using (SolidBrush brush = new SolidBrush(secondLineColor))
-					gr.DrawString(secondLine, secondLineFont, brush, (float)e.Bounds.X, e.Bounds.Y + stringSize.Height);
+					gr.DrawString(secondLine, secondLineFont, brush, e.Bounds.X, e.Bounds.Y + stringSize.Height);
 				e.Handled = true;
 			}
 			catch (Exception) { e.Handled = false; }
