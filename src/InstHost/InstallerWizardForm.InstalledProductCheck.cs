@@ -312,7 +312,7 @@ if (Environment.OSVersion.Version.CompareTo(osMinimalVersion) < 0)
 return;
 }
 appPath = appPath.Replace("##", "\\");
-string text = "Исключение не существует, нечего чистить";
+string outcome = "Исключение не существует, нечего чистить";
 Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\App Paths", true);
 try
 {
@@ -325,7 +325,7 @@ registryKey.DeleteValue(appPath);
 }
 else
 {
-text = "Исключение из IUz не существует";
+outcome = "Исключение из IUz не существует";
 }
 }
 }
@@ -336,7 +336,7 @@ if (registryKey != null)
 registryKey.Dispose();
 }
 }
-InstInterface.Logger.Write(string.Concat("Очищено исключение &", appPath, "Раздеел реестра: ", text));
+InstInterface.Logger.Write(string.Concat("Очищено исключение &", appPath, "Раздеел реестра: ", outcome));
 }
 catch (Exception ex)
 {
