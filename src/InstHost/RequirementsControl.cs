@@ -195,7 +195,7 @@ namespace InstHost
             });
 
             #region Fill items grid
-            List<GridItem> list = new List<GridItem>();
+            List<GridItem> gridItems = new List<GridItem>();
 
             foreach (ProductRequirement req in _Requirements)
             {
@@ -229,14 +229,14 @@ namespace InstHost
                 // LinkImage ("-1"), which has no picture.
                 int image = req.IsAvailable ? req.IsWarning ? 2 : 1 : 0;
 
-                list.Add(new GridItem(text, image.ToString()));
+                gridItems.Add(new GridItem(text, image.ToString()));
 
                 if (!string.IsNullOrEmpty(req.ExternalLink))
                 {
                     // A link row always follows the row of the requirement it belongs to. The
                     // custom cell drawing relies on this adjacency to center the status icon
                     // across both rows.
-                    list.Add(new GridItem(req.ExternalLink, LinkImage));
+                    gridItems.Add(new GridItem(req.ExternalLink, LinkImage));
                 }
             }
             // Grid, picture and message box belong to the UI thread, so the results are marshalled
@@ -247,7 +247,7 @@ namespace InstHost
             this.Invoke(new MethodInvoker(delegate ()
                 {
                     gridSurvey.Visible = true;
-                    gridSurvey.DataSource = list;
+                    gridSurvey.DataSource = gridItems;
                     pictureEdit1.Visible = false;
                     OnDefined();
 
