@@ -29,9 +29,9 @@ namespace InstHost
                     // handled once.
                     global::SupportLib.Services.InstallerService.Instance.ExecutedCommand = global::SupportLib.Services.InstallerServiceCommand.None;
                 }
-                catch (Exception ec)
+                catch (Exception ex)
                 {
-                    Logger.WriteE(string.Format(global::Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(4888), ec));
+                    Logger.WriteE(string.Format(global::Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(4888), ex));
                 }
             }
         }
