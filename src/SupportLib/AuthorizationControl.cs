@@ -109,7 +109,7 @@ namespace SupportLib
                     {
                         if (this.IsHandleCreated)
                         {
-                            this.Invoke((MethodInvoker)(() => this.ClickEn(sender, EventArgs.Empty)));
+                            this.Invoke((MethodInvoker)(() => this.BtnEnter_Click(sender, EventArgs.Empty)));
                             InstallerService.Instance.ExecutedCommand = InstallerServiceCommand.None;
                         }
                     }
@@ -127,7 +127,7 @@ namespace SupportLib
             this.IsHash = false;
         }
 
-        private void ClickEn(object sender, EventArgs e)
+        private void BtnEnter_Click(object sender, EventArgs e)
         {
             if (ClickAuthorize != null)
                 ClickAuthorize();
@@ -267,7 +267,7 @@ namespace SupportLib
             this.BtnEnter.Size = new Size(114, 24);
             this.BtnEnter.TabIndex = 5;
             this.BtnEnter.Text = Q5syj98qjGwvs2yANs.WUaftGTUlt46sJERFj.dCqW0GhO6j(21500);
-            this.BtnEnter.Click += new EventHandler(this.ClickEn);
+            this.BtnEnter.Click += new EventHandler(this.BtnEnter_Click);
             // 
             // LinkRegister
             // 

@@ -35,7 +35,7 @@ namespace SupportLib
 		/// </summary>
 		public bool ClickGetLicenseDone { get; set; }
 
-		private void ClickGet(object sender, EventArgs e)
+		private void BtnGetLicense_Click(object sender, EventArgs e)
 		{
 			if (ClickGetLicense != null)
 				ClickGetLicense();
@@ -61,7 +61,7 @@ namespace SupportLib
 			this.BtnGetLicense.Size = new Size(114, 24);
 			this.BtnGetLicense.TabIndex = 1;
 			this.BtnGetLicense.Text = "Get licence";
-			this.BtnGetLicense.Click += new EventHandler(this.ClickGet);
+			this.BtnGetLicense.Click += new EventHandler(this.BtnGetLicense_Click);
 			// 
 			// LoggedInControl
 			// 
