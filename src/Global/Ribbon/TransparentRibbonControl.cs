@@ -10,13 +10,13 @@ namespace Global.Ribbon
     {
         protected override RibbonViewInfo CreateViewInfo()
         {
-            return new CustromRibbonViewInfo(this);
+            return new CustomRibbonViewInfo(this);
         }
     }
 
-    internal class CustromRibbonViewInfo : RibbonViewInfo
+    internal class CustomRibbonViewInfo : RibbonViewInfo
     {
-        public CustromRibbonViewInfo(RibbonControl ribbon) : base(ribbon)
+        public CustomRibbonViewInfo(RibbonControl ribbon) : base(ribbon)
         {
         }
 

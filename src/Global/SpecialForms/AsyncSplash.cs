@@ -14,7 +14,7 @@ namespace Global.SpecialForms
 
         private SplashForm _splashForm;
 
-        private volatile bool _isInitilized;
+        private volatile bool _isInitialized;
 
         private readonly object _syncObj = new object();
 
@@ -26,7 +26,7 @@ namespace Global.SpecialForms
             if (Variables.IsTestSystem)
                 return;
 
-            var thred = new Thread(() =>
+            var thread = new Thread(() =>
             {
                 try
                 {
@@ -55,7 +55,7 @@ namespace Global.SpecialForms
                         }
                     }
 
-                    _splashForm.Shown += (sender, args) => _isInitilized = true;
+                    _splashForm.Shown += (sender, args) => _isInitialized = true;
                     Application.Run(_splashForm);
                 }
                 catch (Exception e)
@@ -64,17 +64,17 @@ namespace Global.SpecialForms
                 }
                 finally
                 {
-                    _isInitilized = true;
+                    _isInitialized = true;
                 }
             })
             {
                 Name = "Async Splash thread"
             };
 
-            thred.SetApartmentState(ApartmentState.STA);
-            thred.Start();
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
 
-            while (!_isInitilized)
+            while (!_isInitialized)
             {
                 Thread.Sleep(15);
             }
