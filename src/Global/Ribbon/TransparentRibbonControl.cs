@@ -10,13 +10,13 @@ namespace Global.Ribbon
     {
         protected override RibbonViewInfo CreateViewInfo()
         {
-            return new CustomRibbonViewInfo(this);
+            return new CustromRibbonViewInfo(this);
         }
     }
 
-    internal class CustomRibbonViewInfo : RibbonViewInfo
+    internal class CustromRibbonViewInfo : RibbonViewInfo
     {
-        public CustomRibbonViewInfo(RibbonControl ribbon) : base(ribbon)
+        public CustromRibbonViewInfo(RibbonControl ribbon) : base(ribbon)
         {
         }
 
