@@ -45,7 +45,7 @@ namespace InstInterface
         /// <summary>
         /// Количество процентов
         /// </summary>
-        protected int percents;
+        protected int percens;
 
         /// <summary>
         /// Кастомные параметры
