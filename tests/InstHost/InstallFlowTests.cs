@@ -267,7 +267,10 @@ namespace Tests.Host
 					};
 					InstallInto(ui, false);
 					timer.Start();
-					ui.Control.Controls.OfType<Button>().Single(b => b.Text == ui.Control.CancelText).PerformClick();
+					// The install waits at its first log line, which takes the logger's lock, until "Yes" has been taken.
+					object logLock = typeof(Logger).GetField("lockObj", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+					lock (logLock)
+						ui.Control.Controls.OfType<Button>().Single(b => b.Text == ui.Control.CancelText).PerformClick();
 					ui.WaitFor(() => ui.Page == ui.Get<CompletionWizardPage>("completionWizardPage1"));
 					Assert.True(ui.Form.IsAbortedByUser);
 				}
