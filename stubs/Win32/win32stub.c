@@ -310,10 +310,14 @@ void GetSystemInfo(SYSTEM_INFO *info)
 	info->lpMinimumApplicationAddress = (void *)(uintptr_t)page;
 	info->lpMaximumApplicationAddress = (void *)(uintptr_t)(sizeof(void *) == 8 ? 0x7fffffffffffULL - page : 0xbfffffffUL - page);
 	info->dwNumberOfProcessors = (DWORD)sysconf(_SC_NPROCESSORS_ONLN);
+	/* The processors this process may run on, as Mono counts them for Environment.ProcessorCount. */
 	if (sched_getaffinity(0, sizeof(cpus), &cpus) == 0)
+	{
+		info->dwNumberOfProcessors = (DWORD)CPU_COUNT(&cpus);
 		for (i = 0; i < (int)(8 * sizeof(uintptr_t)); i++)
 			if (CPU_ISSET(i, &cpus))
 				info->dwActiveProcessorMask |= (uintptr_t)1 << i;
+	}
 }
 
 /* Faulting programs get no report dialog here, so there is nothing to exclude. */
